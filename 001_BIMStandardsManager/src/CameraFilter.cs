@@ -1,0 +1,8 @@
+using System.Web.UI.WebControls;
+using BIMStandardsManager.Helpers;
+using BIMStandardsManager.Windows.FilterControls;
+using ModelReviewPlugins.Filters;
+
+namespace BIMStandardsManager
+{
+}

@@ -1,0 +1,22 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Windows.Forms;
+
+namespace BIMStandardsManager.Helpers
+{
+    public class WindowHelper
+    {
+        [DllImport("User32.dll")]
+        public static extern Boolean SetForegroundWindow(IntPtr hWnd);
+
+        /// <summary>
+        /// Brings the host window to the foreground using its main window handle. The result of
+        /// SetForegroundWindow is ignored.
+        /// </summary>
+        public static void ActivateRevitWindow(SessionManager mgr)
+        {
+            IntPtr revitWindow = mgr.Application.MainWindowHandle;
+            SetForegroundWindow(revitWindow);
+        }
+    }
+}
