@@ -4,7 +4,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.Attributes;
-using DotNetInfo = BIMStandardsManager.Helpers.DotNetInfo;
 using Log = BIMStandardsManager.Helpers.Logging;
 using Autodesk.Revit.DB.Visual;
 using System.Windows;

@@ -15,12 +15,12 @@ namespace BIMStandardsManager
         /// <summary>
         /// Creates a CheckAttribute object.
         /// </summary>
-        /// <param name="defaultName">The programmatic name of the check.</param>
-        /// <param name="defaultCategory">The programmatic category of the check.</param>
-        public CheckAttribute(string defaultName, string defaultCategory)
+        /// <param name="ttip">The programmatic name of the check.</param>
+        /// <param name="checkGroup">The programmatic category of the check.</param>
+        public CheckAttribute(string ttip, string checkGroup)
         {
-            _defaultName = defaultName;
-            _defaultCategory = defaultCategory;
+            _defaultName = ttip;
+            _defaultCategory = checkGroup;
         }
 
         /// <summary>

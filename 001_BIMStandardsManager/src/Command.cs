@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using DotNetInfo = BIMStandardsManager.Helpers.DotNetInfo;
 using Log = BIMStandardsManager.Helpers.Logging;
 using Autodesk.Revit.DB.Visual;
 using System.Windows;
@@ -62,7 +61,7 @@ namespace BIMStandardsManager
         {
             System.Globalization.CultureInfo currentCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
             System.Globalization.CultureInfo currentUICulture = System.Threading.Thread.CurrentThread.CurrentUICulture;
-            PropertiesLibrary.ConfigFile.SetCurrentCulture();
+            ConfigFile.SetCurrentCulture();
             Sytatra.Common.Exception.NiceException.ApplicationName = AppName;
             Sytatra.Common.Exception.NiceException.MailToAddress = "devfeedback@support.example";
             Sytatra.Common.Exception.NiceException.UniqueLogFileName = true;
@@ -225,7 +224,7 @@ namespace BIMStandardsManager
             }
             finally
             {
-                PropertiesLibrary.ConfigFile.RecoverSystemCulture(currentCulture, currentUICulture);
+                ConfigFile.RecoverSystemCulture(currentCulture, currentUICulture);
             }
         }
 

@@ -22,7 +22,7 @@ namespace BIMStandardsManager
             System.Globalization.CultureInfo currentUICulture = System.Threading.Thread.CurrentThread.CurrentUICulture;
             try
             {
-                PropertiesLibrary.ConfigFile.SetCurrentCulture();
+                ConfigFile.SetCurrentCulture();
                 // Removing before adding keeps a single subscription of the shared handler,
                 // whichever command ran first.
                 System.Windows.Forms.Application.ThreadException -= Command.Application_ThreadException; System.Windows.Forms.Application.ThreadException += Command.Application_ThreadException;
@@ -39,7 +39,7 @@ namespace BIMStandardsManager
             }
             finally
             {
-                PropertiesLibrary.ConfigFile.RecoverSystemCulture(currentCulture, currentUICulture);
+                ConfigFile.RecoverSystemCulture(currentCulture, currentUICulture);
             }
             return Result.Failed;
         }

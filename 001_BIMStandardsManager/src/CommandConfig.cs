@@ -30,7 +30,7 @@ namespace BIMStandardsManager
                 using (var trans1 = new Transaction(commandData.Application.ActiveUIDocument.Document))
                 {
                     trans1.Start("test");
-                    PropertiesLibrary.ConfigFile.SetCurrentCulture();
+                    ConfigFile.SetCurrentCulture();
                     // Logging is forced on while the window is built, then reset to the session's
                     // setting after Show returns.
                     Logging.Enabled = true;
@@ -109,7 +109,7 @@ namespace BIMStandardsManager
             }
             finally
             {
-                PropertiesLibrary.ConfigFile.RecoverSystemCulture(currentCulture, currentUICulture);
+                ConfigFile.RecoverSystemCulture(currentCulture, currentUICulture);
             }
 
             return Result.Succeeded;

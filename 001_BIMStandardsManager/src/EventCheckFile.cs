@@ -13,6 +13,25 @@ namespace BIMStandardsManager
     /// </summary>
     public class EventCheckFile:INotifyPropertyChanged
     {
+        /// <summary>
+        /// Project events; each value is the index of its slot in ProjectEventsCheckFiles.
+        /// </summary>
+        public enum ProjectEventName
+        {
+            DocumentOpened = 0,
+            DocumentSaving = 1,
+            DocumentSyncingWithCentral = 2
+        }
+
+        /// <summary>
+        /// Family events; each value is the index of its slot in FamilyEventsCheckFiles.
+        /// </summary>
+        public enum FamilyEventName
+        {
+            DocumentOpened = 0,
+            DocumentSaving = 1
+        }
+
         public bool Checked { get; set; }
 
         public string CheckFilePath { get; set; }

@@ -1,15 +1,12 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using System.Web.Services.Description;
 
-using WinHTMLEditor;
 
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
 using Autodesk.Revit.Attributes;
-using ModelReviewUtils;
 
 namespace BIMStandardsManager
 {

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using ModelReviewPlugins;
 using BIMStandardsManager.Helpers;
 using BIMStandardsManager.Resources;
-using BIMStandardsManager.Windows.DockableWindows.BIMStandardsMgr;
 using Autodesk.Revit.DB;
 
 namespace BIMStandardsManager

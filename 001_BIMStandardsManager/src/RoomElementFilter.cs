@@ -1,9 +1,7 @@
 using Autodesk.Revit.DB;
-using BIMStandardsManager.Extensions;
 using BIMStandardsManager.Helpers;
 using BIMStandardsManager.Resources;
 using BIMStandardsManager.Windows.FilterControls;
-using ModelReviewPlugins.Filters;
 using System;
 using System.Collections.Generic;
 using System.Linq;

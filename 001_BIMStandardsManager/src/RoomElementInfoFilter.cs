@@ -1,6 +1,5 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
-using BIMStandardsManager.Extensions;
 using BIMStandardsManager.Helpers;
 using BIMStandardsManager.Resources;
 using System;

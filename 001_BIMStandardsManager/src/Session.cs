@@ -29,13 +29,17 @@ namespace BIMStandardsManager
 		private String _outputXmlFile = string.Empty;
 		private List<RevitDocument> _embeddedFamilies;
 		private Dictionary<int, List<CheckResult>> _familyChecks;
+		// What a session read back from a results file holds in place of its document.
+		private string _modelName;
+		private string _modelPath;
+		private string[] _revitInfo;
 
 		/// <summary>
 		/// Gets the session name
 		/// </summary>
 		public String Name
 		{
-			get { return _document.Name; }
+			get { return _document != null ? _document.Name : _modelName; }
 		}
 
 		/// <summary>
@@ -198,7 +202,7 @@ namespace BIMStandardsManager
 			// Named after the model title with a .bcr extension, so each run replaces the file
 			// from the previous run.
 			String path = Path.Combine(fpath, System.IO.Path.GetFileNameWithoutExtension(
-				_document.GetRevitDoc().Title) + ".bcr");
+				_document != null ? _document.GetRevitDoc().Title : _modelName) + ".bcr");
 
 			XmlDocument xmlDoc = buildXml();
 			xmlDoc.Save(path);
@@ -269,7 +273,7 @@ namespace BIMStandardsManager
 		/// <summary>
 		/// Determines summary statistics.
 		/// </summary>
-		private void computeSummary()
+		internal void computeSummary()
 		{
 			_numFailed = 0;
 			_numPassed = 0;
@@ -292,9 +296,11 @@ namespace BIMStandardsManager
 			SessionManager man = SessionManager.GetInstance();
 			XmlElement elem = parent.OwnerDocument.CreateElement("RevitInfo");
 			parent.AppendChild(elem);
-			addValue(elem, "Application", man.Application.Application.VersionName);
-			addValue(elem, "Version", man.Application.Application.VersionNumber);
-			addValue(elem, "Build", man.Application.Application.VersionBuild);
+			if (_revitInfo == null)
+				_revitInfo = new[] { man.Application.Application.VersionName, man.Application.Application.VersionNumber, man.Application.Application.VersionBuild };
+			addValue(elem, "Application", _revitInfo[0]);
+			addValue(elem, "Version", _revitInfo[1]);
+			addValue(elem, "Build", _revitInfo[2]);
 		}
 
 		private void addCheckFileInfoToXml(XmlNode parent)
@@ -310,8 +316,8 @@ namespace BIMStandardsManager
 		{
 			XmlElement elem = parent.OwnerDocument.CreateElement("ModelInfo");
 			parent.AppendChild(elem);
-			addValue(elem, "Name", _document.Name);
-			addValue(elem, "Path", _document.Location);
+			addValue(elem, "Name", Name);
+			addValue(elem, "Path", _document != null ? _document.Location : _modelPath);
 		}
 
 		public void AddSummaryInfoToXml(XmlNode parent)
@@ -376,6 +382,44 @@ namespace BIMStandardsManager
 		}
 
 
+		/// <summary>
+		/// Reads a session back from the ModelResults element of a results file.
+		/// </summary>
+		public void FromXml(XmlNode root)
+		{
+			_checks = readResults(root.SelectSingleNode("./CheckResults"));
+			_modelName = valueOf(root, "./ModelInfo/Name");
+			_modelPath = valueOf(root, "./ModelInfo/Path");
+			_revitInfo = new[] { valueOf(root, "./RevitInfo/Application"), valueOf(root, "./RevitInfo/Version"), valueOf(root, "./RevitInfo/Build") };
+			foreach (XmlNode fam in root.SelectNodes("./EmbeddedFamilies/EmbeddedFamily"))
+			{
+				if (_familyChecks == null)
+					_familyChecks = new Dictionary<int, List<CheckResult>>();
+				_familyChecks[int.Parse(fam.Attributes["Id"].InnerText)] = readResults(fam.SelectSingleNode("./CheckResults"));
+			}
+			computeSummary();
+		}
+
+		private static List<CheckResult> readResults(XmlNode parent)
+		{
+			List<CheckResult> list = new List<CheckResult>();
+			if (parent == null)
+				return list;
+			foreach (XmlNode node in parent.SelectNodes("./CheckResult"))
+			{
+				CheckResult res = new CheckResult(string.Empty);
+				res.FromXml(node);
+				list.Add(res);
+			}
+			return list;
+		}
+
+		private static string valueOf(XmlNode root, string xpath)
+		{
+			XmlNode node = root.SelectSingleNode(xpath);
+			return node == null ? string.Empty : node.InnerText;
+		}
+
 		private void addValue(XmlNode node, String name, String value)
 		{
 			XmlElement tmpElem = node.OwnerDocument.CreateElement(name);
@@ -385,14 +429,14 @@ namespace BIMStandardsManager
 
 		private static int compareCheckName(CheckResult chk1, CheckResult chk2)
 		{
-			return string.Compare(chk1.CheckDefinition.Name, chk2.CheckDefinition.Name, true);
+			return string.Compare(chk1.Name, chk2.Name, true);
 		}
 
 		private static int compareCategory(CheckResult chk1, CheckResult chk2)
 		{
-			int baseResult = string.Compare(chk1.CheckDefinition.Category, chk2.CheckDefinition.Category, true);
+			int baseResult = string.Compare(chk1.Category, chk2.Category, true);
 			if (baseResult == 0)
-				return string.Compare(chk1.CheckDefinition.Name, chk2.CheckDefinition.Name, true);
+				return string.Compare(chk1.Name, chk2.Name, true);
 			return baseResult;
 		}
 
@@ -402,7 +446,7 @@ namespace BIMStandardsManager
 			// name.
 			int baseResult = string.Compare(chk1.Status.ToString(), chk2.Status.ToString(), false);
 			if (baseResult == 0)
-				return string.Compare(chk1.CheckDefinition.Name, chk2.CheckDefinition.Name, true);
+				return string.Compare(chk1.Name, chk2.Name, true);
 			return baseResult;
 		}
 
@@ -410,7 +454,7 @@ namespace BIMStandardsManager
 		{
 			int baseResult = string.Compare(chk1.CorrectionStatus.ToString(), chk2.CorrectionStatus.ToString(), false);
 			if (baseResult == 0)
-				return string.Compare(chk1.CheckDefinition.Name, chk2.CheckDefinition.Name, true);
+				return string.Compare(chk1.Name, chk2.Name, true);
 			return baseResult;
 		}
 	}

@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using BIMStandardsManager.Helpers;
 using BIMStandardsManager.Resources;
 using BIMStandardsManager.Windows.FilterControls;
-using ModelReviewPlugins.Filters;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -9,7 +9,6 @@ using Autodesk.Revit.DB.Architecture;
 
 using BIMStandardsManager.Helpers;
 using BIMStandardsManager.Resources;
-using RUtility.RevitHelp;
 
 namespace BIMStandardsManager.Checks
 {

@@ -10,7 +10,6 @@ using BIMStandardsManager.Helpers;
 using BIMStandardsManager.Resources;
 using BIMStandardsManager.Results;
 
-using RUtility.RevitHelp;
 
 namespace BIMStandardsManager.Checks
 {

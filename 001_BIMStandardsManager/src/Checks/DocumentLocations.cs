@@ -11,7 +11,6 @@ using BIMStandardsManager.Helpers;
 using BIMStandardsManager.Resources;
 using BIMStandardsManager.Results;
 using BIMStandardsManager.Windows.CheckDetailControls;
-using RUtility.RevitHelp;
 
 
 namespace BIMStandardsManager.Checks

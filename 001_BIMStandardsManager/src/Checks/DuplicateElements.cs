@@ -76,7 +76,7 @@ namespace BIMStandardsManager.Checks
             _filter = new RevitElementFilter();
             RevitElementFilter filter = _filter as RevitElementFilter;
             // only check family instances
-            filter.SetSubTypes("FamilyInstance");         
+            filter.SetSubTypes(new[] { "FamilyInstance" });         
             _detailWindowControl = typeof(BIMStandardsManager.Windows.CheckDetailControls.DuplicateElementsDetails);
             _resultsType = typeof(BIMStandardsManager.Results.DuplicateElementsResult);
             _outputMessageFail = string.Format(

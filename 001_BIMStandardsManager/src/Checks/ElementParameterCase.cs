@@ -9,7 +9,6 @@ using Autodesk.Revit.DB.Analysis;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 
-using BIMStandardsManager.Dialogs;
 using BIMStandardsManager.Helpers;
 using BIMStandardsManager.Resources;
 using BIMStandardsManager.Windows.CheckDetailControls;

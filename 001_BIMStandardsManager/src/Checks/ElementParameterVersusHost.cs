@@ -202,14 +202,14 @@ namespace BIMStandardsManager.Checks
 
             // The element table is built only when the output template contains its placeholder,
             // so templates without it never pay for the HTML.
-            if (elemHostResult.OutputMessage.Contains("%ElementTable%"))
+            if (report.Contains("%ElementTable%"))
             {
-                elemHostResult.OutputMessage = elemHostResult.OutputMessage.Replace("%ElementTable%", buildReport(elemHostResult.BadElements));
+                report = report.Replace("%ElementTable%", buildReport(elemHostResult.BadElements));
             }
 
-            if (elemHostResult.OutputMessage.Contains("%NumBadElements%"))
+            if (report.Contains("%NumBadElements%"))
             {
-                elemHostResult.OutputMessage = elemHostResult.OutputMessage.Replace("%NumBadElements%", elemHostResult.BadElements.Count.ToString());
+                report = report.Replace("%NumBadElements%", elemHostResult.BadElements.Count.ToString());
             }
         }
 
@@ -292,7 +292,7 @@ namespace BIMStandardsManager.Checks
                     
                     if (elemValueHolder == null || hostValueHolder == null)
                     {
-                        return;
+                        continue;
                     }
 
 
@@ -483,7 +483,7 @@ namespace BIMStandardsManager.Checks
         {
             List<ReportVariable> variables = base.GetReportVariables();
 
-            variables.Add(new ReportVariable(ReportVariable.VariableTypeEnum.Table, CheckResources.String_NonMatchingElements, "%BadElements%"));
+            variables.Add(new ReportVariable(ReportVariable.VariableTypeEnum.Table, CheckResources.String_NonMatchingElements, "%ElementTable%"));
             variables.Add(new ReportVariable(ReportVariable.VariableTypeEnum.Value, CheckResources.String_NumberOfBadElements, "%NumBadElements%"));
 
             return variables;

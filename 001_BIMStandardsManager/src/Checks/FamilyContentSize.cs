@@ -10,12 +10,10 @@ using System.Text;
 using Autodesk.Revit.DB;
 
 using BIMStandardsManager;
-using BIMStandardsManager.CheckElementFilters;
 using BIMStandardsManager.Checks;
-using BIMStandardsManager.GenericModel;
 using BIMStandardsManager.Windows.CheckDetailControls;
 using BIMStandardsManager.Helpers;
-using BIMStandardsManager.Helpers.UnitHelper;
+using static BIMStandardsManager.Helpers.UnitHelper;
 using BIMStandardsManager.Resources;
 
 namespace BIMStandardsManager.Checks
@@ -473,22 +471,22 @@ namespace BIMStandardsManager.Checks
                     string typeName = geoObject.GetType().Name;
 
                     // Test the type.
-                    if (typeName == typeof(Solid).Name)
+                    if (geoObject is Solid)
                     {
                         // Perform solid check.
                         CheckSolid(results, elm, geoObject, opts.DetailLevel);
                     }
-                    else if (typeName == typeof(Face).Name)
+                    else if (geoObject is Face)
                     {
                         // Perform face check.
                         CheckFace(results, elm, geoObject, opts.DetailLevel);
                     }
-                    else if (typeName == typeof(Curve).Name)
+                    else if (geoObject is Curve)
                     {
                         // Perform curve check.
                         CheckCurve(results, elm, geoObject, opts.DetailLevel);
                     }
-                    else if (typeName == typeof(GeometryInstance).Name)
+                    else if (geoObject is GeometryInstance)
                     {
                         // Extract the geometry instance into objects and check them.
                         CheckInstance(results, elm, geoObject, opts.DetailLevel);
@@ -655,16 +653,16 @@ namespace BIMStandardsManager.Checks
                 string iTypeName = geoObject.GetType().Name;
                 
                 // Check the type.
-                if (iTypeName == typeof(Solid).Name)
+                if (geoObject is Solid)
                 {
                     CheckSolid(results, e, geoObject, dl);
                 }
 
-                else if (iTypeName == typeof(Face).Name)
+                else if (geoObject is Face)
                 {
                     CheckFace(results, e, geoObject, dl);
                 }
-                else if (iTypeName == typeof(Curve).Name)
+                else if (geoObject is Curve)
                 {
                     CheckCurve(results, e, geoObject, dl);
                 }

@@ -390,7 +390,7 @@ namespace BIMStandardsManager.Checks
 
 				if (feVis.VisibilityType == FamilyElementVisibilityType.ViewSpecific)
 				{
-					if (CheckBadStatus(feVis.IsShownInPlanRCPCut, _viewDispWhenCutPlanRCP))
+					if (CheckBadStatus(feVis.IsShownOnlyWhenCut, _viewDispWhenCutPlanRCP))
 					{
 						AddBadElement(results, elm, feVis);
 						return;

@@ -11,7 +11,6 @@ using System.Globalization;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI.Selection;
 
-using Window = System.Windows.Window;
 using MessageBox = System.Windows.Forms.MessageBox;
 
 using BIMStandardsManager.Helpers;
@@ -160,7 +159,7 @@ namespace BIMStandardsManager.Checks
         /// <summary>
         /// Build tree detailing the bad elements
         /// </summary>
-        public override void BuildItemTree(BIMStandardsManager.Results.CheckResult result, System.Windows.Forms.TreeNode node)
+        public override void BuildItemTree(CheckResult result, System.Windows.Forms.TreeNode node)
         {
         }
         /// <summary>

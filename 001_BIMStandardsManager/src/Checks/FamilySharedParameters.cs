@@ -69,12 +69,12 @@ namespace BIMStandardsManager.Checks
                 // Add throw.
                 Dictionary<string, ExternalDefinition> stDic = new Dictionary<string, ExternalDefinition>();
 
-                FamilyManager fMgr = app.ActiveUIDocument.Document.FamilyManager;
+                FamilyManager fMgr = result.Document.GetRevitDoc().FamilyManager;
                 FamilyParameterSet fps = fMgr.Parameters;
                 // This list is built but not read afterwards in this method.
                 List<FamilyParameter> familyPars = ConvertToList(fps);
                 Dictionary<string, FamilyParameter> fpDic =
-                   BuildStrParamToFamParamDict(app.ActiveUIDocument.Document, fps);
+                   BuildStrParamToFamParamDict(result.Document.GetRevitDoc(), fps);
 
                 // Every external definition in the file is indexed before the family parameters
                 // are walked, so each family parameter needs only a single lookup.

@@ -5,7 +5,6 @@ using System.Text;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 
-using BIMStandardsManager.Dialogs;
 using BIMStandardsManager.Resources;
 using BIMStandardsManager.Windows.CheckDetailControls;
 

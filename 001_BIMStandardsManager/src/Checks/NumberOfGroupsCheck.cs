@@ -13,6 +13,7 @@ using BIMStandardsManager.Helpers;
 using BIMStandardsManager.Resources;
 using BIMStandardsManager.Windows.CheckDetailControls;
 using System.Globalization;
+using Group = Autodesk.Revit.DB.Group;
 
 namespace BIMStandardsManager.Checks
 {

@@ -341,7 +341,7 @@ namespace BIMStandardsManager.Checks
                 }
 
                 //Recreate the plugin from the plugin type
-                Plugin pluginR = Checks.PluginController.GetPluginByTypeName(pType.InnerText);
+                Plugin pluginR = PluginController.GetPluginByTypeName(pType.InnerText);
                 // If no loaded plugin has the saved type name, the check is logged and disabled
                 // instead of throwing, so the rest of the check set still loads.
                 if (pluginR == null)
@@ -402,20 +402,20 @@ namespace BIMStandardsManager.Checks
             // throws.
             switch (fType)
             {
-                case CheckInfo.FilterType.REVIT_ELEMENT:
+                case CheckInfo.FilterType.Elements:
                     this._filter = new RevitElementFilter();
                     break;
-                case CheckInfo.FilterType.NONE:
+                case CheckInfo.FilterType.None:
                     this._filter = new NoFilter();
                     break;
-                case CheckInfo.FilterType.PLAN_CIRCUIT:
+                case CheckInfo.FilterType.PlanCircuits:
                     this._filter = new PlanCircuitFilter();
                     break;
-                case CheckInfo.FilterType.ROOM:
+                case CheckInfo.FilterType.Rooms:
                     RoomElementFilter rep = new RoomElementFilter();
                     this._filter = rep;
                     break;
-                case CheckInfo.FilterType.VIEW:
+                case CheckInfo.FilterType.Views:
                     this._filter = new ViewFilter();
                     break;
                 default:

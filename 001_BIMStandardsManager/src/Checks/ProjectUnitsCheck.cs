@@ -384,5 +384,23 @@ namespace BIMStandardsManager.Checks
             sb.Append("</TABLE>");
             return sb.ToString();
         }
+
+        /// <summary>
+        /// One-column table headed by header, with one row per unit's display name.
+        /// </summary>
+        private static string buildTable(List<DisplayUnitType> units, string header)
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.AppendFormat("<TABLE border=\"1\"><TR><TH>{0}</TH></TR>", header);
+            if (units != null)
+            {
+                foreach (DisplayUnitType u in units)
+                {
+                    sb.AppendFormat("<TR><TD>{0}</TD></TR>", getPrettyDisplayUnitName(u));
+                }
+            }
+            sb.Append("</TABLE>");
+            return sb.ToString();
+        }
     }
 }

@@ -164,9 +164,8 @@ namespace BIMStandardsManager.Checks
     #region Private Methods
 
     /// <summary>
-    /// Compares each unordered pair in a level and phase group once, with i as the candidate
-    /// encloser and j as the candidate enclosed room. Because of this order, a room that encloses
-    /// an earlier room in the list is never tested as the encloser.
+    /// Compares each ordered pair in a level and phase group, with i as the candidate encloser
+    /// and j as the candidate enclosed room.
     /// </summary>
     private void testRooms(Hashtable levelHash, List<RoomEncloseResultStruct> badRooms)
     {
@@ -182,9 +181,9 @@ namespace BIMStandardsManager.Checks
             {
               continue;
             }
-            for (int j = i + 1; j < rooms.Count; j++)
+            for (int j = 0; j < rooms.Count; j++)
             {
-              if ((rooms[j].Location == null) || (rooms[j].GetBoundarySegments(Helpers.OptionHelper.GetRoomSapceBoundaryOptions()).Count == 0))
+              if ((j == i) || (rooms[j].Location == null) || (rooms[j].GetBoundarySegments(Helpers.OptionHelper.GetRoomSapceBoundaryOptions()).Count == 0))
               {
                 continue;
               }

@@ -13,6 +13,7 @@ using BIMStandardsManager.Helpers;
 using Autodesk.Revit.DB.Architecture;
 using Autodesk.Revit.DB;
 using GeometryTools;
+using IntersectionResult = GeometryTools.IntersectionResult;
 
 namespace BIMStandardsManager.Checks
 {

@@ -11,6 +11,7 @@ using BIMStandardsManager.Helpers;
 
 namespace BIMStandardsManager.Checks
 {
+  [Check("Unused Families", "Cleanup")]
   class UnusedFamilies: Check
   {
     /// <summary>

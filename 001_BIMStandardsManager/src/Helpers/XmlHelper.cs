@@ -29,6 +29,7 @@ namespace BIMStandardsManager.Helpers
 
             // Serialize the object.
             serializer.Serialize(xmlWriter, o);
+            xmlWriter.Flush();
             // The writer has to be flushed before the builder is read. Here sb is read before
             // Close, so the text depends on what the writer has already pushed out.
             e.InnerXml = sb.ToString();

@@ -196,5 +196,23 @@ namespace BIMStandardsManager.Properties {
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File {0} not found..
+        /// </summary>
+        internal static string String_File0NOTFOUND {
+            get {
+                return ResourceManager.GetString("String_File0NOTFOUND", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to File not found.
+        /// </summary>
+        internal static string String_FileNotFound {
+            get {
+                return ResourceManager.GetString("String_FileNotFound", resourceCulture);
+            }
+        }
     }
 }

@@ -1,7 +1,5 @@
 using Autodesk.Revit.DB.Analysis;
-using System.Web.Services;
 using Autodesk.Revit.DB;
-using GALVIVOManagement;
 using System.Windows.Forms;
 
 

@@ -69,6 +69,18 @@ namespace BIMStandardsManager.Results {
             NotAbsence
         }
 
+        /// <summary>
+        /// Index of each bit in ResultData.ErrorBits.
+        /// </summary>
+        public enum ErrorBit {
+            ParamType,
+            ApplyTo,
+            Value,
+            UnitType,
+            Min,
+            Max
+        }
+
         #endregion
 
     }

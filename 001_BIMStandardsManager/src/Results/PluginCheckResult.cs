@@ -204,12 +204,12 @@ namespace BIMStandardsManager.Results {
         public CheckInfo.ResultType Result {
             get { 
                 switch (this._status) {
-                    case CheckResult.StatusEnum.ERROR: return CheckInfo.ResultType.Error;
+                    case CheckResult.StatusEnum.ERROR: return CheckInfo.ResultType.ERROR;
                     case CheckResult.StatusEnum.Failed: return CheckInfo.ResultType.Failed;
                     case CheckResult.StatusEnum.Passed: return CheckInfo.ResultType.Passed;
                     case CheckResult.StatusEnum.ReportOnly: return CheckInfo.ResultType.ReportOnly;
                     case CheckResult.StatusEnum.Skipped: return CheckInfo.ResultType.Skipped;
-                    case CheckResult.StatusEnum.UNKNOWN: return CheckInfo.ResultType.Unknown;
+                    case CheckResult.StatusEnum.UNKNOWN: return CheckInfo.ResultType.UNKNOWN;
                     default: throw new Exception(ExceptionString.String_UnableToMapNewStatusToPlugin + ": " + this._status.ToString());
                 }
             }
@@ -218,7 +218,7 @@ namespace BIMStandardsManager.Results {
                 // setter then throws and leaves _status unchanged.
                 _resultType = value;
                 switch (value) {
-                    case CheckInfo.ResultType.Error: this._status = CheckResult.StatusEnum.ERROR;
+                    case CheckInfo.ResultType.ERROR: this._status = CheckResult.StatusEnum.ERROR;
                         break;
                     case CheckInfo.ResultType.Failed: this._status = CheckResult.StatusEnum.Failed;
                         break;
@@ -228,7 +228,7 @@ namespace BIMStandardsManager.Results {
                         break;
                     case CheckInfo.ResultType.Skipped: this._status = CheckResult.StatusEnum.Skipped;
                         break;
-                    case CheckInfo.ResultType.Unknown: this._status = CheckResult.StatusEnum.UNKNOWN;
+                    case CheckInfo.ResultType.UNKNOWN: this._status = CheckResult.StatusEnum.UNKNOWN;
                         break;
                     default: throw new Exception(ExceptionString.String_UnableToMapResultTypeFromPlugin + ": " + value.ToString());
                 }

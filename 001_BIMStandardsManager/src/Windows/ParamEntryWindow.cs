@@ -6,6 +6,7 @@ using Autodesk.Revit.DB;
 using BIMStandardsManager.Checks;
 using BIMStandardsManager.Helpers;
 using BIMStandardsManager.Resources;
+using Form = System.Windows.Forms.Form;
 
 namespace BIMStandardsManager.Windows
 {

@@ -1,4 +1,4 @@
-using BIMStandardsManager.Checks.FamilyParameterRequirements;
+using static BIMStandardsManager.Checks.FamilyParameterRequirements;
 using BIMStandardsManager.Checks;
 using BIMStandardsManager.Helpers;
 using BIMStandardsManager.Resources;
@@ -8,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Globalization;
+using Form = System.Windows.Forms.Form;
 
 namespace BIMStandardsManager.Windows
 {

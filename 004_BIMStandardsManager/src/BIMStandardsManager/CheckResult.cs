@@ -9,7 +9,7 @@ namespace BIMStandardsManager
     /// Outcome of one standards check, restored from a results XML node. The item tree is held as a
     /// TreeNode.
     /// </summary>
-    public class CheckResult
+    public partial class CheckResult
     {
 
 
@@ -124,6 +124,7 @@ namespace BIMStandardsManager
         public TreeNode ItemsNode
         {
             get { return _rootItemNode; }
+            set { _rootItemNode = value; }
         }
         public CorrectionStatusEnum CorrectionStatus
         {
@@ -131,6 +132,7 @@ namespace BIMStandardsManager
             {
                 return _correctionStatus;
             }
+            set { _correctionStatus = value; }
         }
 
         public void StartTimer()

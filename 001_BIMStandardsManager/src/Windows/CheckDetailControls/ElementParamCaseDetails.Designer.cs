@@ -207,13 +207,13 @@ namespace BIMStandardsManager.Windows.CheckDetailControls {
         }
 
         private void updateUIFromParameter(ParameterValue pValue) {
-            if(pValue.DataType != ParameterValue.PVStorageEnum.String) {
+            if(pValue.DataType != ParameterValue.ParamDataTypeEnum.Text) {
                 MessageBox.Show(ExceptionResources.String_TextTypeMustBeSelected, "Model Review", MessageBoxButtons.OK, MessageBoxIcon.Information);
                 return;
             }
 
             // check the chosen parameter id via its definition
-            if(pValue.Definition == ParameterValue.ParamDefinition.BuiltIn) {
+            if(pValue.Definition == ParameterValue.DefinitionEnum.BuiltIn) {
                 this.rbBuiltIn.Checked = true;
                 this.cbBuiltInParams.SelectedItem = EnumDisplayHelper.Instance.FindItemFromControl(cbBuiltInParams, pValue.InternalName);
             }

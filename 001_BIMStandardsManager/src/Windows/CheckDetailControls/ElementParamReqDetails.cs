@@ -9,7 +9,7 @@ using Autodesk.Revit.UI;
 using BIMStandardsManager.Checks;
 using BIMStandardsManager.Helpers;
 using BIMStandardsManager.Resources;
-using BIMStandardsManager.Helpers.UnitHelper;
+using static BIMStandardsManager.Helpers.UnitHelper;
 
 using TextBox = System.Windows.Forms.TextBox;
 using ComboBox = System.Windows.Forms.ComboBox;
@@ -685,7 +685,7 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
         private void updateUIFromParameter(ParameterValue pValue)
         {
             // Check builtin or not
-            if (pValue.Definition == ParameterValue.ParameterDefinitionEnum.BuiltIn)
+            if (pValue.Definition == ParameterValue.DefinitionEnum.BuiltIn)
             {
                 rbBuiltIn.Checked = true;
                 // Enum.Parse throws unless InternalName is a BuiltInParameter member name.

@@ -1,5 +1,5 @@
 using BIMStandardsManager.Checks;
-using BIMStandardsManager.Helpers.UnitHelper;
+using static BIMStandardsManager.Helpers.UnitHelper;
 
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -1,7 +1,6 @@
 using BIMStandardsManager.Checks;
 using BIMStandardsManager.Helpers;
 using BIMStandardsManager.Resources;
-using BIMStandardsManager.Utilities;
 using Autodesk.Revit.DB;
 using System;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace BIMStandardsManager.Windows.CheckDetailControls
 {
-    public partial class RoomHeightDetails : UserControl, Windows.ICheckDetails
+    public partial class RoomHeightDetails : UserControl, ICheckDetails
     {
         #region Private fields
 

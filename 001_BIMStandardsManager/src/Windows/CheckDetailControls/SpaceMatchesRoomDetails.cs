@@ -5,7 +5,7 @@ using BIMStandardsManager.Resources;
 
 namespace BIMStandardsManager.Windows.CheckDetailControls
 {
-    public partial class SpaceMatchesRoomDetails : UserControl, Windows.ICheckDetails
+    public partial class SpaceMatchesRoomDetails : UserControl, ICheckDetails
     {
         #region Private fields
 

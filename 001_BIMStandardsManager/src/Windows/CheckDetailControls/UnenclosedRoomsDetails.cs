@@ -4,7 +4,7 @@ using BIMStandardsManager.Resources;
 
 namespace BIMStandardsManager.Windows.CheckDetailControls
 {
-    public partial class UnenclosedRoomsDetails : UserControl, Windows.ICheckDetails
+    public partial class UnenclosedRoomsDetails : UserControl, ICheckDetails
     {
         #region Private fields
 
@@ -27,7 +27,7 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
         /// The members are implemented explicitly, so they can only be called through an
         /// ICheckDetails reference.
         /// </summary>
-        void Windows.ICheckDetails.InitializeUI(Check check)
+        void ICheckDetails.InitializeUI(Check check)
         {
             _check = check as Checks.UnenclosedRooms;
 
@@ -49,12 +49,12 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
             }
         }
 
-        bool Windows.ICheckDetails.ValidateDetails()
+        bool ICheckDetails.ValidateDetails()
         {
             return true;
         }
 
-        void Windows.ICheckDetails.PublishDetails()
+        void ICheckDetails.PublishDetails()
         {
             // The buttons share one group box, so one is checked. If neither were checked, the
             // existing requirement would stay unchanged.

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using BIMStandardsManager.Checks.FamilyParameterRequirements;
 
 namespace BIMStandardsManager.Windows.FilterControls
 {

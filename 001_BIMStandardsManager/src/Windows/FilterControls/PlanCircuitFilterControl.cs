@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using BIMStandardsManager.Resources;
 using BIMStandardsManager.Helpers;
-using BIMStandardsManager.Filters;
 
 namespace BIMStandardsManager.Windows.FilterControls
 {

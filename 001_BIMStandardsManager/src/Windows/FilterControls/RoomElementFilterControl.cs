@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using BIMStandardsManager.Helpers;
 using BIMStandardsManager.Resources;
-using BIMStandardsManager.Filters;
 
 namespace BIMStandardsManager.Windows.FilterControls
 {
