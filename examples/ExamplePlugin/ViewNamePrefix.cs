@@ -7,6 +7,8 @@ using System.Text;
 using System.Windows.Forms;
 using Autodesk.Revit.DB;
 using BIMreviewPlugins;
+using Form = System.Windows.Forms.Form;
+using View = Autodesk.Revit.DB.View;
 
 namespace ExamplePlugin
 {

@@ -550,6 +550,7 @@ namespace Autodesk.Revit.DB
         internal Guid guid;
         internal bool shared;
         internal int userId;
+        internal Func<double> computed;  // a value the host computes (a room's unbounded height)
 
         internal static Parameter BuiltIn(BuiltInParameter bip, StorageType st)
         {
@@ -585,7 +586,7 @@ namespace Autodesk.Revit.DB
             }
         }
 
-        public double AsDouble() { return storage == StorageType.Double ? dValue : 0.0; }
+        public double AsDouble() { return storage == StorageType.Double ? (computed != null ? computed() : dValue) : 0.0; }
         public int AsInteger() { return storage == StorageType.Integer ? iValue : 0; }
         public string AsString() { return storage == StorageType.String ? sValue : null; }
         public ElementId AsElementId() { return storage == StorageType.ElementId ? idValue : ElementId.InvalidElementId; }
@@ -596,7 +597,7 @@ namespace Autodesk.Revit.DB
             Document doc = owner?.Document;
             switch (storage)
             {
-                case StorageType.Double: return UnitConvert.Format(doc, definition.ParameterType, dValue);
+                case StorageType.Double: return UnitConvert.Format(doc, definition.ParameterType, AsDouble());
                 case StorageType.Integer:
                     if (definition.ParameterType == ParameterType.YesNo) return iValue != 0 ? "Yes" : "No";
                     return iValue.ToString(CultureInfo.InvariantCulture);

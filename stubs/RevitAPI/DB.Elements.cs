@@ -358,10 +358,11 @@ namespace Autodesk.Revit.DB
             return b;
         }
 
+        /// <summary>From the level to the upper limit: the upper level's elevation plus the limit offset.</summary>
         internal double UnboundedHeight()
         {
             Parameter h = get_Parameter(BuiltInParameter.ROOM_HEIGHT);
-            if (h != null) return h.AsDouble();
+            if (h != null && h.computed == null) return h.AsDouble();
             Level lv = Document?.GetElement(levelId) as Level;
             Level up = Document?.GetElement(get_Parameter(BuiltInParameter.ROOM_UPPER_LEVEL)?.AsElementId()) as Level;
             double off = get_Parameter(BuiltInParameter.ROOM_UPPER_OFFSET)?.AsDouble() ?? 0;

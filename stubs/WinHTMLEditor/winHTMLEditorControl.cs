@@ -196,7 +196,7 @@ namespace WinHTMLEditorControl
                     if (m.Index + m.Length > caret)
                     {
                         // The caret is inside this tag's own text.
-                        return m.Groups[1].Value == "/" ? null : new EditorElement(name);
+                        return new EditorElement(name);
                     }
                     if (m.Groups[1].Value == "/")
                     {
