@@ -28,7 +28,7 @@ namespace BIMStandardsManager
             // compile it
             CSharpCodeProvider objCp = new CSharpCodeProvider();
             CompilerParameters cp = new CompilerParameters();
-            cp.ReferencedAssemblies.Add("system.dll");
+            cp.ReferencedAssemblies.Add("System.dll");
             cp.GenerateExecutable = false;
             cp.GenerateInMemory = true;
             StringBuilder sSource = new StringBuilder();

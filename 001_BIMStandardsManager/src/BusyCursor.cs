@@ -27,6 +27,9 @@ namespace BIMStandardsManager
 
         public BusyCursor(string cursorFileName)
         {
+            // The system cursor calls exist only on Windows; elsewhere the cursor stays as it is.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return;
             mOldBusyCursor = Icon.FromHandle(Cursors.WaitCursor.CopyHandle());
             mNewBusyCursorPtr = LoadCursorFromFile(cursorFileName);
             SetSystemCursor(mNewBusyCursorPtr, OCR_WAIT);
@@ -36,6 +39,8 @@ namespace BIMStandardsManager
 
         public void Dispose()
         {
+            if (mOldBusyCursor == null)
+                return;
             SetSystemCursor(mOldBusyCursor.Handle, OCR_WAIT);
             DestroyCursor(mNewBusyCursorPtr);
         }

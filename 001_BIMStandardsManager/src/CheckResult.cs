@@ -34,6 +34,14 @@ namespace BIMStandardsManager
             get { return _document; }
         }
 
+        /// <summary>
+        /// Why the check was skipped, when it was.
+        /// </summary>
+        public string SkipMessage
+        {
+            get { return _skipMessage; }
+        }
+
         public int FilterSize
         {
             get { return _filterSize; }

@@ -390,6 +390,11 @@ namespace BIMStandardsManager
                     return result;
                 }
                 check.Run(result);
+                if (result.Status == CheckResult.StatusEnum.Skipped)
+                {
+                    result.OutputMessage = result.SkipMessage;
+                    return result;
+                }
                 if (check.ReportOnly)
                     result.Status = CheckResult.StatusEnum.ReportOnly;
                 result.StopTimer();

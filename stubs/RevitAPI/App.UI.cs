@@ -77,15 +77,12 @@ namespace Autodesk.Revit.ApplicationServices
         public event EventHandler<DocumentSavingAsEventArgs> DocumentSavingAs { add { app.savingAs += value; } remove { app.savingAs -= value; } }
         public event EventHandler<DocumentSynchronizingWithCentralEventArgs> DocumentSynchronizingWithCentral { add { app.syncing += value; } remove { app.syncing -= value; } }
 
-        public string VersionName { get { return app.VersionName; } }
-        public string VersionNumber { get { return app.VersionNumber; } }
-
         /// <summary>Host side: raises DocumentOpened for a document.</summary>
         public void RaiseDocumentOpened(Document document) { app.opened?.Invoke(app, new DocumentOpenedEventArgs(document)); }
         /// <summary>Host side: raises DocumentSaving, as when the user saves the document.</summary>
         public void RaiseDocumentSaving(Document document) { app.saving?.Invoke(app, new DocumentSavingEventArgs(document)); }
-        /// <summary>Host side: raises DocumentSavingAs, as when the user saves the document to a new path.</summary>
-        public void RaiseDocumentSavingAs(Document document, string pathName) { app.savingAs?.Invoke(app, new DocumentSavingAsEventArgs(document, pathName)); }
+        /// <summary>Host side: raises DocumentSavingAs, as when the user saves the document under a new name.</summary>
+        public void RaiseDocumentSavingAs(Document document) { app.savingAs?.Invoke(app, new DocumentSavingAsEventArgs(document)); }
         /// <summary>Host side: raises DocumentSynchronizingWithCentral.</summary>
         public void RaiseDocumentSynchronizingWithCentral(Document document) { app.syncing?.Invoke(app, new DocumentSynchronizingWithCentralEventArgs(document)); }
 
@@ -123,8 +120,7 @@ namespace Autodesk.Revit.DB.Events
 
     public class DocumentSavingAsEventArgs : RevitAPIPreDocEventArgs
     {
-        internal DocumentSavingAsEventArgs(Document document, string pathName) : base(document) { PathName = pathName; }
-        public string PathName { get; private set; }
+        internal DocumentSavingAsEventArgs(Document document) : base(document) { }
     }
 
     public class DocumentSynchronizingWithCentralEventArgs : RevitAPIPreDocEventArgs
@@ -138,15 +134,13 @@ namespace Autodesk.Revit.Attributes
     [AttributeUsage(AttributeTargets.Class)]
     public class RegenerationAttribute : Attribute
     {
-        public RegenerationAttribute(RegenerationOption option) { Option = option; }
-        public RegenerationOption Option { get; private set; }
+        public RegenerationAttribute(RegenerationOption option) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class TransactionAttribute : Attribute
     {
-        public TransactionAttribute(TransactionMode mode) { Mode = mode; }
-        public TransactionMode Mode { get; private set; }
+        public TransactionAttribute(TransactionMode mode) { }
     }
 }
 
@@ -242,7 +236,6 @@ namespace Autodesk.Revit.UI
         }
 
         public Autodesk.Revit.ApplicationServices.ControlledApplication ControlledApplication { get; private set; }
-        public IntPtr MainWindowHandle { get { return ui.MainWindowHandle; } }
         public event EventHandler<IdlingEventArgs> Idling { add { ui.Idling += value; } remove { ui.Idling -= value; } }
     }
 
@@ -251,16 +244,11 @@ namespace Autodesk.Revit.UI
         public UIDocument(Document document) { Document = document; Selection = new Autodesk.Revit.UI.Selection.Selection(document); }
         public Document Document { get; private set; }
         public Autodesk.Revit.UI.Selection.Selection Selection { get; private set; }
-        public Application Application { get { return Document.Application; } }
 
         /// <summary>Zooms to the elements; the stand-in only notes them (see ShownElementIds).</summary>
         public void ShowElements(Element element) { Show(new[] { element.Id }); }
         public void ShowElements(ElementId elementId) { Show(new[] { elementId }); }
         public void ShowElements(ElementSet elements) { Show(elements.list.Select(e => e.Id)); }
-        public void ShowElements(ICollection<ElementId> elementIds) { Show(elementIds); }
-
-        /// <summary>Host side: the ids last passed to ShowElements.</summary>
-        public ICollection<ElementId> ShownElementIds { get { return new List<ElementId>(Document.lastShown); } }
 
         private void Show(IEnumerable<ElementId> ids)
         {
@@ -314,8 +302,6 @@ namespace Autodesk.Revit.UI
             if (handler == null) throw new Autodesk.Revit.Exceptions.ArgumentException("handler is null.");
             return new ExternalEvent(handler);
         }
-
-        public bool IsPending { get { lock (pending) return pending.Contains(this); } }
 
         public ExternalEventRequest Raise()
         {

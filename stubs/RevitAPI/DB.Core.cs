@@ -78,22 +78,14 @@ namespace Autodesk.Revit.DB
 
         public Document Document { get; internal set; }
         public ElementId Id { get; internal set; }
-        public virtual string Name
-        {
-            get { return name; }
-            set { string old = name; Document?.Record(() => name = old); name = value; }
-        }
+        public virtual string Name { get { return name; } }
         public Category Category { get { return category; } }
         public ElementId LevelId { get { return levelId; } }
         public ElementId CreatedPhaseId { get { return createdPhaseId; } }
         public Location Location { get { return location; } }
         public ParameterSet Parameters { get { return new ParameterSet(paramList.Cast<object>()); } }
         public ElementId GetTypeId() { return typeId; }
-        public bool Pinned
-        {
-            get { return pinned; }
-            set { bool old = pinned; Document?.Record(() => pinned = old); pinned = value; }
-        }
+        public bool Pinned { get { return pinned; } }
 
         public Parameter get_Parameter(BuiltInParameter parameterId)
         {
@@ -414,8 +406,6 @@ namespace Autodesk.Revit.DB
     {
         internal List<Category> list;
         internal CategoryNameMap(List<Category> items) { list = items; }
-        public int Size { get { return list.Count; } }
-        public bool IsEmpty { get { return list.Count == 0; } }
         public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
     }
 
@@ -429,7 +419,10 @@ namespace Autodesk.Revit.DB
             foreach (BuiltInCategory bic in Enum.GetValues(typeof(BuiltInCategory)))
             {
                 if (bic == BuiltInCategory.INVALID || byId.ContainsKey((int)bic)) continue;
-                Add(new Category { Id = new ElementId((int)bic), Name = Category.NameOf(bic) });
+                Category c = new Category { Id = new ElementId((int)bic), Name = Category.NameOf(bic) };
+                // model groups and profiles are found by id but are not listed among the categories
+                if (bic == BuiltInCategory.OST_ModelGroups || bic == BuiltInCategory.OST_Profiles) byId[c.Id.IntegerValue] = c;
+                else Add(c);
             }
         }
 
@@ -474,21 +467,18 @@ namespace Autodesk.Revit.DB
     public class Definitions : APIObject, IEnumerable<Definition>
     {
         internal List<Definition> list = new List<Definition>();
-        public int Size { get { return list.Count; } }
         public IEnumerator<Definition> GetEnumerator() { return list.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return list.GetEnumerator(); }
     }
 
     public class DefinitionGroup : APIObject
     {
-        public string Name { get; internal set; }
         public Definitions Definitions { get; } = new Definitions();
     }
 
     public class DefinitionGroups : APIObject, IEnumerable<DefinitionGroup>
     {
         internal List<DefinitionGroup> list = new List<DefinitionGroup>();
-        public int Size { get { return list.Count; } }
         public IEnumerator<DefinitionGroup> GetEnumerator() { return list.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return list.GetEnumerator(); }
     }
@@ -501,12 +491,11 @@ namespace Autodesk.Revit.DB
     /// </summary>
     public class DefinitionFile : APIObject
     {
-        public string Filename { get; internal set; }
         public DefinitionGroups Groups { get; } = new DefinitionGroups();
 
         internal static DefinitionFile Read(string path)
         {
-            DefinitionFile f = new DefinitionFile { Filename = path };
+            DefinitionFile f = new DefinitionFile();
             Dictionary<string, DefinitionGroup> groups = new Dictionary<string, DefinitionGroup>();
             foreach (string raw in System.IO.File.ReadAllLines(path))
             {
@@ -515,7 +504,7 @@ namespace Autodesk.Revit.DB
                 string[] t = line.Split('\t');
                 if (t[0] == "GROUP" && t.Length >= 3)
                 {
-                    DefinitionGroup g = new DefinitionGroup { Name = t[2] };
+                    DefinitionGroup g = new DefinitionGroup();
                     groups[t[1]] = g;
                     f.Groups.list.Add(g);
                 }
@@ -651,7 +640,6 @@ namespace Autodesk.Revit.DB
         internal List<object> list;
         internal ParameterSet(IEnumerable<object> items) { list = items.ToList(); }
         public int Size { get { return list.Count; } }
-        public bool IsEmpty { get { return list.Count == 0; } }
         public ParameterSetIterator ForwardIterator() { return new ParameterSetIterator(list); }
         public IEnumerator GetEnumerator() { return new ParameterSetIterator(list); }
     }
@@ -820,11 +808,10 @@ namespace Autodesk.Revit.DB
     {
         private readonly Document doc;
         private int mark = -1;
-        public Transaction(Document document) : this(document, "") { }
-        public Transaction(Document document, string name) { doc = document; Name = name; }
-        public string Name { get; set; }
+        public Transaction(Document document) { doc = document; }
+        public Transaction(Document document, string name) { doc = document; }
         public bool HasStarted() { return mark >= 0; }
-        public TransactionStatus Start(string name) { Name = name; return Start(); }
+        public TransactionStatus Start(string name) { return Start(); }
         public TransactionStatus Start()
         {
             if (mark >= 0) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The transaction has already been started.");
@@ -857,7 +844,6 @@ namespace Autodesk.Revit.DB
         public SubTransaction(Document document) { inner = new Transaction(document, "sub"); }
         public bool HasStarted() { return inner.HasStarted(); }
         public TransactionStatus Start() { return inner.Start(); }
-        public TransactionStatus Commit() { return inner.Commit(); }
         public TransactionStatus RollBack() { return inner.RollBack(); }
         public void Dispose() { inner.Dispose(); }
     }

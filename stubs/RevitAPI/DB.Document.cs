@@ -131,9 +131,7 @@ namespace Autodesk.Revit.DB
                 throw new Autodesk.Revit.Exceptions.ArgumentException("The family does not belong to this document.");
             if (IsFamilyDocument || loadedFamily.IsInPlace)
                 throw new Autodesk.Revit.Exceptions.ArgumentException("The family cannot be edited.");
-            Document fd = loadedFamily.OpenFamilyDocument();
-            if (fd == null) throw new Autodesk.Revit.Exceptions.InvalidOperationException("The family has no family document to edit.");
-            return fd;
+            return loadedFamily.OpenFamilyDocument();
         }
 
         public bool Close(bool saveModified)
@@ -211,7 +209,6 @@ namespace Autodesk.Revit.DB
         internal List<Document> list;
         internal DocumentSet(IEnumerable<Document> docs) { list = docs.ToList(); }
         public int Size { get { return list.Count; } }
-        public bool IsEmpty { get { return list.Count == 0; } }
         public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
     }
 
@@ -219,8 +216,6 @@ namespace Autodesk.Revit.DB
     {
         internal List<Element> list = new List<Element>();
         public ElementSet() { }
-        public int Size { get { return list.Count; } }
-        public bool IsEmpty { get { return list.Count == 0; } }
         public bool Insert(Element element)
         {
             if (element == null || Contains(element)) return false;
@@ -238,8 +233,6 @@ namespace Autodesk.Revit.DB
     {
         internal List<object> list;
         internal PhaseArray(IEnumerable<object> items) { list = items.ToList(); }
-        public int Size { get { return list.Count; } }
-        public bool IsEmpty { get { return list.Count == 0; } }
         public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
     }
 
@@ -295,7 +288,6 @@ namespace Autodesk.Revit.DB
 
         public FilteredElementCollector OfClass(Type type) { return Keep(e => type.IsInstanceOfType(e)); }
         public FilteredElementCollector OfCategory(BuiltInCategory category) { return WherePasses(new ElementCategoryFilter(category)); }
-        public FilteredElementCollector OfCategoryId(ElementId categoryId) { return WherePasses(new ElementCategoryFilter(categoryId)); }
         public FilteredElementCollector WherePasses(ElementFilter filter) { return Keep(filter.Passes); }
         public FilteredElementCollector WhereElementIsElementType() { return Keep(e => e is ElementType); }
         public FilteredElementCollector WhereElementIsNotElementType() { return Keep(e => !(e is ElementType)); }
@@ -316,10 +308,6 @@ namespace Autodesk.Revit.DB
         }
 
         public ICollection<ElementId> ToElementIds() { return items.Select(e => e.Id).ToList(); }
-        public IList<Element> ToElements() { return new List<Element>(items); }
-        public Element FirstElement() { return items.FirstOrDefault(); }
-        public ElementId FirstElementId() { return items.Count > 0 ? items[0].Id : ElementId.InvalidElementId; }
-        public int GetElementCount() { return items.Count; }
         public IEnumerator<Element> GetEnumerator() { return items.GetEnumerator(); }
         IEnumerator IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
     }
@@ -327,7 +315,6 @@ namespace Autodesk.Revit.DB
     public abstract class ElementFilter : IDisposable
     {
         internal abstract bool Passes(Element e);
-        public bool PassesFilter(Element element) { return Passes(element); }
         public void Dispose() { }
     }
 

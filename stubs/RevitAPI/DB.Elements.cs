@@ -236,7 +236,6 @@ namespace Autodesk.Revit.DB
         public bool IsInstance { get { return isInstance; } }
         public StorageType StorageType { get { return m_Parameter.StorageType; } }
         public override bool IsReadOnly { get { return m_Parameter.readOnly; } }
-        public ElementId Id { get { return m_Parameter.Id; } }
 
         internal static StorageType StorageOf(ParameterType t)
         {
@@ -255,8 +254,6 @@ namespace Autodesk.Revit.DB
     {
         internal List<object> list;
         internal FamilyParameterSet(IEnumerable<FamilyParameter> items) { list = items.Cast<object>().ToList(); }
-        public int Size { get { return list.Count; } }
-        public bool IsEmpty { get { return list.Count == 0; } }
         public FamilyParameterSetIterator ForwardIterator() { return new FamilyParameterSetIterator(list); }
         public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
     }
@@ -270,8 +267,6 @@ namespace Autodesk.Revit.DB
         internal Dictionary<FamilyParameter, string> displays = new Dictionary<FamilyParameter, string>();
         public string Name { get; internal set; }
 
-        public bool HasValue(FamilyParameter familyParameter) { return values.ContainsKey(familyParameter); }
-
         private object Get(FamilyParameter fp, StorageType st)
         {
             object v;
@@ -280,7 +275,6 @@ namespace Autodesk.Revit.DB
         }
 
         public double? AsDouble(FamilyParameter familyParameter) { return Get(familyParameter, StorageType.Double) as double?; }
-        public int? AsInteger(FamilyParameter familyParameter) { return Get(familyParameter, StorageType.Integer) as int?; }
         public string AsString(FamilyParameter familyParameter) { return Get(familyParameter, StorageType.String) as string; }
         public ElementId AsElementId(FamilyParameter familyParameter) { return Get(familyParameter, StorageType.ElementId) as ElementId; }
 
@@ -310,8 +304,6 @@ namespace Autodesk.Revit.DB
     {
         internal List<object> list;
         internal FamilyTypeSet(IEnumerable<FamilyType> items) { list = items.Cast<object>().ToList(); }
-        public int Size { get { return list.Count; } }
-        public bool IsEmpty { get { return list.Count == 0; } }
         public FamilyTypeSetIterator ForwardIterator() { return new FamilyTypeSetIterator(list); }
         public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
     }
@@ -323,16 +315,11 @@ namespace Autodesk.Revit.DB
     {
         internal List<List<BoundarySegment>> loops = new List<List<BoundarySegment>>();
 
-        public string Number
-        {
-            get { return get_Parameter(BuiltInParameter.ROOM_NUMBER)?.AsString(); }
-            set { EnsureParameter(BuiltInParameter.ROOM_NUMBER, StorageType.String).Set(value); }
-        }
+        public string Number { get { return get_Parameter(BuiltInParameter.ROOM_NUMBER)?.AsString(); } }
 
         public override string Name
         {
             get { Parameter p = get_Parameter(BuiltInParameter.ROOM_NAME); return p != null ? p.AsString() : name; }
-            set { EnsureParameter(BuiltInParameter.ROOM_NAME, StorageType.String).Set(value); }
         }
 
         /// <summary>The boundary loops (the first is the outer one); empty when unplaced or not enclosed.</summary>
@@ -408,8 +395,6 @@ namespace Autodesk.Revit.DB
     {
         internal List<PlanCircuit> list;
         internal PlanCircuitSet(List<PlanCircuit> items) { list = items; }
-        public int Size { get { return list.Count; } }
-        public bool IsEmpty { get { return list.Count == 0; } }
         public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
     }
 
@@ -437,8 +422,6 @@ namespace Autodesk.Revit.DB
     {
         internal List<object> list;
         internal PlanTopologySet(IEnumerable<object> items) { list = items.ToList(); }
-        public int Size { get { return list.Count; } }
-        public bool IsEmpty { get { return list.Count == 0; } }
         public PlanTopologySetIterator ForwardIterator() { return new PlanTopologySetIterator(list); }
         public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
     }

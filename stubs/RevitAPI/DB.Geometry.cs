@@ -15,29 +15,21 @@ namespace Autodesk.Revit.DB
         public double X { get; private set; }
         public double Y { get; private set; }
         public double Z { get; private set; }
-        public static XYZ Zero { get { return new XYZ(); } }
-        public static XYZ BasisX { get { return new XYZ(1, 0, 0); } }
-        public static XYZ BasisY { get { return new XYZ(0, 1, 0); } }
-        public static XYZ BasisZ { get { return new XYZ(0, 0, 1); } }
+        internal static XYZ Zero { get { return new XYZ(); } }
+        internal static XYZ BasisX { get { return new XYZ(1, 0, 0); } }
+        internal static XYZ BasisY { get { return new XYZ(0, 1, 0); } }
+        internal static XYZ BasisZ { get { return new XYZ(0, 0, 1); } }
 
         public XYZ Add(XYZ o) { return new XYZ(X + o.X, Y + o.Y, Z + o.Z); }
         public XYZ Subtract(XYZ o) { return new XYZ(X - o.X, Y - o.Y, Z - o.Z); }
         public XYZ Multiply(double f) { return new XYZ(X * f, Y * f, Z * f); }
-        public XYZ Divide(double f) { return new XYZ(X / f, Y / f, Z / f); }
         public XYZ Negate() { return new XYZ(-X, -Y, -Z); }
-        public double DotProduct(XYZ o) { return X * o.X + Y * o.Y + Z * o.Z; }
         public XYZ CrossProduct(XYZ o) { return new XYZ(Y * o.Z - Z * o.Y, Z * o.X - X * o.Z, X * o.Y - Y * o.X); }
-        public double GetLength() { return Math.Sqrt(DotProduct(this)); }
-        public XYZ Normalize() { double l = GetLength(); return l > 0 ? Divide(l) : new XYZ(); }
+        public XYZ Normalize() { double l = GetLength(); return l > 0 ? Multiply(1.0 / l) : new XYZ(); }
         public double DistanceTo(XYZ o) { return Subtract(o).GetLength(); }
         public bool IsAlmostEqualTo(XYZ o) { return DistanceTo(o) < 1e-9; }
-        public bool IsAlmostEqualTo(XYZ o, double tolerance) { return DistanceTo(o) < tolerance; }
-        public static XYZ operator +(XYZ a, XYZ b) { return a.Add(b); }
-        public static XYZ operator -(XYZ a, XYZ b) { return a.Subtract(b); }
-        public static XYZ operator -(XYZ a) { return a.Negate(); }
-        public static XYZ operator *(XYZ a, double f) { return a.Multiply(f); }
-        public static XYZ operator *(double f, XYZ a) { return a.Multiply(f); }
-        public static XYZ operator /(XYZ a, double f) { return a.Divide(f); }
+        internal double DotProduct(XYZ o) { return X * o.X + Y * o.Y + Z * o.Z; }
+        internal double GetLength() { return Math.Sqrt(DotProduct(this)); }
         public override string ToString()
         {
             return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:0.000000000}, {1:0.000000000}, {2:0.000000000})", X, Y, Z);
@@ -47,14 +39,14 @@ namespace Autodesk.Revit.DB
     public class Transform : APIObject
     {
         internal Transform(XYZ origin, XYZ bx, XYZ by, XYZ bz) { Origin = origin; BasisX = bx; BasisY = by; BasisZ = bz; }
-        public XYZ Origin { get; private set; }
-        public XYZ BasisX { get; private set; }
-        public XYZ BasisY { get; private set; }
-        public XYZ BasisZ { get; private set; }
-        public static Transform Identity { get { return new Transform(XYZ.Zero, XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ); } }
-        public XYZ OfPoint(XYZ p) { return Origin.Add(OfVector(p)); }
-        public XYZ OfVector(XYZ v) { return BasisX.Multiply(v.X).Add(BasisY.Multiply(v.Y)).Add(BasisZ.Multiply(v.Z)); }
-        public Transform Multiply(Transform right)
+        internal XYZ Origin { get; private set; }
+        internal XYZ BasisX { get; private set; }
+        internal XYZ BasisY { get; private set; }
+        internal XYZ BasisZ { get; private set; }
+        internal static Transform Identity { get { return new Transform(XYZ.Zero, XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ); } }
+        internal XYZ OfPoint(XYZ p) { return Origin.Add(OfVector(p)); }
+        internal XYZ OfVector(XYZ v) { return BasisX.Multiply(v.X).Add(BasisY.Multiply(v.Y)).Add(BasisZ.Multiply(v.Z)); }
+        internal Transform Multiply(Transform right)
         {
             return new Transform(OfPoint(right.Origin), OfVector(right.BasisX), OfVector(right.BasisY), OfVector(right.BasisZ));
         }
@@ -88,19 +80,17 @@ namespace Autodesk.Revit.DB
 
     public class Frame : APIObject
     {
-        public Frame(XYZ origin, XYZ basisX, XYZ basisY, XYZ basisZ) { Origin = origin; BasisX = basisX; BasisY = basisY; BasisZ = basisZ; }
-        public XYZ Origin { get; private set; }
-        public XYZ BasisX { get; private set; }
-        public XYZ BasisY { get; private set; }
-        public XYZ BasisZ { get; private set; }
+        public Frame(XYZ origin, XYZ basisX, XYZ basisY, XYZ basisZ) { Origin = origin; BasisZ = basisZ; }
+        internal XYZ Origin { get; private set; }
+        internal XYZ BasisZ { get; private set; }
     }
 
     public class Surface : APIObject { }
 
     public class Plane : Surface
     {
-        public XYZ Origin { get; private set; }
-        public XYZ Normal { get; private set; }
+        internal XYZ Origin { get; private set; }
+        internal XYZ Normal { get; private set; }
         public static Plane Create(Frame frame) { return new Plane { Origin = frame.Origin, Normal = frame.BasisZ.Normalize() }; }
         public static Plane CreateByNormalAndOrigin(XYZ normal, XYZ origin) { return new Plane { Origin = origin, Normal = normal.Normalize() }; }
     }
@@ -110,7 +100,6 @@ namespace Autodesk.Revit.DB
         public Options() { }
         public ViewDetailLevel DetailLevel { get; set; } = ViewDetailLevel.Undefined;
         public bool ComputeReferences { get; set; }
-        public bool IncludeNonVisibleObjects { get; set; }
     }
 
     public class GeometryObject : APIObject
@@ -209,15 +198,12 @@ namespace Autodesk.Revit.DB
     {
         internal Curve curve;
         public double ApproximateLength { get { return curve.ApproximateLength; } }
-        public Curve AsCurve() { return curve; }
     }
 
     public class EdgeArray : APIObject, IEnumerable
     {
         internal List<Edge> list;
         internal EdgeArray(List<Edge> edges) { list = edges; }
-        public int Size { get { return list.Count; } }
-        public bool IsEmpty { get { return list.Count == 0; } }
         public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
     }
 
@@ -225,8 +211,6 @@ namespace Autodesk.Revit.DB
     {
         internal List<EdgeArray> list;
         internal EdgeArrayArray(List<EdgeArray> loops) { list = loops; }
-        public int Size { get { return list.Count; } }
-        public bool IsEmpty { get { return list.Count == 0; } }
         public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
     }
 
@@ -234,8 +218,6 @@ namespace Autodesk.Revit.DB
     {
         internal List<Face> list;
         internal FaceArray(List<Face> faces) { list = faces; }
-        public int Size { get { return list.Count; } }
-        public bool IsEmpty { get { return list.Count == 0; } }
         public FaceArrayIterator ForwardIterator() { return new FaceArrayIterator(list.Cast<object>().ToList()); }
         public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
     }
@@ -317,8 +299,6 @@ namespace Autodesk.Revit.DB
             if (index == 1) return points[points.Count - 1];
             throw new Autodesk.Revit.Exceptions.ArgumentException("The index must be 0 or 1.");
         }
-        public bool IsBound { get { return true; } }
-        public double Length { get { return ApproximateLength; } }
         public double ApproximateLength
         {
             get
@@ -348,7 +328,7 @@ namespace Autodesk.Revit.DB
                 {
                     XYZ p;
                     int r = Geo.SegmentIntersect(points[i], points[i + 1], curve.points[j], curve.points[j + 1], out p);
-                    if (r == 1 && !hits.Any(x => x.IsAlmostEqualTo(p, 1e-9))) hits.Add(p);
+                    if (r == 1 && !hits.Any(x => x.IsAlmostEqualTo(p))) hits.Add(p);
                     if (r == 2) collinear = true;
                 }
             if (collinear)
@@ -377,15 +357,12 @@ namespace Autodesk.Revit.DB
             l.points.Add(endpoint2);
             return l;
         }
-        public XYZ Direction { get { return points[1].Subtract(points[0]).Normalize(); } }
     }
 
     public class CurveArray : APIObject, IEnumerable
     {
         internal List<Curve> list = new List<Curve>();
         internal CurveArray() { }
-        public int Size { get { return list.Count; } }
-        public bool IsEmpty { get { return list.Count == 0; } }
         public void Append(Curve curve) { list.Add(curve); }
         public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
     }
@@ -394,8 +371,6 @@ namespace Autodesk.Revit.DB
     {
         internal List<ModelCurve> list = new List<ModelCurve>();
         internal ModelCurveArray() { }
-        public int Size { get { return list.Count; } }
-        public bool IsEmpty { get { return list.Count == 0; } }
         public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
     }
 
@@ -408,7 +383,6 @@ namespace Autodesk.Revit.DB
     {
         internal List<IntersectionResult> list = new List<IntersectionResult>();
         public int Size { get { return list.Count; } }
-        public bool IsEmpty { get { return list.Count == 0; } }
         public IntersectionResult this[int index] { get { return list[index]; } }
         public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
     }

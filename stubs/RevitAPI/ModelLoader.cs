@@ -41,7 +41,8 @@
 //     = unplaced, a location and no <Loop> = not enclosed;
 //     <Loop points="x,y;..." elements="id id ..."/>  (segment i runs from point i to i+1, bounded by element i)
 //     or <Loop><Segment from="x,y" to="x,y" element="id"/></Loop>; the first loop is the outer one |
-//   Family category inPlace parametric file="Door.rfa" (its family document) or a nested <Model kind="family"> |
+//   Family category inPlace parametric file="Door.rfa" (its family document) or a nested <Model kind="family">
+//     (with neither, EditFamily gives an empty family document with one type per symbol) |
 //   FamilySymbol family="id" (category defaults to the family's) |
 //   FamilyInstance symbol="id" (= type) host="id" mirrored room="id" |
 //   Group type="GroupType id" members="ids" | TextNote text coord="x,y,z" width |
@@ -121,21 +122,39 @@ namespace Autodesk.Revit.DB
                 string title = f.familyXml.HasAttribute("title") ? f.familyXml.GetAttribute("title") : f.Name + ".rfa";
                 doc = Build(f.Document.Application, f.familyXml, "", title);
             }
-            else if (!string.IsNullOrEmpty(f.familyPath))
+            else if (!string.IsNullOrEmpty(f.familyPath) && File.Exists(FamilyFile(f)))
             {
-                string p = f.familyPath;
-                if (!Path.IsPathRooted(p) && !string.IsNullOrEmpty(f.Document.PathName))
-                    p = Path.Combine(Path.GetDirectoryName(f.Document.PathName), p);
-                if (!File.Exists(p)) return null;
                 XmlDocument xml = new XmlDocument();
-                xml.Load(p);
-                doc = Build(f.Document.Application, xml.DocumentElement, Path.GetFullPath(p), Path.GetFileName(p));
+                xml.Load(FamilyFile(f));
+                doc = Build(f.Document.Application, xml.DocumentElement, Path.GetFullPath(FamilyFile(f)), Path.GetFileName(FamilyFile(f)));
             }
-            else return null;
+            else
+            {
+                // the model states no family document: an empty one of the family's category, one type per symbol
+                XmlDocument xml = new XmlDocument();
+                XmlElement root = xml.CreateElement("Model");
+                root.SetAttribute("kind", "family");
+                if (f.familyCategory != null) root.SetAttribute("category", f.familyCategory.Id.IntegerValue.ToString(Inv));
+                foreach (ElementId id in f.GetFamilySymbolIds())
+                {
+                    XmlElement t = xml.CreateElement("FamilyType");
+                    t.SetAttribute("name", f.Document.GetElement(id).Name);
+                    root.AppendChild(t);
+                }
+                doc = Build(f.Document.Application, root, "", f.Name + ".rfa");
+            }
             doc.IsFamilyDocument = true;
             doc.editedFamily = true;
             if (doc.app != null) doc.app.Register(doc); else Document.AllOpen.Add(doc);
             return doc;
+        }
+
+        private static string FamilyFile(Family f)
+        {
+            string p = f.familyPath;
+            if (!Path.IsPathRooted(p) && !string.IsNullOrEmpty(f.Document.PathName))
+                p = Path.Combine(Path.GetDirectoryName(f.Document.PathName), p);
+            return p;
         }
 
         private static Document Build(Autodesk.Revit.ApplicationServices.Application app, XmlElement root, string path, string defaultTitle)
@@ -204,6 +223,9 @@ namespace Autodesk.Revit.DB
                 FamilySymbol sym = doc.GetElement(kv.Key.typeId) as FamilySymbol;
                 kv.Key.category = sym?.category ?? sym?.Family?.familyCategory;
             }
+            // instances and groups without a name are named after their type
+            foreach (var kv in made.Where(m => !m.Value.HasAttribute("name") && (m.Key is Instance || m.Key is Group)))
+                kv.Key.name = doc.GetElement(kv.Key.typeId)?.Name ?? "";
 
             foreach (XmlElement x in Children(root, "PlanTopology"))
             {
@@ -398,7 +420,7 @@ namespace Autodesk.Revit.DB
             if (ce != null)
             {
                 ce.curveType = x.HasAttribute("curveType") ? EnumOf(x.GetAttribute("curveType"), CurveElementType.Invalid) : DefaultCurveType(ce);
-                if (x.HasAttribute("points")) ce.curve = MakeCurve(Points(x.GetAttribute("points"), z0), false);
+                if (x.HasAttribute("points")) ce.curve = MakeCurve(Points(x.GetAttribute("points"), z0), true);
             }
 
             AreaVolumeSettings av = e as AreaVolumeSettings;
@@ -602,7 +624,7 @@ namespace Autodesk.Revit.DB
                     case "Solid":
                         Solid s = new Solid();
                         foreach (XmlElement f in Children(c, "Face")) s.faces.Add(Face(f, z0));
-                        foreach (XmlElement ed in Children(c, "Edge")) s.edges.Add(new Edge { curve = MakeCurve(Points(ed.GetAttribute("points"), z0), false) });
+                        foreach (XmlElement ed in Children(c, "Edge")) s.edges.Add(new Edge { curve = MakeCurve(Points(ed.GetAttribute("points"), z0), true) });
                         g.objects.Add(s);
                         break;
                     case "Face": g.objects.Add(Face(c, z0)); break;
@@ -635,12 +657,11 @@ namespace Autodesk.Revit.DB
             return face;
         }
 
+        /// <summary>A Line for two points when a line is asked for, else a Curve through the points.</summary>
         private static Curve MakeCurve(List<XYZ> pts, bool line)
         {
             if (pts.Count == 2 && line) return Line.CreateBound(pts[0], pts[1]);
-            Curve c = pts.Count == 2 ? (Curve)Line.CreateBound(pts[0], pts[1]) : new Curve();
-            if (pts.Count != 2) c.points = pts;
-            return c;
+            return new Curve { points = pts };
         }
 
         private static double LevelZ(Document doc, ElementId levelId)

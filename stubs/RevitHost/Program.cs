@@ -1,7 +1,7 @@
 // Stand-in for the CAD host program, written for this project so its add-in can run without the host.
 //
 //   RevitHost.exe [model files...] [--command <class>] [--event opened|saving|savingas|sync]
-//                 [--pick <elementId>] [--sharedparams <file>] [--saveas <path>] [--exit]
+//                 [--pick <elementId>] [--sharedparams <file>] [--exit]
 //
 // Reads the add-in manifests (*.addin) beside itself, loads the assemblies they name and starts
 // their external applications (OnStartup). Opens the model files (each raises DocumentOpened; the
@@ -9,7 +9,8 @@
 // command (full or short class name) or raises the event on the active document, and prints
 // "Result: <Result>". --pick sets the element Selection.PickObject answers (else it is cancelled).
 // It runs until its main window is closed; with --exit it closes once the command has returned and
-// no other window is open. The Idling event is raised whenever the message loop is idle.
+// no other window is open. The Idling event is raised whenever the message loop turns idle
+// (at least every half second).
 // OnShutdown is called at exit.
 using System;
 using System.Collections.Generic;
@@ -33,7 +34,7 @@ namespace RevitHost
         private static int Main(string[] args)
         {
             List<string> models = new List<string>();
-            string command = null, evt = null, saveAs = null, sharedParams = null;
+            string command = null, evt = null, sharedParams = null;
             bool exit = false;
             for (int i = 0; i < args.Length; i++)
             {
@@ -43,7 +44,6 @@ namespace RevitHost
                 else if (a == "--event") evt = next().ToLowerInvariant();
                 else if (a == "--pick") Autodesk.Revit.UI.Selection.Selection.PickedElementId = new ElementId(int.Parse(next()));
                 else if (a == "--sharedparams") sharedParams = next();
-                else if (a == "--saveas") saveAs = next();
                 else if (a == "--exit") exit = true;
                 else models.Add(a);
             }
@@ -83,7 +83,7 @@ namespace RevitHost
                 try
                 {
                     if (command != null) code = RunCommand(dir, addIns, command, ui);
-                    else if (evt != null) RaiseEvent(uic, ui, evt, saveAs);
+                    else if (evt != null) RaiseEvent(uic, ui, evt);
                 }
                 catch (Exception ex)
                 {
@@ -97,7 +97,12 @@ namespace RevitHost
                 ui.RaiseIdling();
                 if (exit && done && Application.OpenForms.Cast<Form>().All(f => f == main || !f.Visible)) main.Close();
             };
+            // the host is idle now and then even when nothing happens: a tick keeps Idling coming
+            Timer tick = new Timer { Interval = 500 };
+            tick.Tick += (s, e) => { };
+            tick.Start();
             Application.Run(main);
+            tick.Stop();
 
             foreach (IExternalApplication ea in started)
             {
@@ -146,7 +151,7 @@ namespace RevitHost
             return r == Result.Failed ? 1 : 0;
         }
 
-        private static void RaiseEvent(UIControlledApplication uic, UIApplication ui, string evt, string saveAs)
+        private static void RaiseEvent(UIControlledApplication uic, UIApplication ui, string evt)
         {
             Document doc = ui.ActiveUIDocument?.Document;
             if (doc == null) throw new InvalidOperationException("No model is open to raise " + evt + " on.");
@@ -155,7 +160,7 @@ namespace RevitHost
             {
                 case "opened": capp.RaiseDocumentOpened(doc); break;
                 case "saving": capp.RaiseDocumentSaving(doc); break;
-                case "savingas": capp.RaiseDocumentSavingAs(doc, saveAs ?? doc.PathName); break;
+                case "savingas": capp.RaiseDocumentSavingAs(doc); break;
                 case "sync": capp.RaiseDocumentSynchronizingWithCentral(doc); break;
                 default: throw new ArgumentException("Unknown event " + evt + " (opened, saving, savingas, sync).");
             }

@@ -240,13 +240,13 @@ namespace BIMStandardsManager.Checks
             PluginCheckResult pcr = result as PluginCheckResult;
             if (pcr.ReplaceTokens != null)
             {
-                // The token replacements are applied to result.OutputMessage, using the keys and
-                // values the plugin put in ReplaceTokens.
+                // The token replacements are applied to the report, using the keys and values the
+                // plugin put in ReplaceTokens.
                 foreach (KeyValuePair<string, string> token in pcr.ReplaceTokens)
                 {
-                    if (result.OutputMessage.Contains(token.Key))
+                    if (report.Contains(token.Key))
                     {
-                        result.OutputMessage = result.OutputMessage.Replace(token.Key, token.Value);
+                        report = report.Replace(token.Key, token.Value);
                     }
                 }
             }

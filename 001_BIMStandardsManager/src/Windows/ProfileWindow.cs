@@ -243,7 +243,7 @@ namespace BIMStandardsManager.Windows
                 int y = 20 + i * 28;
                 CheckBox cb = new CheckBox();
                 cb.Location = new Point(10, y);
-                cb.Size = new Size(220, 22);
+                cb.Size = new Size(250, 22);
                 cb.Text = eventNames[i];
                 cb.Checked = ecf.Checked;
                 cb.CheckedChanged += (s, e) => ecf.Checked = cb.Checked;
@@ -251,8 +251,8 @@ namespace BIMStandardsManager.Windows
                 Label path = new Label();
                 path.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
                 path.AutoEllipsis = true;
-                path.Location = new Point(235, y + 4);
-                path.Size = new Size(box.Width - 235 - 45, 18);
+                path.Location = new Point(265, y + 4);
+                path.Size = new Size(box.Width - 265 - 45, 18);
                 path.Text = ecf.DisplayStringForPath;
                 ecf.PropertyChanged += (s, e) => path.Text = ecf.DisplayStringForPath;
 

@@ -339,9 +339,10 @@ namespace BIMStandardsManager.Windows
             s = Regex.Replace(s, @"<(script|style|head)[^>]*>.*?</\1\s*>", "", opt);
             s = Regex.Replace(s, @"\s+", " ");
             s = Regex.Replace(s, @"<\s*br\s*/?\s*>", "\n", opt);
-            s = Regex.Replace(s, @"<\s*/?\s*(p|div|tr|table|h[1-6]|ul|ol)(\s[^>]*)?/?>", "\n", opt);
+            s = Regex.Replace(s, @"<\s*/?\s*(p|div|table|h[1-6]|ul|ol)(\s[^>]*)?/?>", "\n\n", opt);
+            s = Regex.Replace(s, @"<\s*tr(\s[^>]*)?>", "\n", opt);
+            s = Regex.Replace(s, @"<\s*t[dh](\s[^>]*)?>", "\t", opt);
             s = Regex.Replace(s, @"<\s*li(\s[^>]*)?>", "\n- ", opt);
-            s = Regex.Replace(s, @"<\s*/\s*t[dh]\s*>", "\t", opt);
             s = Regex.Replace(s, @"<[^>]*>", "");
             s = System.Net.WebUtility.HtmlDecode(s);
             s = Regex.Replace(s, @"[ \t]*\n[ \t]*", "\n");
@@ -523,6 +524,11 @@ namespace BIMStandardsManager.Windows
             }
         }
 
+        private static string correctionText(CheckResult res)
+        {
+            return res.CorrectionStatus == CheckResult.CorrectionStatusEnum.NotCorrectable ? string.Empty : res.CorrectionStatus.ToString();
+        }
+
         private void fillResults(CheckResult select)
         {
             lvResults.BeginUpdate();
@@ -531,7 +537,7 @@ namespace BIMStandardsManager.Windows
             {
                 foreach (CheckResult res in _session.Checks)
                 {
-                    ListViewItem item = new ListViewItem(string.Empty, correctionImage(res));
+                    ListViewItem item = new ListViewItem(correctionText(res), correctionImage(res));
                     item.SubItems.Add(res.Name);
                     item.SubItems.Add(res.Category);
                     item.SubItems.Add(res.StatusDisplay);
@@ -572,6 +578,7 @@ namespace BIMStandardsManager.Windows
                 rtbResult.SelectionFont = rtbResult.Font;
                 rtbResult.AppendText(line(CommonResources.String_Category, res.Category) + Environment.NewLine +
                     line(CommonResources.String_Result, res.StatusDisplay) + Environment.NewLine +
+                    line(CommonResources.String_Fix, res.CorrectionStatus) + Environment.NewLine +
                     line(CommonResources.String_IndividualElapsed, res.ElapsedTime) + Environment.NewLine + Environment.NewLine +
                     HtmlToText(res.OutputMessage));
                 rtbResult.SelectionStart = 0;
@@ -787,7 +794,7 @@ namespace BIMStandardsManager.Windows
             lvResults.MultiSelect = false;
             lvResults.HideSelection = false;
             lvResults.SmallImageList = imlCorrection;
-            lvResults.Columns.Add(CommonResources.String_Fix, 40);
+            lvResults.Columns.Add(CommonResources.String_Fix, 110);
             lvResults.Columns.Add(CommonResources.String_Name, 200);
             lvResults.Columns.Add(CommonResources.String_Category, 110);
             lvResults.Columns.Add(CommonResources.String_Result, 80);
