@@ -136,25 +136,13 @@ namespace BIMStandardsManager.Windows
 
         internal string LastMessage { get; private set; }
 
-        internal Session CurrentSession
-        {
-            get { return _session; }
-        }
+        internal Session CurrentSession => _session;
 
-        internal string SummaryText
-        {
-            get { return lblSummary.Text; }
-        }
+        internal string SummaryText => lblSummary.Text;
 
-        internal string ResultText
-        {
-            get { return rtbResult.Text; }
-        }
+        internal string ResultText => rtbResult.Text;
 
-        internal TreeView ItemTree
-        {
-            get { return tvItems; }
-        }
+        internal TreeView ItemTree => tvItems;
 
         /// <summary>The results in the order the list shows them.</summary>
         internal List<CheckResult> DisplayedResults
@@ -168,10 +156,7 @@ namespace BIMStandardsManager.Windows
             }
         }
 
-        internal CheckResult SelectedResult
-        {
-            get { return lvResults.SelectedItems.Count > 0 ? (CheckResult)lvResults.SelectedItems[0].Tag : null; }
-        }
+        internal CheckResult SelectedResult => lvResults.SelectedItems.Count > 0 ? (CheckResult)lvResults.SelectedItems[0].Tag : null;
 
         internal void SelectResult(CheckResult result)
         {
@@ -184,10 +169,7 @@ namespace BIMStandardsManager.Windows
             showSelected();
         }
 
-        internal int PendingHostActions
-        {
-            get { return _hostActions.Count; }
-        }
+        internal int PendingHostActions => _hostActions.Count;
 
         /// <summary>
         /// Runs the model actions waiting for the host's Idling event.
@@ -354,15 +336,9 @@ namespace BIMStandardsManager.Windows
 
         #region Workings
 
-        private SessionManager manager
-        {
-            get { return _sessionManager ?? SessionManager.GetInstance(); }
-        }
+        private SessionManager manager => _sessionManager ?? SessionManager.GetInstance();
 
-        private bool hasHost
-        {
-            get { return SessionManager.GetInstance().Application != null; }
-        }
+        private bool hasHost => SessionManager.GetInstance().Application != null;
 
         private void runOnHost(Action action)
         {
@@ -495,38 +471,25 @@ namespace BIMStandardsManager.Windows
                 lblSummary.Text = CommonResources.String_ViewExistingResults;
                 return;
             }
-            int passed = _session.NumPassed, failed = _session.NumFailed, skipped = _session.NumSkipped;
-            if (passed < 0 && _session.Checks != null)
-            {
-                passed = _session.Checks.FindAll(c => c.Status == CheckResult.StatusEnum.Passed).Count;
-                failed = _session.Checks.FindAll(c => c.Status == CheckResult.StatusEnum.Failed).Count;
-                skipped = _session.Checks.FindAll(c => c.Status == CheckResult.StatusEnum.Skipped).Count;
-            }
             string first = line(CommonResources.String_Model, _session.Name);
             if (!string.IsNullOrEmpty(_session.OutputXMLFile) && File.Exists(_session.OutputXMLFile))
                 first += "      " + line(CommonResources.String_RunDate, File.GetLastWriteTime(_session.OutputXMLFile));
             TimeSpan elapsed = _session.ElapsedTime;
             lblSummary.Text = first + Environment.NewLine +
-                line(CommonResources.String_NumOfPassed, passed) + "      " +
-                line(CommonResources.String_NumOfFailed, failed) + "      " +
-                line(CommonResources.String_NumOfSkipped, skipped) + "      " +
+                line(CommonResources.String_NumOfPassed, _session.NumPassed) + "      " +
+                line(CommonResources.String_NumOfFailed, _session.NumFailed) + "      " +
+                line(CommonResources.String_NumOfSkipped, _session.NumSkipped) + "      " +
                 line(CommonResources.String_TotalElapsed, new TimeSpan(elapsed.Ticks - elapsed.Ticks % TimeSpan.TicksPerSecond));
         }
 
-        private static int correctionImage(CheckResult res)
+        /// <summary>
+        /// The correction state shown for a result; a passed result has nothing to correct.
+        /// </summary>
+        private static CheckResult.CorrectionStatusEnum shownCorrection(CheckResult res)
         {
-            switch (res.CorrectionStatus)
-            {
-                case CheckResult.CorrectionStatusEnum.Correctable: return 1;
-                case CheckResult.CorrectionStatusEnum.Corrected: return 2;
-                case CheckResult.CorrectionStatusEnum.UnableToCorrect: return 3;
-                default: return 0;
-            }
-        }
-
-        private static string correctionText(CheckResult res)
-        {
-            return res.CorrectionStatus == CheckResult.CorrectionStatusEnum.NotCorrectable ? string.Empty : res.CorrectionStatus.ToString();
+            if (res.CorrectionStatus == CheckResult.CorrectionStatusEnum.Correctable && res.Status != CheckResult.StatusEnum.Failed)
+                return CheckResult.CorrectionStatusEnum.NotCorrectable;
+            return res.CorrectionStatus;
         }
 
         private void fillResults(CheckResult select)
@@ -537,7 +500,9 @@ namespace BIMStandardsManager.Windows
             {
                 foreach (CheckResult res in _session.Checks)
                 {
-                    ListViewItem item = new ListViewItem(correctionText(res), correctionImage(res));
+                    CheckResult.CorrectionStatusEnum fix = shownCorrection(res);
+                    // The icons are in CorrectionStatusEnum order.
+                    ListViewItem item = new ListViewItem(fix == CheckResult.CorrectionStatusEnum.NotCorrectable ? string.Empty : fix.ToString(), (int)fix);
                     item.SubItems.Add(res.Name);
                     item.SubItems.Add(res.Category);
                     item.SubItems.Add(res.StatusDisplay);
@@ -779,7 +744,7 @@ namespace BIMStandardsManager.Windows
             lblSummary.Padding = new Padding(6, 4, 6, 4);
             lblSummary.TextAlign = ContentAlignment.MiddleLeft;
 
-            // correction state icons, in CorrectionStatusEnum order
+            // correction state icons, in CorrectionStatusEnum order (NotCorrectable, Correctable, Corrected, UnableToCorrect)
             imlCorrection.ImageSize = new Size(16, 16);
             imlCorrection.ColorDepth = ColorDepth.Depth32Bit;
             imlCorrection.Images.Add(Properties.Resources.Blank);
