@@ -15,6 +15,14 @@ namespace ModelReview.Tests
 
         public static UIApplication UIApp = new UIApplication(new Autodesk.Revit.ApplicationServices.Application());
 
+        /// <summary>The host's main window, which owns the add-in's windows.</summary>
+        public static readonly System.Windows.Forms.Form HostWindow = new System.Windows.Forms.Form();
+
+        static TestHost()
+        {
+            UIApp.MainWindowHandle = HostWindow.Handle;
+        }
+
         /// <summary>A temp folder of its own for a test.</summary>
         public static string TempFolder()
         {

@@ -738,7 +738,7 @@ namespace BIMStandardsManager.Windows
             {
                 if (t.IsClass && t.IsSubclassOf(checkType))
                 {
-                    Attribute[] attrs = (Attribute[])t.GetCustomAttributes(false);
+                    Attribute[] attrs = Attribute.GetCustomAttributes(t, false);
                     foreach (Attribute a in attrs)
                     {
                         CheckAttribute ca = a as CheckAttribute;

@@ -154,6 +154,9 @@ namespace BIMStandardsManager.Windows
             btnCancel.Anchor = AnchorStyles.Bottom | AnchorStyles.Right;
             btnCancel.Click += new EventHandler(btnCancel_Click);
 
+            // Cancel is the only way out while checks run; Command closes the dialog when done.
+            ControlBox = false;
+            FormBorderStyle = FormBorderStyle.FixedDialog;
             ClientSize = new Size(420, 187);
             Controls.Add(lblModels);
             Controls.Add(pbModels);
@@ -161,9 +164,6 @@ namespace BIMStandardsManager.Windows
             Controls.Add(pbChecks);
             Controls.Add(lblStatus);
             Controls.Add(btnCancel);
-            // Cancel is the only way out while checks run; Command closes the dialog when done.
-            ControlBox = false;
-            FormBorderStyle = FormBorderStyle.FixedDialog;
             ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterScreen;
             Text = CommonResources.String_ModelReview;

@@ -671,7 +671,7 @@ namespace BIMStandardsManager.Windows
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            splitMain.SplitterDistance = Math.Max(splitMain.Panel1MinSize, splitMain.Width * 45 / 100);
+            splitMain.SplitterDistance = Math.Max(splitMain.Panel1MinSize, splitMain.Width / 2);
             splitDetails.SplitterDistance = Math.Max(splitDetails.Panel1MinSize, splitDetails.Height * 60 / 100);
         }
 
@@ -759,10 +759,10 @@ namespace BIMStandardsManager.Windows
             lvResults.MultiSelect = false;
             lvResults.HideSelection = false;
             lvResults.SmallImageList = imlCorrection;
-            lvResults.Columns.Add(CommonResources.String_Fix, 110);
-            lvResults.Columns.Add(CommonResources.String_Name, 200);
-            lvResults.Columns.Add(CommonResources.String_Category, 110);
-            lvResults.Columns.Add(CommonResources.String_Result, 80);
+            lvResults.Columns.Add(CommonResources.String_Fix, 90);
+            lvResults.Columns.Add(CommonResources.String_Name, 170);
+            lvResults.Columns.Add(CommonResources.String_Category, 100);
+            lvResults.Columns.Add(CommonResources.String_Result, 70);
             lvResults.SelectedIndexChanged += new EventHandler(lvResults_SelectedIndexChanged);
             lvResults.ColumnClick += new ColumnClickEventHandler(lvResults_ColumnClick);
 

@@ -308,12 +308,12 @@ namespace BIMStandardsManager.Windows
 
             AcceptButton = btnOK;
             CancelButton = btnCancel;
+            FormBorderStyle = FormBorderStyle.FixedDialog;
             ClientSize = new Size(484, 277);
             Controls.Add(gbCheckFile);
             Controls.Add(gbRunOn);
             Controls.Add(btnOK);
             Controls.Add(btnCancel);
-            FormBorderStyle = FormBorderStyle.FixedDialog;
             MaximizeBox = false;
             MinimizeBox = false;
             ShowInTaskbar = false;
