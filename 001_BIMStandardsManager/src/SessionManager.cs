@@ -331,6 +331,9 @@ namespace BIMStandardsManager
             CurrentModel = model;
             session.StopTimer();
             session.computeSummary();
+            // An unattended run writes each model's results while the model is still open.
+            if (RunMode == Check.CheckRunMode.Batch)
+                session.ToXml();
         }
 
         public void UpdateProgressStatus(string msg)

@@ -214,8 +214,8 @@ namespace Autodesk.Revit.DB
                 Room r = AssociatedRoom(doc, sp);
                 Parameter pn = sp.EnsureParameter(BuiltInParameter.SPACE_ASSOC_ROOM_NAME, StorageType.String);
                 Parameter pm = sp.EnsureParameter(BuiltInParameter.SPACE_ASSOC_ROOM_NUMBER, StorageType.String);
-                if (pn.sValue == null) pn.sValue = r != null ? r.Name : "";
-                if (pm.sValue == null) pm.sValue = r != null ? r.Number : "";
+                if (pn.sValue == null) pn.sValue = r != null ? r.Name : "Unoccupied";   // what the host shows for a space in no room
+                if (pm.sValue == null) pm.sValue = r != null ? r.Number : "Unoccupied";
                 pn.readOnly = pm.readOnly = true;
             }
             foreach (var kv in made.Where(m => m.Key is FamilyInstance && !m.Value.HasAttribute("category")))

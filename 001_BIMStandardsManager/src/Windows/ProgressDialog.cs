@@ -157,6 +157,7 @@ namespace BIMStandardsManager.Windows
             // Cancel is the only way out while checks run; Command closes the dialog when done.
             ControlBox = false;
             FormBorderStyle = FormBorderStyle.FixedDialog;
+            Text = CommonResources.String_ModelReview;
             ClientSize = new Size(420, 187);
             Controls.Add(lblModels);
             Controls.Add(pbModels);
@@ -166,7 +167,6 @@ namespace BIMStandardsManager.Windows
             Controls.Add(btnCancel);
             ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterScreen;
-            Text = CommonResources.String_ModelReview;
             ResumeLayout(false);
         }
     }

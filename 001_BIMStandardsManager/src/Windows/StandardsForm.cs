@@ -309,6 +309,7 @@ namespace BIMStandardsManager.Windows
             AcceptButton = btnOK;
             CancelButton = btnCancel;
             FormBorderStyle = FormBorderStyle.FixedDialog;
+            Text = CommonResources.String_AutodeskRevitModelReviewCheckingStandards;
             ClientSize = new Size(484, 277);
             Controls.Add(gbCheckFile);
             Controls.Add(gbRunOn);
@@ -318,7 +319,6 @@ namespace BIMStandardsManager.Windows
             MinimizeBox = false;
             ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterScreen;
-            Text = CommonResources.String_AutodeskRevitModelReviewCheckingStandards;
             gbCheckFile.ResumeLayout(false);
             gbRunOn.ResumeLayout(false);
             ResumeLayout(false);
