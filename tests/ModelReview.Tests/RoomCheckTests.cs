@@ -41,7 +41,7 @@ namespace ModelReview.Tests
   <Loop points='14,9;17,9;17,12;14,12' elements='45 46 47 48'/>
 </Room>
 <Room id='101' name='Storage' number='102' level='1' phase='10'/>
-<Room id='102' name='Lobby' number='103' level='1' phase='10' location='30,5'/>
+<Room id='102' name='Lobby' number='103' level='1' phase='10' location='30,5' upperLevel='2' upperOffset='0'/>
 <Room id='103' name='Closet' number='104' level='1' phase='10' location='3,3' upperLevel='1' upperOffset='8'><Loop points='2,2;4,2;4,4;2,4'/></Room>
 <Room id='104' name='Attic' number='301' level='3' phase='10' location='5,5' upperLevel='3' upperOffset='4'><Loop points='0,0;20,0;20,15;0,15'/></Room>
 <Space id='110' name='Office' number='101' level='1' phase='10' location='5,5'><Loop points='0,0;20,0;20,15;0,15'/></Space>
@@ -351,10 +351,10 @@ namespace ModelReview.Tests
         [InlineData("1' upperLevel='1' upperOffset='10", false, "14", 12.0)]     // geometry ignored unless asked for
         public void RoomHeightTargetIsTheNextLevelOrAHigherRoofOrCeilingAbove(string room, bool geometry, string ceilingZ, double correctedHeight)
         {
-            SessionManager sm = Open();
+            SessionManager sm = Open(heightModel(room, ceilingZ));
             RoomHeightLevels check = New<RoomHeightLevels>();
             check.TestForGeometry = geometry;
-            CheckResult r = Run(check, out doc, heightModel(room, ceilingZ));
+            CheckResult r = Run(sm, check);
             Assert.Equal(correctedHeight == 0.0, r.Status == CheckResult.StatusEnum.Passed);
             if (correctedHeight == 0.0)
                 return;
@@ -375,14 +375,13 @@ namespace ModelReview.Tests
         [InlineData("Office 2", "101", false, false)]
         public void SpaceNumberMayCarryAnAllowedSuffixAfterTheRoomNumber(string name, string number, bool allowSuffixes, bool passes)
         {
-            SessionManager sm = Open();
-            SpaceMatchesRoom check = New<SpaceMatchesRoom>();
-            check.AllowSuffixes = allowSuffixes;
-            string model = "<Level id='1' name='L1' elevation='0'/><Phase id='10' name='P'/>" +
+            SessionManager sm = Open("<Level id='1' name='L1' elevation='0'/><Phase id='10' name='P'/>" +
                 "<Room id='100' name='Office' number='101' level='1' phase='10' location='5,5'><Loop points='0,0;10,0;10,10;0,10'/></Room>" +
                 "<Space id='110' name='" + name + "' number='" + number + "' level='1' phase='10' location='5,5'><Loop points='0,0;10,0;10,10;0,10'/></Space>" +
-                "<Space id='111' name='Hall' number='7' level='1' phase='10' location='50,5'><Loop points='40,0;60,0;60,10;40,10'/></Space>";
-            Assert.Equal(passes, Run(check, out doc, model).Status == CheckResult.StatusEnum.Passed);
+                "<Space id='111' name='Hall' number='7' level='1' phase='10' location='50,5'><Loop points='40,0;60,0;60,10;40,10'/></Space>");
+            SpaceMatchesRoom check = New<SpaceMatchesRoom>();
+            check.AllowSuffixes = allowSuffixes;
+            Assert.Equal(passes, Run(sm, check).Status == CheckResult.StatusEnum.Passed);
         }
 
         [Theory]
@@ -397,18 +396,16 @@ namespace ModelReview.Tests
         [InlineData(0, 90, false, "Decimal_Feet", 0.01, false, true)]       // rotation only counts when asked for
         public void DuplicatesLieWithinTheDistanceAndAngleTolerances(double dx, double rotation, bool mirrored, string unit, double tolerance, bool includeRotation, bool duplicate)
         {
-            SessionManager sm = Open();
+            SessionManager sm = Open("<Level id='1' name='L1' elevation='0'/><Family id='200' name='Chair' category='OST_Furniture'/><FamilySymbol id='201' name='C' family='200'/>" +
+                "<FamilyInstance id='210' symbol='201' level='1' location='10,0'/>" +
+                "<FamilyInstance id='211' symbol='201' level='1' location='" + (10 + dx).ToString(System.Globalization.CultureInfo.InvariantCulture) +
+                ",0' rotation='" + rotation.ToString(System.Globalization.CultureInfo.InvariantCulture) + "' mirrored='" + mirrored.ToString().ToLower() + "'/>");
             DuplicateElements check = New<DuplicateElements>();
             check.LinearTolerance = tolerance;
             check.LinearUnit = (DuplicateElements.LinearUnitEnum)Enum.Parse(typeof(DuplicateElements.LinearUnitEnum), unit);
             check.IncludeRotation = includeRotation;
             check.AngularTolerance = 0.1;
-            string model = "<Level id='1' name='L1' elevation='0'/><Family id='200' name='Chair' category='OST_Furniture'/><FamilySymbol id='201' name='C' family='200'/>" +
-                "<FamilyInstance id='210' symbol='201' level='1' location='10,0'/>" +
-                "<FamilyInstance id='211' symbol='201' level='1' location='" + (10 + dx).ToString(System.Globalization.CultureInfo.InvariantCulture) +
-                ",0' rotation='" + rotation.ToString(System.Globalization.CultureInfo.InvariantCulture) + "' mirrored='" + mirrored.ToString().ToLower() + "'/>";
-            CheckResult r = Run(check, out doc, model);
-            Assert.Equal(duplicate ? new[] { 210, 211 } : new int[0], Tags(r));
+            Assert.Equal(duplicate ? new[] { 210, 211 } : new int[0], Tags(Run(sm, check)));
         }
 
         [Theory]
@@ -419,21 +416,20 @@ namespace ModelReview.Tests
         [InlineData(18, 8, "Enclosing2D", false)]  // crossing the outline is not enclosure
         public void ARoomEnclosesAnotherWhollyInsideItsOutline(int x, int top, string option, bool encloses)
         {
-            SessionManager sm = Open();
-            RoomEnclosingRoom check = New<RoomEnclosingRoom>();
-            check.EnclosingOption = (RoomEnclosingRoom.RoomEnclosingOptionEnum)Enum.Parse(typeof(RoomEnclosingRoom.RoomEnclosingOptionEnum), option);
-            string model = "<Level id='1' name='L1' elevation='0'/><Level id='2' name='L2' elevation='12'/><Phase id='10' name='P'/>" +
+            SessionManager sm = Open("<Level id='1' name='L1' elevation='0'/><Level id='2' name='L2' elevation='12'/><Phase id='10' name='P'/>" +
                 "<View id='20' name='L1' type='FloorPlan' level='1' phase='10'/>" +
                 "<Room id='100' name='Hall' number='1' level='1' phase='10' location='5,5' upperLevel='2'><Loop points='0,0;20,0;20,15;0,15'/></Room>" +
                 "<Room id='101' name='Box' number='2' level='1' phase='10' location='" + (x + 1) + ",3' upperLevel='1' upperOffset='" + top + "'>" +
-                "<Loop points='" + x + ",2;" + (x + 4) + ",2;" + (x + 4) + ",4;" + x + ",4'/></Room>";
-            Assert.Equal(encloses ? new[] { 100, 101 } : new int[0], Tags(Run(check, out doc, model)));
+                "<Loop points='" + x + ",2;" + (x + 4) + ",2;" + (x + 4) + ",4;" + x + ",4'/></Room>");
+            RoomEnclosingRoom check = New<RoomEnclosingRoom>();
+            check.EnclosingOption = (RoomEnclosingRoom.RoomEnclosingOptionEnum)Enum.Parse(typeof(RoomEnclosingRoom.RoomEnclosingOptionEnum), option);
+            Assert.Equal(encloses ? new[] { 100, 101 } : new int[0], Tags(Run(sm, check)));
         }
 
         [Fact]
         public void RoomCheckSettingsSurviveASaveAndReloadOfTheCheckFile()
         {
-            SessionManager sm = TestHost.Session(TestHost.OpenXml(Model));
+            SessionManager sm = Open();
             NumberOfRooms rooms = New<NumberOfRooms>();
             rooms.Operator = NumberOfRooms.OperatorEnum.GreaterThan;
             rooms.NumTarget = 4;
@@ -465,10 +461,8 @@ namespace ModelReview.Tests
                 New<AllCircuitsHaveRooms>(), New<RoomInnerBoundaries>(), New<UnPlacedRooms>(), New<UnPlacedSpaces>(), New<UnenclosedSpaces>(), New<ProtoGlassCheck>() };
             sm.RunAll(null);
             List<string> before = sm.CurrentSession.Checks.Select(c => c.Name + ": " + c.Status + " " + c.OutputMessage).ToList();
-            Assert.Equal(new[] { CheckResult.StatusEnum.Passed, CheckResult.StatusEnum.Passed, CheckResult.StatusEnum.Passed },
-                new[] { 0, 1, 2 }.Select(i => sm.CurrentSession.Checks[i].Status));
-            Assert.Equal(CheckResult.StatusEnum.Failed, sm.CurrentSession.Checks[7].Status);
-            Assert.Equal(CheckResult.StatusEnum.Passed, sm.CurrentSession.Checks[8].Status);
+            // the settings turn the verdicts of the defaults round: these pass, the elevation view fails
+            Assert.Equal("Passed Passed Passed Passed Failed Passed", string.Join(" ", new[] { 0, 1, 2, 5, 7, 8 }.Select(i => sm.CurrentSession.Checks[i].Status)));
 
             string file = Path.Combine(TestHost.TempFolder(), "rooms.bcf");
             sm.WriteChecks(file);
