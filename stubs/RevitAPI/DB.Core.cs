@@ -233,6 +233,15 @@ namespace Autodesk.Revit.DB
     {
         internal CurveElementType curveType = CurveElementType.Invalid;
         internal Curve curve;
+
+        /// <summary>Stated geometry if any, else the element's curve.</summary>
+        public override GeometryElement get_Geometry(Options options)
+        {
+            if (geometry != null || curve == null) return geometry;
+            GeometryElement g = new GeometryElement { doc = Document };
+            g.objects.Add(curve);
+            return g;
+        }
     }
     public class CurveByPoints : CurveElement
     {

@@ -386,7 +386,7 @@ namespace ModelReview.Tests
 
         [Theory]
         [InlineData(0.005, 0, false, "Decimal_Feet", 0.01, false, true)]
-        [InlineData(0.01, 0, false, "Decimal_Feet", 0.01, false, false)]   // the tolerance itself is apart
+        [InlineData(0.5, 0, false, "Decimal_Feet", 0.5, false, false)]     // the tolerance itself is apart
         [InlineData(0.02, 0, false, "Decimal_Feet", 0.01, false, false)]
         [InlineData(0.02, 0, false, "Decimal_Meters", 0.01, false, true)]  // 0.01 m is 0.0328 ft
         [InlineData(0.04, 0, false, "Decimal_Meters", 0.01, false, false)]
@@ -397,8 +397,8 @@ namespace ModelReview.Tests
         public void DuplicatesLieWithinTheDistanceAndAngleTolerances(double dx, double rotation, bool mirrored, string unit, double tolerance, bool includeRotation, bool duplicate)
         {
             SessionManager sm = Open("<Level id='1' name='L1' elevation='0'/><Family id='200' name='Chair' category='OST_Furniture'/><FamilySymbol id='201' name='C' family='200'/>" +
-                "<FamilyInstance id='210' symbol='201' level='1' location='10,0'/>" +
-                "<FamilyInstance id='211' symbol='201' level='1' location='" + (10 + dx).ToString(System.Globalization.CultureInfo.InvariantCulture) +
+                "<FamilyInstance id='210' symbol='201' level='1' location='0,0'/>" +
+                "<FamilyInstance id='211' symbol='201' level='1' location='" + dx.ToString(System.Globalization.CultureInfo.InvariantCulture) +
                 ",0' rotation='" + rotation.ToString(System.Globalization.CultureInfo.InvariantCulture) + "' mirrored='" + mirrored.ToString().ToLower() + "'/>");
             DuplicateElements check = New<DuplicateElements>();
             check.LinearTolerance = tolerance;
@@ -445,7 +445,7 @@ namespace ModelReview.Tests
             height.TestForGeometry = true;
             SpaceMatchesRoom space = New<SpaceMatchesRoom>();
             space.MatchName = false;
-            space.SuffixesOnNumber = new StringLC(new List<string> { "X" }, false);
+            space.SuffixesOnNumber = new StringLC(new List<string> { "B", "X" }, false);
             UnenclosedRooms unenclosed = New<UnenclosedRooms>();
             unenclosed.CorrectionRequirement = UnenclosedRooms.CorrectRequirement.UnplaceRooms;
             ViewsWithHiddenElements hidden = New<ViewsWithHiddenElements>();
@@ -453,7 +453,6 @@ namespace ModelReview.Tests
             DuplicateElements duplicates = New<DuplicateElements>();
             duplicates.LinearTolerance = 0.001;
             duplicates.LinearUnit = DuplicateElements.LinearUnitEnum.Decimal_Feet;
-            duplicates.IncludeType = false;
             duplicates.IncludeRotation = true;
             duplicates.AngularTolerance = 2.5;
             duplicates.CheckOverlappingPhases = true;

@@ -96,15 +96,6 @@ namespace BIMStandardsManager.Checks
             SupportsEmbeddedFamilies = true;
             SupportsProjects = true;
 
-            Initialize();
-        }
-
-        /// <summary>
-        /// Runs from the constructor and again at the start of every Run. Counters and the element
-        /// map from a previous run must not leak into the progress figures or the results.
-        /// </summary>
-        private void Initialize()
-        {
             // The unit default follows the current model. FromXml runs later and can replace it
             // with the saved unit.
             if (SessionManager.GetInstance().CurrentModel.IsMetricUnits())
@@ -116,6 +107,15 @@ namespace BIMStandardsManager.Checks
                 _linearUnit = LinearUnitEnum.Decimal_Feet;
             }
 
+            Initialize();
+        }
+
+        /// <summary>
+        /// Runs from the constructor and again at the start of every Run. Counters and the element
+        /// map from a previous run must not leak into the progress figures or the results.
+        /// </summary>
+        private void Initialize()
+        {
             loopTimes = 0;
             groupIndex = 0;
             // This starts at 1 rather than 0 because the progress formula divides by it before

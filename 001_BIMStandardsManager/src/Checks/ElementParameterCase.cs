@@ -200,7 +200,7 @@ namespace BIMStandardsManager.Checks
                     }
                     else
                     {
-                        elementToUse = uiapp.ActiveUIDocument.Document.GetElement(e.GetTypeId()) as ElementType; // If we aren't supposed to check the element, but its type
+                        elementToUse = e.Document.GetElement(e.GetTypeId()) as ElementType; // If we aren't supposed to check the element, but its type
                     }
                 }
                 // This call still runs for an element with no type, using the element itself as

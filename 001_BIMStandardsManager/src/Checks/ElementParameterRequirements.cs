@@ -150,7 +150,7 @@ namespace BIMStandardsManager.Checks
                     else
                     {
                         //continue to check type
-                        target = uiApp.ActiveUIDocument.Document.GetElement(e.GetTypeId()) as ElementType;
+                        target = e.Document.GetElement(e.GetTypeId()) as ElementType;
                     }  
                 }
                 

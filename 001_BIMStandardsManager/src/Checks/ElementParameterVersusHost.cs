@@ -568,14 +568,14 @@ namespace BIMStandardsManager.Checks
             Element elem = e;
             if (_elementOption == AttachedToEnum.Type)
             {
-                // Types are looked up in the active UI document rather than in e.Document.
-                elem = app.ActiveUIDocument.Document.GetElement(e.GetTypeId()) as ElementType;
+                // Types are looked up in the element's own document.
+                elem = e.Document.GetElement(e.GetTypeId()) as ElementType;
             }
 
             Element hst = host;
             if (_hostOption == AttachedToEnum.Type)
             {
-                hst = app.ActiveUIDocument.Document.GetElement(host.GetTypeId()) as ElementType;
+                hst = host.Document.GetElement(host.GetTypeId()) as ElementType;
             }
 
             if (elem == null || hst == null)

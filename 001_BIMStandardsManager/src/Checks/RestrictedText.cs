@@ -178,6 +178,9 @@ namespace BIMStandardsManager.Checks
                 corrTrans.Start();
                 foreach (RTCresult temp in ptr.BadElements)
                 {
+                    // Only configs marked for replacement change the note.
+                    if (!temp.config.Replace)
+                        continue;
                     // Elements deleted since the check ran come back null and are skipped.
                     ElementId elId = new ElementId(temp.Id);
                     Element el = cDoc.GetElement(elId);

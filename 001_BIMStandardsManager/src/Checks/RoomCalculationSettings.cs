@@ -1,4 +1,5 @@
 using System;
+using System.Xml;
 
 using Autodesk.Revit.DB;
 
@@ -144,6 +145,24 @@ namespace BIMStandardsManager.Checks
             {
                 report = report.Replace("%CorrectBoundarySetting%", _correctLocationType.ToString());
             }
+        }
+
+        public override void ToXml(XmlElement parent)
+        {
+            base.ToXml(parent);
+            XmlElement details = parent.OwnerDocument.CreateElement("Details");
+            parent.AppendChild(details);
+            addXmlValue(details, "CheckBoundary", _checkBoundary.ToString());
+            addXmlValue(details, "CheckComputation", _checkComputation.ToString());
+            addXmlValue(details, "ComputeVolumes", _computeVolumes.ToString());
+        }
+
+        public override void FromXml(XmlNode checkNode)
+        {
+            base.FromXml(checkNode);
+            _checkBoundary = getXmlValue(checkNode, "./Details/CheckBoundary") != bool.FalseString;
+            _checkComputation = getXmlValue(checkNode, "./Details/CheckComputation") != bool.FalseString;
+            _computeVolumes = getXmlValue(checkNode, "./Details/ComputeVolumes") != bool.FalseString;
         }
 
         public override void BuildItemTree(CheckResult result, System.Windows.Forms.TreeNode node)

@@ -413,37 +413,23 @@ namespace BIMStandardsManager.Windows
         }
 
         /// <summary>
-        /// Runs the check's correction in one undoable step on the result's model and records the
-        /// outcome on the result.
+        /// Runs the check's correction on the result's model (each check opens its own
+        /// transaction) and records the outcome on the result.
         /// </summary>
         private void correct(CheckResult res)
         {
             setStatus(CommonResources.String_Correcting + " " + res.Name);
-            Autodesk.Revit.DB.Document doc = res.Document != null ? res.Document.GetRevitDoc() : null;
-            Autodesk.Revit.DB.Transaction tx = doc != null ? new Autodesk.Revit.DB.Transaction(doc, CommonResources.String_ModelReview + ": " + res.Name) : null;
             try
             {
-                if (tx != null)
-                    tx.Start();
                 res.CheckDefinition.Correct(res);
-                if (tx != null)
-                    tx.Commit();
                 res.CorrectionStatus = CheckResult.CorrectionStatusEnum.Corrected;
-                setStatus(string.Empty);
             }
             catch (Exception ex)
             {
-                if (tx != null && tx.HasStarted())
-                    tx.RollBack();
                 res.CorrectionStatus = CheckResult.CorrectionStatusEnum.UnableToCorrect;
-                setStatus(string.Empty);
                 showMessage(ex.Message, Text, MessageBoxIcon.Error);
             }
-            finally
-            {
-                if (tx != null)
-                    tx.Dispose();
-            }
+            setStatus(string.Empty);
             res.TriedCorrection = true;
             _wholeReport = null;
             fillResults(SelectedResult);

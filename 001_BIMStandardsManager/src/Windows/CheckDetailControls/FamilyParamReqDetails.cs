@@ -404,8 +404,10 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
             this.colParameter.DataPropertyName = "Parameter";
             this.colParameter.HeaderText = CommonResources.String_ParameterName;
             this.colParameter.Name = "colParameter";
+            this.colParameter.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.colParameter.FillWeight = 60F;
+            this.colParameter.MinimumWidth = 120;
             this.colParameter.ReadOnly = true;
-            this.colParameter.Width = 180;
             // 
             // colDefinition
             // 
@@ -451,6 +453,8 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
             // 
             this.colValue.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
             this.colValue.DataPropertyName = "ValueRequirementData";
+            this.colValue.FillWeight = 40F;
+            this.colValue.MinimumWidth = 80;
             this.colValue.HeaderText = CommonResources.String_Value;
             this.colValue.Name = "colValue";
             this.colValue.ReadOnly = true;
