@@ -48,7 +48,7 @@ namespace ModelReview.Tests
         internal const string Project = "<Level id='1' name='L1' elevation='0'/>" +
             "<Family id='200' name='Door' category='OST_Doors'><Param name='Work Plane-Based' storage='Integer' value='0'/>" +
             "<Model kind='family' title='Door.rfa' category='OST_Doors'>" + Door +
-            "<Family id='50' name='Light' category='OST_LightingFixtures'/><FamilySymbol id='51' name='L' family='50'/>" +
+            "<Family id='50' name='Light' category='OST_GenericModel'/><FamilySymbol id='51' name='L' family='50'/>" +
             "<FamilyInstance id='52' symbol='51' location='1,0,7'/><FamilyInstance id='53' symbol='51' location='1,0,7'/></Model></Family>" +
             "<FamilySymbol id='201' name='915' family='200'/>" +
             "<FamilyInstance id='210' symbol='201' level='1' location='10,0'/><FamilyInstance id='211' symbol='201' level='1' location='10,0'/>" +
@@ -56,7 +56,7 @@ namespace ModelReview.Tests
             "<Model kind='family' title='Window.rfa' category='OST_Windows'><Extrusion id='1' name='Frame'><Visibility type='Model'/></Extrusion></Model></Family>" +
             "<FamilySymbol id='231' name='W' family='230'/><FamilyInstance id='232' symbol='231' level='1' location='20,7'/>" +
             "<Family id='220' name='Desk' category='OST_Furniture'><Param name='Work Plane-Based' storage='Integer' value='0'/></Family>" +
-            "<Family id='240' name='Light' category='OST_LightingFixtures'><Param name='Work Plane-Based' storage='Integer' value='1'/></Family>" +
+            "<Family id='240' name='Light' category='OST_GenericModel'><Param name='Work Plane-Based' storage='Integer' value='1'/></Family>" +
             "<Family id='250' name='Shed' category='OST_GenericModel' inPlace='true'><Param name='Work Plane-Based' storage='Integer' value='0'/></Family>";
 
         private static SessionManager OpenDoor(string model = Door)

@@ -512,7 +512,7 @@ namespace ModelReview.Tests
         public void EveryChecksSettingsSurviveASaveAndReloadOfTheCheckFile()
         {
             List<Document> models = Configured.Keys.Select(k => building()).ToList();
-            List<Check> checks = Configured.Values.Select((make, i) => make(models[i])).ToList();
+            List<Check> checks = Configured.Values.Select((configure, i) => configure(models[i])).ToList();
             SessionManager sm = TestHost.Session(models[0]);
             sm.AllChecks = checks;
             string file = Path.Combine(TestHost.TempFolder(), "standards.bcf");

@@ -36,9 +36,12 @@ namespace ModelReview.Tests
             return UIApp.Application.OpenDocumentFile(path);
         }
 
+        /// <summary>A fresh copy of the example model, so that no test sees another's changes.</summary>
         public static Document OpenExample()
         {
-            return Open(Path.Combine(Folder, "Models", "Example.rvt"));
+            string path = Path.Combine(TempFolder(), "Example.rvt");
+            File.Copy(Path.Combine(Folder, "Models", "Example.rvt"), path);
+            return Open(path);
         }
 
         /// <summary>Writes the model XML (the inner elements of a Model element) to a file and opens it.</summary>

@@ -388,7 +388,7 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
             this.gbComparison.Controls.Add(this.btnRemove);
             this.gbComparison.Location = new System.Drawing.Point(6, 129);
             this.gbComparison.Name = "gbComparison";
-            this.gbComparison.Size = new System.Drawing.Size(508, 215);
+            this.gbComparison.Size = new System.Drawing.Size(508, 209);
             this.gbComparison.TabIndex = 2;
             this.gbComparison.TabStop = false;
             this.gbComparison.Text = "Comparison";
@@ -456,7 +456,7 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
             // btnRemove
             // 
             this.btnRemove.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-            this.btnRemove.Location = new System.Drawing.Point(423, 184);
+            this.btnRemove.Location = new System.Drawing.Point(423, 178);
             this.btnRemove.Name = "btnRemove";
             this.btnRemove.Size = new System.Drawing.Size(75, 23);
             this.btnRemove.TabIndex = 4;
@@ -471,9 +471,9 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
             this.gbCorrection.Controls.Add(this.rbNoCorrection);
             this.gbCorrection.Controls.Add(this.rbUpdateParameter);
             this.gbCorrection.Controls.Add(this.rbSwitchType);
-            this.gbCorrection.Location = new System.Drawing.Point(6, 350);
+            this.gbCorrection.Location = new System.Drawing.Point(6, 344);
             this.gbCorrection.Name = "gbCorrection";
-            this.gbCorrection.Size = new System.Drawing.Size(508, 88);
+            this.gbCorrection.Size = new System.Drawing.Size(508, 94);
             this.gbCorrection.TabIndex = 3;
             this.gbCorrection.TabStop = false;
             this.gbCorrection.Text = CommonResources.String_Fix;
