@@ -2,7 +2,9 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Autodesk.Revit.UI;
+using System.Windows.Forms;
 using BIMStandardsManager;
+using BIMStandardsManager.Windows;
 using Xunit;
 
 namespace ModelReview.Tests
@@ -38,6 +40,66 @@ namespace ModelReview.Tests
             Assert.Contains(browser.Sessions[0].Checks, c => c.Name == "Unplaced rooms" && c.Status == CheckResult.StatusEnum.Failed);
             Assert.Equal(100, progress.Last());
             Assert.Contains(status, s => s.StartsWith(BIMStandardsManager.Resources.CommonResources.String_ModelsToRun) && s.EndsWith("2"));
+        }
+    
+        /// <summary>
+        /// Runs the check command as the host does, answering its options dialog with the run option.
+        /// </summary>
+        private static SessionManager execute(UIApplication app, StandardsForm.RunOption option, string folder)
+        {
+            Timer answer = new Timer { Interval = 50 };
+            answer.Tick += delegate
+            {
+                StandardsForm form = Application.OpenForms.OfType<StandardsForm>().FirstOrDefault();
+                if (form == null)
+                    return;
+                answer.Stop();
+                form.SetRunOption(option, folder);
+                if (form.Accept())
+                    form.DialogResult = DialogResult.OK;
+            };
+            answer.Start();
+            string message = string.Empty;
+            Result result = new Command().Execute(new ExternalCommandData(app), ref message, new Autodesk.Revit.DB.ElementSet());
+            Assert.Equal(Result.Cancelled, result);
+            ResultsWindow.Instance.Close();
+            return SessionManager.GetInstance();
+        }
+
+        private static UIApplication host(params string[] models)
+        {
+            UIApplication app = new UIApplication(new Autodesk.Revit.ApplicationServices.Application());
+            app.MainWindowHandle = TestHost.HostWindow.Handle;
+            string folder = TestHost.TempFolder();
+            foreach (string model in models)
+            {
+                string path = Path.Combine(folder, model);
+                File.Copy(Path.Combine(TestHost.Folder, "Models", model), path);
+                app.Application.OpenDocumentFile(path);
+            }
+            return app;
+        }
+
+        [Fact]
+        public void TheLinksRunChecksTheActiveModelAndTheOpenModelItLinks()
+        {
+            SessionManager sm = execute(host("Example.rvt", "Structure.rvt"), StandardsForm.RunOption.CURRENTPLUSLINKS, null);
+            Assert.Equal(new[] { "Example.rvt", "Structure.rvt" }, sm.Sessions.Select(s => s.Name));
+            Assert.All(sm.Sessions, s => Assert.True(File.Exists(s.OutputXMLFile)));
+            Assert.Equal("Example.rvt", sm.CurrentModel.Name);
+        }
+
+        [Fact]
+        public void TheFolderRunChecksEveryModelUnderTheFolder()
+        {
+            string folder = TestHost.TempFolder();
+            string example = File.ReadAllText(Path.Combine(TestHost.Folder, "Models", "Example.rvt"));
+            foreach (string name in new[] { "A.rvt", "B.rvt", "C.0003.rvt" })
+                File.WriteAllText(Path.Combine(folder, name), example.Replace("title=\"Example.rvt\"", "title=\"" + name + "\""));
+            File.WriteAllText(Path.Combine(folder, "Chair.rfa"), "<Model kind=\"family\" title=\"Chair.rfa\" category=\"OST_Furniture\"/>");
+            SessionManager sm = execute(host("Example.rvt"), StandardsForm.RunOption.FOLDER, folder);
+            Assert.Equal(new[] { "A.rvt", "B.rvt", "Chair.rfa" }, sm.Sessions.Select(s => s.Name).OrderBy(n => n));
+            Assert.All(sm.Sessions, s => Assert.True(File.Exists(s.OutputXMLFile)));
         }
     }
 }

@@ -184,11 +184,11 @@ namespace ModelReview.Tests
                 check.ParamReqDataList.Add(d);
             CheckResult r = Run(sm, check);
             Assert.Equal(CheckResult.StatusEnum.Failed, r.Status);
-            Assert.Equal(new[] { "Fire Rating", "Finish", "Legacy", Req.CheckName, "Width" },
-                ((FamilyParamReqResult)r).BadElements.Select(d => d.ParamData.ParamDefType == Req.ParamDefinitionEnum.Builtin ? Req.CheckName : d.ParamData.CustomParam));
-            Assert.Contains("%NumTypes%".Replace("%NumTypes%", "2"), r.OutputMessage);
-            Assert.Contains("Fire Rating</TD><TD>MustExist</TD><TD>Text</TD><TD>Type</TD>", r.OutputMessage);
-            Assert.Contains("Legacy</TD><TD>MustNotExist</TD>", r.OutputMessage);
+            Assert.Equal(new[] { "Fire Rating", "Finish", "Legacy", "ALL_MODEL_DESCRIPTION", "Width" }, ((FamilyParamReqResult)r).BadElements
+                .Select(d => d.ParamData.ParamDefType == Req.ParamDefinitionEnum.Builtin ? d.ParamData.SelectedBuiltInParam.ToString() : d.ParamData.CustomParam));
+            Assert.Matches(": 2<BR/>.*problems: 3<BR/>.*problems: 2<BR/>", r.OutputMessage);
+            Assert.Contains("Fire Rating)</TD><TD>MustExist</TD><TD>Text</TD><TD>Type</TD>", r.OutputMessage);
+            Assert.Contains("Legacy)</TD><TD>MustNotExist</TD>", r.OutputMessage);
             Assert.Contains("</TD><TD>813</TD><TD>MustMatch</TD><TD>&nbsp;</TD>", r.OutputMessage);
             Assert.DoesNotContain("<TD>915</TD>", r.OutputMessage);
             Correct(r);
@@ -257,7 +257,7 @@ namespace ModelReview.Tests
             CheckResult r = TestHost.Run(sm, visibilityCheck());
             Assert.Equal(CheckResult.StatusEnum.Skipped, r.Status);
             Session session = sm.CurrentSession;
-            Assert.Equal(new[] { "Door.rfa", "Window.rfa", "Desk.rfa", "Light.rfa", "Shed.rfa" }, session.EmbeddedFamilies.Select(f => f.Name));
+            Assert.Equal(new[] { "Door.rfa", "Window.rfa", "Desk.rfa", "Light.rfa" }, session.EmbeddedFamilies.Select(f => f.Name));
             int door = session.EmbeddedFamilies[0].Id;
             CheckResult doorResult = Assert.Single(session.FamilyChecks[door]);
             Assert.Equal(CheckResult.StatusEnum.Failed, doorResult.Status);

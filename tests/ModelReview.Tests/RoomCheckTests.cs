@@ -7,7 +7,6 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using BIMStandardsManager;
 using BIMStandardsManager.Checks;
-using BIMStandardsManager.Results;
 using Xunit;
 
 namespace ModelReview.Tests
@@ -23,7 +22,8 @@ namespace ModelReview.Tests
         // enclosed, Attic 104 is on the top level. Space 111 lies in the Office under another name,
         // 112 is unplaced, 113 not enclosed and in no room. Door 211 duplicates 210 (212 is mirrored,
         // 213 of another type); window 232 glazes with opaque "Glass". Level 1 has a circuit without
-        // a room (level 2 has no rooms at all). View 20 hides wall 41 and a section box.
+        // a room (level 2 has no rooms at all; two external file references let the plan topologies
+        // be read). View 20 hides wall 41 and a section box.
         internal const string Model = @"<ExternalFiles ids='40 41'/>
 <AreaVolumeSettings id='6' computeVolumes='false' rooms='Finish'/>
 <Level id='1' name='Level 1' elevation='0'/><Level id='2' name='Level 2' elevation='12'/><Level id='3' name='Roof' elevation='24'/>
@@ -119,7 +119,7 @@ namespace ModelReview.Tests
             Assert.Equal(CheckResult.StatusEnum.Failed, r.Status);
             TreeNode level = Assert.Single(r.ItemsNode.Nodes.Cast<TreeNode>());
             Assert.Contains("Level 1", level.Text);
-            Assert.Contains("5", Assert.Single(level.Nodes.Cast<TreeNode>()).Text);
+            Assert.Contains(BIMStandardsManager.Resources.CheckResources.String_CircuitSides + " 5 /", Assert.Single(level.Nodes.Cast<TreeNode>()).Text);
             Correct(r);
             List<Room> rooms = new FilteredElementCollector(r.Document.GetRevitDoc()).OfClass(typeof(Room)).Cast<Room>().ToList();
             Room added = rooms.Last();

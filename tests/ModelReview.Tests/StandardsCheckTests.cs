@@ -255,15 +255,10 @@ namespace ModelReview.Tests
             return run(r.Document.GetRevitDoc(), r.CheckDefinition);
         }
 
-        /// <summary>The correction inside one transaction on the result's model, as the results window makes it.</summary>
+        /// <summary>The correction as the results window makes it: the check opens its own transaction on the result's model.</summary>
         private static void correct(CheckResult r)
         {
-            using (Transaction tx = new Transaction(r.Document.GetRevitDoc(), "Correct"))
-            {
-                tx.Start();
-                r.CheckDefinition.Correct(r);
-                tx.Commit();
-            }
+            r.CheckDefinition.Correct(r);
         }
 
         /// <summary>The element ids tagged on the item tree, sorted.</summary>

@@ -249,7 +249,8 @@ namespace BIMStandardsManager.Checks
             List<Family> fams = FilterHelper.FilterOut<Family>(tmpDoc);
             foreach (Family f in fams)
             {
-                if (results.Contains(f.Name) == false)
+                // The family document's own family is no use of that family.
+                if (results.Contains(f.Name) == false && f.Id != tmpDoc.OwnerFamily.Id)
                     results.Add(f.Name);
             }
 
