@@ -78,13 +78,10 @@ namespace ModelReview.Tests
             return new[] { n }.Concat(n.Nodes.Cast<TreeNode>().SelectMany(All));
         }
 
-        /// <summary>Corrects the result in one transaction on its document, as the results window does.</summary>
+        /// <summary>Corrects the result as the results window does; the correction runs its own transaction.</summary>
         internal static void Correct(CheckResult r)
         {
-            Transaction t = new Transaction(r.Document.GetRevitDoc(), "Model Review: " + r.Name);
-            t.Start();
             r.CheckDefinition.Correct(r);
-            t.Commit();
         }
 
         internal static SessionManager Open(string model = Model, string title = "Test.rvt", string attributes = "")

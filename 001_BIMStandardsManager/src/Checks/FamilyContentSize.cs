@@ -522,7 +522,7 @@ namespace BIMStandardsManager.Checks
 
             foreach (Edge edge in solid.Edges)
             {
-                if (edge.ApproximateLength <= detailValue)
+                if (edge.ApproximateLength < detailValue)
                 {
                     fcsItem.AddSmallGeometry(CheckResources.String_SolidEdge, edge.ApproximateLength);
                 }
@@ -561,7 +561,7 @@ namespace BIMStandardsManager.Checks
             {
                 foreach (Edge edge in eArray)
                 {
-                    if (edge.ApproximateLength <= detailValue)
+                    if (edge.ApproximateLength < detailValue)
                     {
                         fcsItem.AddSmallGeometry(CheckResources.String_FaceEdge, edge.ApproximateLength);
                     }

@@ -89,7 +89,7 @@ namespace BIMStandardsManager.Checks
                         // treated as equal, so rounding noise in stored heights does not flag a
                         // room. With target 10.0 and actual 9.9995 the room passes; at 9.99 it
                         // fails.
-                        if (actualHeight < targetHeight && targetHeight - actualHeight > 0.0)
+                        if (actualHeight < targetHeight && targetHeight - actualHeight > 0.001)
                         {
                             Level next = getNextLevel((Level)testRoom.Document.GetElement(testRoom.LevelId), sortedLevels);
 
