@@ -385,10 +385,6 @@ namespace BIMStandardsManager
 			};
 
 			_subTypes = new List<Type>();
-			if (_subTypeNames == null)
-			{
-				_subTypeNames = new List<string>();
-			}
 			// Names are tried first in Autodesk.Revit.DB, then in each namespace below; a name
 			// found nowhere is dropped without error.
 			foreach (string s in _subTypeNames)

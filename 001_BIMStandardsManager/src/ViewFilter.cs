@@ -45,8 +45,8 @@ namespace BIMStandardsManager
             }
             else
             {
-                // Subtypes never set write no SubType at all.
-                foreach (string sub in _subTypeNames ?? new List<string>())
+                // Throws if subtypes were never set and ALL is not selected.
+                foreach (string sub in _subTypeNames)
                 {
                     XmlElement subtype = doc.CreateElement("SubType");
                     subtype.InnerText = sub;
@@ -338,10 +338,6 @@ namespace BIMStandardsManager
         private void buildSubTypeList()
         {
             _subTypes = new List<ViewType>();
-            if (_subTypeNames == null)
-            {
-                _subTypeNames = new List<string>();
-            }
             foreach (string vt in _subTypeNames)
             {
                 // Enum.Parse is case-sensitive and throws on a name that is not a ViewType member.
