@@ -77,6 +77,8 @@ namespace WinHTMLEditorControl
             _defaultMenu.Items.Add("Paste", null, (s, e) => Paste());
             _defaultMenu.Items.Add("Select All", null, (s, e) => SelectAll());
             _defaultMenu.Opening += onMenuOpening;
+            // Mono's TextBox brings its own ContextMenu, which would be shown instead of this one.
+            _textBox.ContextMenu = null;
             _textBox.ContextMenuStrip = _defaultMenu;
 
             _toolStripFirst = new ToolStrip();

@@ -7,9 +7,11 @@ namespace BIMStandardsManager.Helpers
 {
     /// <summary>
     /// A binding list a DataGridView can sort by clicking a column header. It wraps the list it is
-    /// given, so adds and removes reach that list; sorting reorders that list too.
+    /// given, so adds and removes reach that list; sorting reorders that list too. Its columns are
+    /// T's properties whatever the type of the first item (Mono's grid would otherwise take them
+    /// from the first item, and fail on items of another subclass).
     /// </summary>
-    public class SortableBindingList<T> : BindingList<T>
+    public class SortableBindingList<T> : BindingList<T>, ITypedList
     {
         private bool _isSorted;
         private ListSortDirection _sortDirection = ListSortDirection.Ascending;
@@ -66,6 +68,16 @@ namespace BIMStandardsManager.Helpers
             _sortDirection = direction;
             _isSorted = true;
             OnListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
+        }
+
+        public PropertyDescriptorCollection GetItemProperties(PropertyDescriptor[] listAccessors)
+        {
+            return TypeDescriptor.GetProperties(typeof(T));
+        }
+
+        public string GetListName(PropertyDescriptor[] listAccessors)
+        {
+            return typeof(T).Name;
         }
 
         protected override void RemoveSortCore()

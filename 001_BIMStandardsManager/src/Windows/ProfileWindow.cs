@@ -431,11 +431,11 @@ namespace BIMStandardsManager.Windows
             //
             // check file buttons
             //
-            setupButton(this.btnAdd, "Add...", 506, 20, new EventHandler(this.btnAdd_Click));
-            setupButton(this.btnEdit, "Edit...", 506, 48, new EventHandler(this.btnEdit_Click));
-            setupButton(this.btnRemove, "Remove", 506, 76, new EventHandler(this.btnRemove_Click));
-            setupButton(this.btnUp, "Move Up", 506, 108, new EventHandler(this.btnMove_Click));
-            setupButton(this.btnDown, "Move Down", 506, 136, new EventHandler(this.btnMove_Click));
+            setupButton(this.btnAdd, "btnAdd", "Add...", 506, 20, new EventHandler(this.btnAdd_Click));
+            setupButton(this.btnEdit, "btnEdit", "Edit...", 506, 48, new EventHandler(this.btnEdit_Click));
+            setupButton(this.btnRemove, "btnRemove", "Remove", 506, 76, new EventHandler(this.btnRemove_Click));
+            setupButton(this.btnUp, "btnUp", "Move Up", 506, 108, new EventHandler(this.btnMove_Click));
+            setupButton(this.btnDown, "btnDown", "Move Down", 506, 136, new EventHandler(this.btnMove_Click));
             //
             // output folder
             //
@@ -539,8 +539,9 @@ namespace BIMStandardsManager.Windows
             this.PerformLayout();
         }
 
-        private static void setupButton(Button b, string text, int x, int y, EventHandler click)
+        private static void setupButton(Button b, string name, string text, int x, int y, EventHandler click)
         {
+            b.Name = name;
             b.Anchor = AnchorStyles.Top | AnchorStyles.Right;
             b.Location = new Point(x, y);
             b.Size = new Size(80, 23);
