@@ -15,6 +15,7 @@
         <table border="1">
           <tr><th>Name</th><td><xsl:value-of select="ModelInfo/Name"/></td></tr>
           <tr><th>Path</th><td><xsl:value-of select="ModelInfo/Path"/></td></tr>
+          <tr><th>Check file</th><td><xsl:value-of select="CheckFile/Name"/></td></tr>
         </table>
         <h2>Host application</h2>
         <table border="1">

@@ -262,6 +262,7 @@ namespace BIMStandardsManager
 			
 			AddRevitInfoToXml(root);
 			AddModelInfoToXml(root);
+			addCheckFileInfoToXml(root);
 			AddSummaryInfoToXml(root);
 			addCheckInfoToXml(root);
 			// Always writes an EmbeddedFamilies element, which may be empty, so the stylesheet can
