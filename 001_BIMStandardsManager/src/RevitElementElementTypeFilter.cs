@@ -1,25 +1,18 @@
-using System;
-using System.Xml;
 using Autodesk.Revit.DB;
-using BIMStandardsManager.Helpers;
 
 namespace BIMStandardsManager
 {
 	/// <summary>
 	/// Filter for checking whether an element is (or is not) an element type.
 	/// </summary>
-	public class RevitElementElementTypeFilter : RevitElementFilterExpression
+	public class RevitElementElementTypeFilter : RevitElementBooleanFilter
 	{
-		FilterExpression.Operator _op;
-		string _value;
-
 		/// <summary>
 		/// Create new instance of the filter; value is "TRUE" or "FALSE".
 		/// </summary>
 		public RevitElementElementTypeFilter(FilterExpression.Operator op, string value)
+			: base(op, value)
 		{
-			_op = op;
-			_value = value;
 		}
 
 		/// <summary>
@@ -31,11 +24,16 @@ namespace BIMStandardsManager
 		}
 
 		/// <summary>
-		/// Checks that the element is, or is not, an ElementType.
+		/// The element is an ElementType.
 		/// </summary>
-		public override bool Evaluate(Element e)
+		protected override bool GetFlag(Element e)
 		{
-			return evaluateFlag(e is ElementType);
+			return e is ElementType;
+		}
+
+		protected override string FlagName
+		{
+			get { return Resources.FilterResources.IsElementType; }
 		}
 
 		/// <summary>
@@ -46,98 +44,11 @@ namespace BIMStandardsManager
 		{
 			Document doc = SessionManager.GetInstance().CurrentModel.GetRevitDoc();
 			FilteredElementCollector collector = new FilteredElementCollector(doc);
-			if (evaluateFlag(true))
+			if (EvaluateFlag(true))
 			{
 				return collector.WhereElementIsElementType();
 			}
 			return collector.WhereElementIsNotElementType();
 		}
-
-		/// <summary>
-		/// Description of the Filter (for use in GUI and error display)
-		/// </summary>
-		public override string ToString()
-		{
-			string operation;
-			switch (_op)
-			{
-				case FilterExpression.Operator.EqualTo:
-					operation = "=";
-					break;
-				case FilterExpression.Operator.GreaterThan:
-					operation = ">";
-					break;
-				case FilterExpression.Operator.LessThan:
-					operation = "<";
-					break;
-				case FilterExpression.Operator.NotEqualTo:
-					operation = "!=";
-					break;
-				default:
-					throw new Exception(Resources.ExceptionResources.String_OperatorNotFound);
-			}
-
-			string display = _value;
-			try
-			{
-				display = FilterHelper.DisplayNameFor(Boolean.Parse(_value));
-			}
-			catch { }
-			return String.Format(Resources.FilterResources.IsElementType + " {0} {1}", operation, display);
-		}
-
-		/// <summary>
-		/// Serialize this Filter Expression into XML
-		/// </summary>
-		/// <param name="parent">Parent XML Element</param>
-		public override void ToXml(XmlElement parent)
-		{
-			XmlElement valueNode = parent.OwnerDocument.CreateElement("Value");
-			valueNode.InnerText = _value;
-			parent.AppendChild(valueNode);
-
-			XmlElement operatorNode = parent.OwnerDocument.CreateElement("Operator");
-			operatorNode.InnerText = _op.ToString();
-			parent.AppendChild(operatorNode);
-		}
-
-		/// <summary>
-		/// Initialize this Filter Expression from XML node
-		/// </summary>
-		/// <param name="parent">Parent XML node</param>
-		public override void FromXml(XmlNode parent)
-		{
-			XmlNode valueNode = parent.SelectSingleNode("./Value");
-			_value = valueNode.InnerText;
-
-			XmlNode operatorNode = parent.SelectSingleNode("./Operator");
-			_op = (FilterExpression.Operator)Enum.Parse(typeof(FilterExpression.Operator), operatorNode.InnerText);
-		}
-
-		#region Private Methods
-
-		/// <summary>
-		/// True when the element's flag equals (EqualTo) or differs from (NotEqualTo) the value;
-		/// an ordering never matches.
-		/// </summary>
-		private bool evaluateFlag(bool flag)
-		{
-			bool same = (flag ? FilterHelper.ID_TRUE : FilterHelper.ID_FALSE) == (_value == null ? null : _value.ToUpper());
-			switch (_op)
-			{
-				case FilterExpression.Operator.EqualTo:
-				case FilterExpression.Operator.RegexMatch:
-					return same;
-				case FilterExpression.Operator.NotEqualTo:
-					return !same;
-				case FilterExpression.Operator.GreaterThan:
-				case FilterExpression.Operator.LessThan:
-					return false;
-				default:
-					throw new Exception(string.Format(Resources.ExceptionResources.String_OperatorTypeNOTSUPPORTED, _op.ToString()));
-			}
-		}
-
-		#endregion
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Forms;
 
@@ -58,28 +57,7 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
                 cbCorrectGroups.Checked = (bool)_correctGroups.GetValue(_check, null);
 
             if (lbSubTypes != null)
-            {
-                // Index 0 is the localized ALL entry.
-                lbSubTypes.Items.Clear();
-                lbSubTypes.Items.AddRange(filterMethod<Func<string[]>>("GetAvailableSubTypes")());
-
-                // Null means no saved choice, and ALL is then selected. Saved names no longer
-                // listed are skipped.
-                string[] selected = filterMethod<Func<string[]>>("GetSelectedSubTypes")();
-                if (selected != null)
-                {
-                    foreach (string s in selected)
-                    {
-                        int index = lbSubTypes.Items.IndexOf(s);
-                        if (index >= 0)
-                            lbSubTypes.SetSelected(index, true);
-                    }
-                }
-                else
-                {
-                    lbSubTypes.SelectedIndex = 0;
-                }
-            }
+                SubTypeList.Fill(lbSubTypes, _check.Filter);
         }
 
         public virtual bool ValidateDetails()
@@ -90,22 +68,7 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
             }
 
             if (lbSubTypes != null)
-            {
-                if (lbSubTypes.SelectedIndices.Count == 0)
-                {
-                    MessageBox.Show(this.ParentForm, CheckResources.String_NoElementsHaveBeenSelected);
-                    lbSubTypes.Focus();
-                    return false;
-                }
-
-                // ALL may only be chosen on its own.
-                if (lbSubTypes.SelectedIndices.Contains(0) && lbSubTypes.SelectedIndices.Count != 1)
-                {
-                    MessageBox.Show(this.ParentForm, ExceptionResources.String_AllAndOtherTypeCannotBeChosenAtTheSameTime);
-                    lbSubTypes.Focus();
-                    return false;
-                }
-            }
+                return SubTypeList.Validate(lbSubTypes, this.ParentForm);
 
             return true;
         }
@@ -130,27 +93,10 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
             }
 
             if (lbSubTypes != null)
-            {
-                // The filter throws on save and run until it has subtypes, so they are always set.
-                List<string> result = new List<string>();
-                foreach (object o in lbSubTypes.SelectedItems)
-                {
-                    result.Add(o.ToString());
-                }
-                filterMethod<Action<string[]>>("SetSubTypes")(result.ToArray());
-            }
+                SubTypeList.Publish(lbSubTypes, _check.Filter);
         }
 
         #endregion
-
-        /// <summary>
-        /// Binds one of the subtype methods of the check's filter. RevitElementFilter and
-        /// ViewFilter both have them, but no common base that declares them.
-        /// </summary>
-        private T filterMethod<T>(string name) where T : class
-        {
-            return Delegate.CreateDelegate(typeof(T), _check.Filter, name) as T;
-        }
 
         /// <summary>
         /// Called from the constructor, before the operator row, for rows of a subclass's own.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Windows.Forms;
 
 using BIMStandardsManager.Checks;
@@ -10,29 +11,42 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
     /// <summary>
     /// Edits the Convention of a ModelName check: one regular expression a line. The model name is
     /// upper-cased and loses ".RVT" before it is matched, so the convention is not case sensitive.
+    /// A subclass edits the StringRELC Convention property of the check type it gives, and may add
+    /// rows below (AddTrailingRows).
     /// </summary>
     public partial class ModelNameDetails : UserControl, ICheckDetails
     {
-        private ModelName _check;
+        protected Check _check;
+
+        private Type _checkType;
+        private PropertyInfo _convention;
 
         public ModelNameDetails()
+            : this(typeof(ModelName))
         {
+        }
+
+        protected ModelNameDetails(Type checkType)
+        {
+            _checkType = checkType;
+            _convention = checkType.GetProperty("Convention");
             InitializeComponent();
         }
 
         #region ICheckDetails Members
 
-        void ICheckDetails.InitializeUI(Check check)
+        public virtual void InitializeUI(Check check)
         {
-            _check = check as ModelName;
+            _check = _checkType.IsInstanceOfType(check) ? check : null;
             if (_check == null) throw new Exception(ExceptionResources.String_WrongCheckType);
 
             tbStringMatch.Text = string.Empty;
-            if (_check.Convention != null)
-                tbStringMatch.Lines = _check.Convention.RequiredValues;
+            StringRELC convention = (StringRELC)_convention.GetValue(_check, null);
+            if (convention != null)
+                tbStringMatch.Lines = convention.RequiredValues;
         }
 
-        bool ICheckDetails.ValidateDetails()
+        public virtual bool ValidateDetails()
         {
             // StringRELC needs at least one value.
             if (tbStringMatch.Text.Trim() == string.Empty)
@@ -57,12 +71,19 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
             return true;
         }
 
-        void ICheckDetails.PublishDetails()
+        public virtual void PublishDetails()
         {
-            _check.Convention = new StringRELC(getValues(tbStringMatch), false);
+            _convention.SetValue(_check, new StringRELC(getValues(tbStringMatch), false), null);
         }
 
         #endregion
+
+        /// <summary>
+        /// Called from the constructor, after the convention rows, for rows of a subclass's own.
+        /// </summary>
+        protected virtual void AddTrailingRows()
+        {
+        }
 
         private List<string> getValues(TextBox tb)
         {
@@ -124,13 +145,14 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
             this.tbStringMatch.ScrollBars = System.Windows.Forms.ScrollBars.Both;
             this.tbStringMatch.TabIndex = 1;
             this.tbStringMatch.WordWrap = false;
+            this.AddTrailingRows();
             // 
-            // ModelNameDetails
+            // the control
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.Controls.Add(this.tableLayoutPanel1);
-            this.Name = "ModelNameDetails";
+            this.Name = this.GetType().Name;
             this.Size = new System.Drawing.Size(400, 300);
             this.tableLayoutPanel1.ResumeLayout(false);
             this.tableLayoutPanel1.PerformLayout();
@@ -139,7 +161,7 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
 
         #endregion
 
-        private System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
+        protected System.Windows.Forms.TableLayoutPanel tableLayoutPanel1;
         private System.Windows.Forms.Label labelTextOrRegex;
         private System.Windows.Forms.TextBox tbStringMatch;
     }

@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.Windows.Forms;
 
 using BIMStandardsManager.Checks;
@@ -30,60 +29,17 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
                 throw new Exception(ExceptionResources.String_WrongCheckType);
             }
 
-            ViewFilter filter = _check.Filter as ViewFilter;
-
-            // Index 0 is the localized ALL entry.
-            lbViewTypes.Items.Clear();
-            lbViewTypes.Items.AddRange(filter.GetAvailableSubTypes());
-
-            // Null means no saved choice, and ALL is then selected. Saved names no longer listed
-            // are skipped.
-            string[] selected = filter.GetSelectedSubTypes();
-            if (selected != null)
-            {
-                foreach (string s in selected)
-                {
-                    int index = lbViewTypes.Items.IndexOf(s);
-                    if (index >= 0)
-                        lbViewTypes.SetSelected(index, true);
-                }
-            }
-            else
-            {
-                lbViewTypes.SelectedIndex = 0;
-            }
+            SubTypeList.Fill(lbViewTypes, _check.Filter);
         }
 
         public bool ValidateDetails()
         {
-            if (lbViewTypes.SelectedIndices.Count == 0)
-            {
-                MessageBox.Show(this.ParentForm, CheckResources.String_NoElementsHaveBeenSelected);
-                lbViewTypes.Focus();
-                return false;
-            }
-
-            // ALL may only be chosen on its own.
-            if (lbViewTypes.SelectedIndices.Contains(0) && lbViewTypes.SelectedIndices.Count != 1)
-            {
-                MessageBox.Show(this.ParentForm, ExceptionResources.String_AllAndOtherTypeCannotBeChosenAtTheSameTime);
-                lbViewTypes.Focus();
-                return false;
-            }
-
-            return true;
+            return SubTypeList.Validate(lbViewTypes, this.ParentForm);
         }
 
         public void PublishDetails()
         {
-            // The filter throws on save and run until it has subtypes, so they are always set.
-            ViewFilter filter = _check.Filter as ViewFilter;
-            List<string> result = new List<string>();
-            foreach (object o in lbViewTypes.SelectedItems)
-            {
-                result.Add(o.ToString());
-            }
-            filter.SetSubTypes(result.ToArray());
+            SubTypeList.Publish(lbViewTypes, _check.Filter);
         }
 
         #endregion
