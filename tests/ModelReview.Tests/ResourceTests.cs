@@ -37,18 +37,36 @@ namespace ModelReview.Tests
             Assert.Equal("Passed", new CheckResult("x") { Status = CheckResult.StatusEnum.Passed }.StatusDisplay);
         }
 
-        [Fact]
-        public void NiceExceptionWritesItsLogFile()
+        [Theory]
+        [InlineData("ModelReview", true)]
+        [InlineData("SomeOtherLibrary", false)]
+        public void AnAddInExceptionShowsTheCrashReportWhichWritesItsLog(string source, bool reported)
         {
-            Sytatra.Common.Exception.NiceException.UniqueLogFileName = false;
-            Sytatra.Common.Exception.NiceException.ApplicationName = "ModelReviewTest";
+            string dir = TestHost.TempFolder();
+            Sytatra.Common.Exception.NiceException.LogDirectory = dir;
             Exception thrown;
             try { throw new InvalidOperationException("boom in a check"); }
             catch (Exception ex) { thrown = ex; }
-            var nex = new Sytatra.Common.Exception.NiceException(thrown);
-            string log = nex.WriteToLogFile();
-            Assert.True(File.Exists(log));
-            Assert.Contains("boom in a check", File.ReadAllText(log));
+            thrown.Source = source;
+            bool shown = false;
+            Timer close = new Timer { Interval = 50 };
+            close.Tick += delegate
+            {
+                Form window = Application.OpenForms.OfType<Sytatra.Common.Exception.NiceExceptionWindow>().FirstOrDefault();
+                if (window == null)
+                    return;
+                shown = true;
+                close.Stop();
+                window.Close();
+            };
+            close.Start();
+            Command.Application_ThreadException(null, new System.Threading.ThreadExceptionEventArgs(thrown));
+            close.Stop();
+            Assert.Equal(reported, shown);
+            string[] logs = Directory.GetFiles(dir, "*.log");
+            Assert.Equal(reported ? 1 : 0, logs.Length);
+            if (reported)
+                Assert.Contains("boom in a check", File.ReadAllText(logs[0]));
         }
     }
 }
