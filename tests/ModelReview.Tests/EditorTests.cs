@@ -1,0 +1,218 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using BIMStandardsManager;
+using BIMStandardsManager.Checks;
+using BIMStandardsManager.Helpers;
+using BIMStandardsManager.Resources;
+using BIMStandardsManager.Windows;
+using BIMStandardsManager.Windows.CheckDetailControls;
+using BIMStandardsManager.Windows.FilterControls;
+using Xunit;
+
+namespace ModelReview.Tests
+{
+    /// <summary>
+    /// The check file editor (the configure command's window) and the windows it opens.
+    /// </summary>
+    public class EditorTests
+    {
+        private static T field<T>(object owner, string name)
+        {
+            return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        private static void call(object owner, string name, params object[] args)
+        {
+            owner.GetType().GetMethod(name, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(owner, args);
+        }
+
+        /// <summary>The Add menu's entry for a check type, under its category.</summary>
+        private static ToolStripMenuItem addMenuEntry(ConfiguratorWindow window, Type checkType)
+        {
+            return field<ToolStripMenuItem>(window, "addToolStripMenuItem").DropDownItems.OfType<ToolStripMenuItem>()
+                .SelectMany(category => category.DropDownItems.OfType<CheckClassMenuItem>()).First(item => item.CheckType == checkType);
+        }
+
+        [Fact]
+        public void ACheckFileMadeInTheEditorIsSavedAndReadBack()
+        {
+            // As CommandConfig opens the window on the active model; File > Open (past its dialog) then opens an empty check file.
+            SessionManager sm = new SessionManager();
+            sm.CurrentModel = new RevitDocument(TestHost.OpenExample(), TestHost.UIApp);
+            sm.Application = TestHost.UIApp;
+            string file = Path.Combine(TestHost.TempFolder(), "new.bcf");
+            new SessionManager(true).WriteChecks(file);
+            ConfiguratorWindow window = new ConfiguratorWindow();
+            window.SetSessionManager(sm);
+            window.Show(TestHost.HostWindow);
+            try
+            {
+                call(window, "openFile", file);
+                addMenuEntry(window, typeof(UnPlacedRooms)).PerformClick();
+                addMenuEntry(window, typeof(ModelName)).PerformClick();
+                Assert.True(window.IsDirty);
+
+                // The new check is selected: its panels are shown in the tabs.
+                Check shown = sm.AllChecks[1];
+                Assert.IsType(shown.DetailControl, Assert.Single(field<TabPage>(window, "tabDetails").Controls.Cast<Control>()));
+                Assert.IsType(shown.Filter.GetUIControl(), Assert.Single(field<TabPage>(window, "tabFilter").Controls.Cast<Control>()));
+
+                // Identity and fail message edited in their controls; leaving a field writes it into the check. Then File > Save.
+                TextBox name = field<TextBox>(window, "tbName");
+                window.ActiveControl = name;
+                name.Text = "Model is named";
+                CheckBox reportOnly = field<CheckBox>(window, "cbReportOnly");
+                window.ActiveControl = reportOnly;
+                reportOnly.Checked = true;
+                TextBox notes = field<TextBox>(window, "tbNotes");
+                window.ActiveControl = notes;
+                notes.Text = "by the editor";
+                field<WinHTMLEditorControl.winHTMLEditorControl>(window, "winHTMLEditorControl2").BodyHtml = "<B>%CheckName%</B> is wrong";
+                window.ActiveControl = field<DataGridView>(window, "dataGridView1");
+                field<ToolStripMenuItem>(window, "saveToolStripMenuItem").PerformClick();
+                Assert.False(window.IsDirty);
+            }
+            finally
+            {
+                window.IsDirty = false;
+                window.Close();
+            }
+
+            SessionManager read = TestHost.Session(TestHost.OpenExample());
+            read.ReadChecks(file);
+            Assert.Equal(new[] { typeof(UnPlacedRooms), typeof(ModelName) }, read.AllChecks.Select(c => c.GetType()));
+            Check edited = read.AllChecks[1];
+            Assert.Equal(new object[] { "Model is named", true, "by the editor", "<B>%CheckName%</B> is wrong" },
+                new object[] { edited.Name, edited.ReportOnly, edited.Notes, edited.OutputMessageFailed });
+            Assert.Equal(CheckAttributeHelper.GetResourceCategoryName("Cleanup"), read.AllChecks[0].Category);
+        }
+
+        [Fact]
+        public void TheProfileIsSavedAndReadBackByConfigFile()
+        {
+            // ConfigFile reads and writes ModelReview.config beside the add-in: it is put back byte for byte.
+            string configPath = Path.Combine(TestHost.Folder, "ModelReview.config");
+            byte[] original = File.ReadAllBytes(configPath);
+            try
+            {
+                string output = TestHost.TempFolder(), plugins = TestHost.TempFolder();
+                ProfileWindow window = new ProfileWindow(new ConfigFile());
+                window.AddCheckFile("Tower standards", "[BIM]/Standards/Tower.bcf");
+                window.OutputFolder = output;
+                window.PluginFolder = plugins;
+                EventCheckFile saving = window.ProjectEvents[(int)EventCheckFile.ProjectEventName.DocumentSaving];
+                saving.Checked = true;
+                saving.CheckFilePath = "/standards/saving.bcf";
+                window.FamilyEvents[(int)EventCheckFile.FamilyEventName.DocumentOpened].CheckFilePath = "/standards/family.bcf";
+                window.MaxElementToReport = 25;
+                Assert.Null(window.ValidateInput());
+                window.Save();
+                window.Close();
+
+                ConfigFile read = new ConfigFile();
+                Assert.Equal(new[] { "Example standards", "Tower standards" }, read.CheckFiles.Select(c => c.Description));
+                Assert.Equal("[BIM]/Standards/Tower.bcf", read.CheckFiles[1].OriginalPath);
+                Assert.Equal(Path.Combine(TestHost.Folder, "Standards", "Tower.bcf"), read.CheckFiles[1].FullPath);
+                Assert.Equal(new object[] { output, plugins, 25 }, new object[] { read.OutputPath, read.AlternatePluginFolder, read.CheckOptions.MaxElementToReport });
+                Assert.Equal(new[] { false, true, false }, read.EventsSetting.ProjectEventsCheckFiles.Select(e => e.Checked));
+                Assert.Equal("/standards/saving.bcf", read.EventsSetting.ProjectEventsCheckFiles[1].CheckFilePath);
+                Assert.Equal(new[] { false, false }, read.EventsSetting.FamilyEventsCheckFiles.Select(e => e.Checked));
+                Assert.Equal("/standards/family.bcf", read.EventsSetting.FamilyEventsCheckFiles[0].CheckFilePath);
+            }
+            finally
+            {
+                File.WriteAllBytes(configPath, original);
+            }
+        }
+
+        [Theory]
+        [InlineData("A-.*\nB-.*", "B-12", false, 2)]
+        [InlineData("abc", "ABC", false, 1)]
+        [InlineData("abc", "ABC", true, 0)]
+        [InlineData("abc", "xabcx", false, 0)]
+        [InlineData("a(b", "ab", false, -1)]
+        [InlineData("", "ab", false, -1)]
+        public void TheExpressionTesterFollowsTheChecksRules(string expression, string text, bool caseSensitive, int matchedLine)
+        {
+            string message = new TestRegexpWindow().Test(expression, text, caseSensitive);
+            if (matchedLine > 0)
+                Assert.Equal(CommonResources.String_TheExpressionsMatch + Environment.NewLine + CommonResources.String_MatchedOnLine + " " + matchedLine, message);
+            else if (matchedLine == 0)
+                Assert.Equal(ExceptionResources.String_TheExpressionsDoNotMatch, message);
+            else
+                Assert.StartsWith(ExceptionResources.String_RegularExpressionError, message);
+        }
+
+        [Fact]
+        public void ImportAddsTheChosenChecksWithTheConditionsTheyReference()
+        {
+            // The other file: two conditions, a check conditioned on the first and a check without condition.
+            SessionManager other = new SessionManager(true);
+            Check isExample = TestHost.NewCheck("ModelName", "Is example", true), isTower = TestHost.NewCheck("ModelName", "Is tower", true);
+            other.AllConditions = new List<Check> { isExample, isTower };
+            Check conditioned = TestHost.NewCheck("UnPlacedRooms", "Rooms placed"), free = TestHost.NewCheck("UnenclosedRooms");
+            conditioned.Conditioner.Expression = "([{0}])";
+            conditioned.Conditioner.ConditionIDs = new List<string> { isExample.ID };
+            other.AllChecks = new List<Check> { conditioned, free };
+            string file = Path.Combine(TestHost.TempFolder(), "other.bcf");
+            other.WriteChecks(file);
+
+            // The open file already has the first condition (same ID).
+            SessionManager sm = TestHost.Session(TestHost.OpenExample());
+            sm.AllConditions = new List<Check> { isExample };
+            sm.AllChecks = new List<Check> { TestHost.NewCheck("ModelName") };
+
+            // As Check > Import does after its file dialog.
+            SessionManager import = new SessionManager(true);
+            import.Application = sm.Application;
+            import.CurrentModel = sm.CurrentModel;
+            import.ReadChecks(file);
+            Assert.Same(sm, SessionManager.GetInstance());
+            ImportCheckWindow window = new ImportCheckWindow(import);
+            Assert.False(window.Accept());
+            window.SetChecked(import.AllChecks[0], true);
+            Assert.True(window.Accept());
+            sm.AddConditions(import.FindReferencedConditions(window.SelectedChecks).ToArray());
+            sm.AddChecks(window.SelectedChecks);
+
+            Assert.Equal(new[] { "ModelName", "Rooms placed" }, sm.AllChecks.Select(c => c.Name));
+            Assert.Equal(new[] { isExample.ID }, sm.AllConditions.Select(c => c.ID));
+            Assert.Equal(new[] { isExample.ID }, sm.AllChecks[1].Conditioner.ConditionIDs);
+        }
+
+        [Fact]
+        public void EveryCheckTypesDetailAndFilterControlsOpenOnANewCheck()
+        {
+            Type[] types = typeof(Check).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(Check)) && t.GetCustomAttributes(typeof(CheckAttribute), false).Length > 0).ToArray();
+            Assert.True(types.Length > 30, types.Length.ToString());
+            TestHost.Session(TestHost.OpenExample());
+            // A fresh check may lack settings its control asks for: ValidateDetails then says so in a message box, closed here.
+            using (Timer dismiss = new Timer { Interval = 20 })
+            {
+                dismiss.Tick += delegate
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                        box.Close();
+                };
+                dismiss.Start();
+                foreach (Type t in types)
+                {
+                    Check check = (Check)Activator.CreateInstance(t, t.Name, false);
+                    ICheckDetails details = Activator.CreateInstance(check.DetailControl) as ICheckDetails;
+                    Assert.True(details != null, t.Name);
+                    details.InitializeUI(check);
+                    details.ValidateDetails();
+                    details.PublishDetails();
+                    IFilterDetails filter = Activator.CreateInstance(check.Filter.GetUIControl()) as IFilterDetails;
+                    Assert.True(filter != null, t.Name);
+                    filter.InitializeUI(check.Filter);
+                    filter.PublishDetails();
+                }
+            }
+        }
+    }
+}
