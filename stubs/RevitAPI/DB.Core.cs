@@ -798,7 +798,7 @@ namespace Autodesk.Revit.DB
         public static string GetLabelFor(BuiltInParameter parameterId)
         {
             string s = parameterId.ToString();
-            if (s.Length > 0 && (char.IsDigit(s[0]) || s[0] == '-')) return s;
+            if (s.Length > 0 && (char.IsDigit(s[0]) || s[0] == '-')) return string.Empty;
             CultureInfo ci = CultureInfo.InvariantCulture;
             return ci.TextInfo.ToTitleCase(s.Replace("_PARAM", "").Replace('_', ' ').ToLowerInvariant());
         }
