@@ -211,6 +211,17 @@ namespace BIMStandardsManager
                 _familyFilter.Fill(model);
         }
 
+        /// <summary>
+        /// Marks the filters the check has out of date, so that Prepare fills them again.
+        /// </summary>
+        internal void InvalidateFilters()
+        {
+            if (_filter != null)
+                _filter.Invalidate();
+            if (_familyFilter != null)
+                _familyFilter.Invalidate();
+        }
+
         public abstract void Run(CheckResult result);
 
         public virtual void Correct(CheckResult res)

@@ -18,11 +18,7 @@ namespace BIMStandardsManager
             if (checks == null)
                 return;
             foreach (Check check in checks)
-            {
-                if (check.Filter != null)
-                    check.Filter.Invalidate();
-                check.FamilyFilter.Invalidate();
-            }
+                check.InvalidateFilters();
         }
     }
 }
