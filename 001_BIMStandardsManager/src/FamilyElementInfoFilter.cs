@@ -2,7 +2,6 @@ using Autodesk.Revit.DB;
 using BIMStandardsManager.Helpers;
 using BIMStandardsManager.Resources;
 using System;
-using System.Xml;
 
 namespace BIMStandardsManager
 {
@@ -10,12 +9,8 @@ namespace BIMStandardsManager
     /// Filter expression that tests a family's category, in-place and parametric state or its
     /// number of types, comparing against a value kept as text.
     /// </summary>
-    public class FamilyElementInfoFilter : RevitElementFilterExpression
+    public class FamilyElementInfoFilter : ElementInfoFilterExpression
     {
-        private FilterExpression.Operator _op;
-        private string _value;
-        private string _parameterName;
-
         /// <summary>
         /// One of the FamilyElementFilter option keys.
         /// </summary>
@@ -32,10 +27,8 @@ namespace BIMStandardsManager
         }
 
         public FamilyElementInfoFilter(string name, FilterExpression.Operator op, string value)
+            : base(name, op, value)
         {
-            _parameterName = name;
-            _value = value;
-            _op = op;
         }
 
         public FamilyElementInfoFilter() { }
@@ -92,65 +85,7 @@ namespace BIMStandardsManager
             }
         }
 
-        private bool compareStrings(string paramVal, string configVal)
-        {
-            if ((paramVal == null) || (configVal == null))
-            {
-                return false;
-            }
-            if (_op == FilterExpression.Operator.EqualTo)
-            {
-                return (paramVal.ToUpper() == configVal.ToUpper());
-            }
-            else if (_op == FilterExpression.Operator.NotEqualTo)
-            {
-                return (paramVal.ToUpper() != configVal.ToUpper());
-            }
-            else if (_op == FilterExpression.Operator.GreaterThan)
-            {
-                return false;
-            }
-            else if (_op == FilterExpression.Operator.LessThan)
-            {
-                return false;
-            }
-            else
-            {
-                throw new Exception(ExceptionResources.String_OperatorNotFound);
-            }
-        }
-
-        private bool compareInt(int paramVal, string configVal)
-        {
-            Int32 inputValue = -1;
-            bool res = Int32.TryParse(configVal, out inputValue);
-            if (!res)
-            {
-                return false;
-            }
-            if (_op == FilterExpression.Operator.EqualTo)
-            {
-                return (paramVal == inputValue);
-            }
-            else if (_op == FilterExpression.Operator.NotEqualTo)
-            {
-                return (paramVal != inputValue);
-            }
-            else if (_op == FilterExpression.Operator.GreaterThan)
-            {
-                return paramVal > inputValue;
-            }
-            else if (_op == FilterExpression.Operator.LessThan)
-            {
-                return paramVal < inputValue;
-            }
-            else
-            {
-                throw new Exception(ExceptionResources.String_OperatorNotHandled);
-            }
-        }
-
-        private string DisplayParameterName
+        protected override string DisplayParameterName
         {
             get
             {
@@ -170,7 +105,7 @@ namespace BIMStandardsManager
             }
         }
 
-        private string DisplayValue
+        protected override string DisplayValue
         {
             get
             {
@@ -191,64 +126,6 @@ namespace BIMStandardsManager
                         return _value;
                 }
             }
-        }
-
-        /// <summary>
-        /// Builds text such as "Number Of Types > 2"; RegexMatch and other operators throw here.
-        /// </summary>
-        public override string ToString()
-        {
-            string opStr = null;
-
-            switch (_op)
-            {
-                case FilterExpression.Operator.EqualTo:
-                    opStr = "=";
-                    break;
-                case FilterExpression.Operator.GreaterThan:
-                    opStr = ">";
-                    break;
-                case FilterExpression.Operator.LessThan:
-                    opStr = "<";
-                    break;
-                case FilterExpression.Operator.NotEqualTo:
-                    opStr = "!=";
-                    break;
-                default:
-                    throw new Exception(ExceptionResources.String_UnhandledLogicalOperator);
-            }
-
-            return DisplayParameterName + " " + opStr + " " + DisplayValue;
-        }
-
-        /// <summary>
-        /// Writes Option, Operator and Value as siblings under the given expression element.
-        /// </summary>
-        public override void ToXml(XmlElement parent)
-        {
-            XmlElement option = parent.OwnerDocument.CreateElement("Option");
-            option.InnerText = _parameterName;
-            parent.AppendChild(option);
-
-            XmlElement operat = parent.OwnerDocument.CreateElement("Operator");
-            operat.InnerText = _op.ToString();
-            parent.AppendChild(operat);
-
-            XmlElement val = parent.OwnerDocument.CreateElement("Value");
-            val.InnerText = _value;
-            parent.AppendChild(val);
-        }
-
-        public override void FromXml(XmlNode parent)
-        {
-            XmlNode option = parent.SelectSingleNode("./Option");
-            _parameterName = option.InnerText;
-
-            XmlNode op = parent.SelectSingleNode("./Operator");
-            _op = (FilterExpression.Operator)Enum.Parse(typeof(FilterExpression.Operator), op.InnerText);
-
-            XmlNode val = parent.SelectSingleNode("./Value");
-            _value = val.InnerText;
         }
     }
 }

@@ -3,7 +3,6 @@ using Autodesk.Revit.DB.Mechanical;
 using BIMStandardsManager.Helpers;
 using BIMStandardsManager.Resources;
 using System;
-using System.Xml;
 
 namespace BIMStandardsManager
 {
@@ -11,12 +10,8 @@ namespace BIMStandardsManager
     /// Filter expression that tests a space's number, its placement and enclosure state, or whether
     /// it lies in a room, comparing against a value kept as text.
     /// </summary>
-    public class SpaceElementInfoFilter : RevitElementFilterExpression
+    public class SpaceElementInfoFilter : ElementInfoFilterExpression
     {
-        private FilterExpression.Operator _op;
-        private string _value;
-        private string _parameterName;
-
         /// <summary>
         /// Room number Revit gives a space that is in no room.
         /// </summary>
@@ -38,10 +33,8 @@ namespace BIMStandardsManager
         }
 
         public SpaceElementInfoFilter(string name, FilterExpression.Operator op, string value)
+            : base(name, op, value)
         {
-            _parameterName = name;
-            _value = value;
-            _op = op;
         }
 
         public SpaceElementInfoFilter() { }
@@ -90,38 +83,7 @@ namespace BIMStandardsManager
             }
         }
 
-        /// <summary>
-        /// Equality ignores case; greater and less never match.
-        /// </summary>
-        private bool compareStrings(string paramVal, string configVal)
-        {
-            if ((paramVal == null) || (configVal == null))
-            {
-                return false;
-            }
-            if (_op == FilterExpression.Operator.EqualTo)
-            {
-                return (paramVal.ToUpper() == configVal.ToUpper());
-            }
-            else if (_op == FilterExpression.Operator.NotEqualTo)
-            {
-                return (paramVal.ToUpper() != configVal.ToUpper());
-            }
-            else if (_op == FilterExpression.Operator.GreaterThan)
-            {
-                return false;
-            }
-            else if (_op == FilterExpression.Operator.LessThan)
-            {
-                return false;
-            }
-            else
-            {
-                throw new Exception(ExceptionResources.String_OperatorNotFound);
-            }
-        }
-
-        private string DisplayParameterName
+        protected override string DisplayParameterName
         {
             get
             {
@@ -141,7 +103,7 @@ namespace BIMStandardsManager
             }
         }
 
-        private string DisplayValue
+        protected override string DisplayValue
         {
             get
             {
@@ -155,64 +117,6 @@ namespace BIMStandardsManager
                         return _value;
                 }
             }
-        }
-
-        /// <summary>
-        /// Builds text such as "Number = 101"; RegexMatch and other operators throw here.
-        /// </summary>
-        public override string ToString()
-        {
-            string opStr = null;
-
-            switch (_op)
-            {
-                case FilterExpression.Operator.EqualTo:
-                    opStr = "=";
-                    break;
-                case FilterExpression.Operator.GreaterThan:
-                    opStr = ">";
-                    break;
-                case FilterExpression.Operator.LessThan:
-                    opStr = "<";
-                    break;
-                case FilterExpression.Operator.NotEqualTo:
-                    opStr = "!=";
-                    break;
-                default:
-                    throw new Exception(ExceptionResources.String_UnhandledLogicalOperator);
-            }
-
-            return DisplayParameterName + " " + opStr + " " + DisplayValue;
-        }
-
-        /// <summary>
-        /// Writes Option, Operator and Value as siblings under the given expression element.
-        /// </summary>
-        public override void ToXml(XmlElement parent)
-        {
-            XmlElement option = parent.OwnerDocument.CreateElement("Option");
-            option.InnerText = _parameterName;
-            parent.AppendChild(option);
-
-            XmlElement operat = parent.OwnerDocument.CreateElement("Operator");
-            operat.InnerText = _op.ToString();
-            parent.AppendChild(operat);
-
-            XmlElement val = parent.OwnerDocument.CreateElement("Value");
-            val.InnerText = _value;
-            parent.AppendChild(val);
-        }
-
-        public override void FromXml(XmlNode parent)
-        {
-            XmlNode option = parent.SelectSingleNode("./Option");
-            _parameterName = option.InnerText;
-
-            XmlNode op = parent.SelectSingleNode("./Operator");
-            _op = (FilterExpression.Operator)Enum.Parse(typeof(FilterExpression.Operator), op.InnerText);
-
-            XmlNode val = parent.SelectSingleNode("./Value");
-            _value = val.InnerText;
         }
     }
 }
