@@ -7,6 +7,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Architecture;
 using BIMStandardsManager;
 using BIMStandardsManager.Checks;
+using BIMStandardsManager.Windows.CheckDetailControls;
 using Xunit;
 
 namespace ModelReview.Tests
@@ -162,6 +163,30 @@ namespace ModelReview.Tests
             Assert.True(s.ComputeVolumes);
             Assert.Equal(SpatialElementBoundaryLocation.Center, s.GetSpatialElementBoundaryLocation(SpatialElementType.Room));
             Assert.Equal(CheckResult.StatusEnum.Passed, Run(sm, New<RoomCalculationSettings>()).Status);
+        }
+
+        [Fact]
+        public void RoomCalculationSettingsKeepsTheBoundaryLocationChosenInTheEditor()
+        {
+            RoomCalculationSettings check = New<RoomCalculationSettings>();
+            check.ValidComputeOption = false;
+            RoomCalcSettingDetails editor = new RoomCalcSettingDetails();
+            editor.InitializeUI(check);
+            ((ComboBox)editor.Controls.Find("cbBoundaryOption", true)[0]).SelectedItem = "Finish";
+            editor.PublishDetails();
+            Assert.Equal(CheckResult.StatusEnum.Passed, Run(Open(), check).Status);
+            SessionManager sm = Open(Model.Replace("rooms='Finish'", "rooms='Center'"));
+            CheckResult r = Run(sm, check);
+            Assert.Equal(CheckResult.StatusEnum.Failed, r.Status);
+            Correct(r);
+            Assert.Equal(SpatialElementBoundaryLocation.Finish, AreaVolumeSettings.GetAreaVolumeSettings(r.Document.GetRevitDoc()).GetSpatialElementBoundaryLocation(SpatialElementType.Room));
+            string file = Path.Combine(TestHost.TempFolder(), "calc.bcf");
+            sm.WriteChecks(file);
+            SessionManager reloaded = TestHost.Session(r.Document.GetRevitDoc());
+            reloaded.ReadChecks(file);
+            editor = new RoomCalcSettingDetails();
+            editor.InitializeUI(reloaded.AllChecks[0]);
+            Assert.Equal("Finish", ((ComboBox)editor.Controls.Find("cbBoundaryOption", true)[0]).SelectedItem);
         }
 
         [Fact]

@@ -20,7 +20,7 @@ namespace BIMStandardsManager.Checks
         private bool _checkComputation = true;
 
         /// <summary>
-        /// The boundary location the model is compared against and set to is always Center.
+        /// The boundary location the model is compared against and set to; Center unless chosen otherwise.
         /// </summary>
         private SpatialElementBoundaryLocation _correctLocationType = SpatialElementBoundaryLocation.Center;
 
@@ -65,11 +65,11 @@ namespace BIMStandardsManager.Checks
         {
             get
             {
-                return null;
+                return _correctLocationType;
             }
             set
             {
-                object newMe = value;
+                _correctLocationType = (SpatialElementBoundaryLocation)value;
             }
         }
 
@@ -155,6 +155,7 @@ namespace BIMStandardsManager.Checks
             addXmlValue(details, "CheckBoundary", _checkBoundary.ToString());
             addXmlValue(details, "CheckComputation", _checkComputation.ToString());
             addXmlValue(details, "ComputeVolumes", _computeVolumes.ToString());
+            addXmlValue(details, "BoundaryLocation", _correctLocationType.ToString());
         }
 
         public override void FromXml(XmlNode checkNode)
@@ -163,6 +164,10 @@ namespace BIMStandardsManager.Checks
             _checkBoundary = getXmlValue(checkNode, "./Details/CheckBoundary") != bool.FalseString;
             _checkComputation = getXmlValue(checkNode, "./Details/CheckComputation") != bool.FalseString;
             _computeVolumes = getXmlValue(checkNode, "./Details/ComputeVolumes") != bool.FalseString;
+            // Check files written before the boundary location was stored keep Center.
+            string location = getXmlValue(checkNode, "./Details/BoundaryLocation");
+            if (location != null)
+                _correctLocationType = (SpatialElementBoundaryLocation)Enum.Parse(typeof(SpatialElementBoundaryLocation), location);
         }
 
         public override void BuildItemTree(CheckResult result, System.Windows.Forms.TreeNode node)
