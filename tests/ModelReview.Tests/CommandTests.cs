@@ -4,6 +4,8 @@ using System.Linq;
 using Autodesk.Revit.UI;
 using System.Windows.Forms;
 using BIMStandardsManager;
+using BIMStandardsManager.Checks;
+using BIMStandardsManager.Results;
 using BIMStandardsManager.Windows;
 using Xunit;
 
@@ -43,9 +45,9 @@ namespace ModelReview.Tests
         }
     
         /// <summary>
-        /// Runs the check command as the host does, answering its options dialog with the run option.
+        /// Runs the check command as the host does, answering its options dialog with the run option (and check file, if given).
         /// </summary>
-        private static SessionManager execute(UIApplication app, StandardsForm.RunOption option, string folder)
+        private static SessionManager execute(UIApplication app, StandardsForm.RunOption option, string folder, string checkFile = null)
         {
             Timer answer = new Timer { Interval = 50 };
             answer.Tick += delegate
@@ -55,6 +57,8 @@ namespace ModelReview.Tests
                     return;
                 answer.Stop();
                 form.SetRunOption(option, folder);
+                if (checkFile != null)
+                    form.SelectCheckFile(checkFile);
                 if (form.Accept())
                     form.DialogResult = DialogResult.OK;
             };
@@ -83,10 +87,16 @@ namespace ModelReview.Tests
         [Fact]
         public void TheLinksRunChecksTheActiveModelAndTheOpenModelItLinks()
         {
-            SessionManager sm = execute(host("Example.rvt", "Structure.rvt"), StandardsForm.RunOption.CURRENTPLUSLINKS, null);
+            string checkFile = Path.Combine(TestHost.TempFolder(), "links.bcf");
+            DocumentLocations locations = (DocumentLocations)TestHost.NewCheck("DocumentLocations");
+            locations.DocRequirement = DocumentLocations.DocumentRequirement.LinkedDocument;
+            new SessionManager(true) { AllChecks = new List<Check> { TestHost.NewCheck("UnusedFamilies"), locations } }.WriteChecks(checkFile);
+            SessionManager sm = execute(host("Example.rvt", "Structure.rvt"), StandardsForm.RunOption.CURRENTPLUSLINKS, null, checkFile);
             Assert.Equal(new[] { "Example.rvt", "Structure.rvt" }, sm.Sessions.Select(s => s.Name));
             Assert.All(sm.Sessions, s => Assert.True(File.Exists(s.OutputXMLFile)));
             Assert.Equal("Example.rvt", sm.CurrentModel.Name);
+            Assert.Equal(new[] { 220 }, RoomCheckTests.Tags(sm.Sessions[0].Checks[0]));
+            Assert.Equal(new[] { "Structure.rvt" }, ((DocumentLocatonResult)sm.Sessions[0].Checks[1]).AllModelsChecked.Select(m => m.DocumentName));
         }
 
         [Fact]
