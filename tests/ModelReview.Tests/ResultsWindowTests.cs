@@ -64,6 +64,18 @@ namespace ModelReview.Tests
         }
 
         [Fact]
+        public void ShowElementActsOnlyOnAnItemPickedInTheResultShownNow()
+        {
+            ResultsWindow window = showRun(out SessionManager sm);
+            window.Show(TestHost.HostWindow);
+            window.SelectResult(sm.CurrentSession.Checks.First(c => c.Name == "Number of views"));
+            window.ItemTree.SelectedNode = window.ItemTree.Nodes[0].Nodes[0];
+            window.SelectResult(sm.CurrentSession.Checks.First(c => c.Name == "Model name convention"));
+            Assert.False(window.ShowSelectedElement());
+            window.Close();
+        }
+
+        [Fact]
         public void TheResultsBrowserShowsASavedSessionAndCorrectsNothingOffline()
         {
             SessionManager run;

@@ -521,6 +521,7 @@ namespace BIMStandardsManager.Windows
             CheckResult res = SelectedResult;
             tvItems.BeginUpdate();
             tvItems.Nodes.Clear();
+            tvItems.SelectedNode = null;
             rtbResult.Clear();
             if (res != null)
             {
