@@ -33,6 +33,8 @@ namespace BIMStandardsManager
 		private string _modelName;
 		private string _modelPath;
 		private string[] _revitInfo;
+		private string[] _checkFile;
+		private Dictionary<int, string> _familyNames;
 
 		/// <summary>
 		/// Gets the session name
@@ -150,8 +152,10 @@ namespace BIMStandardsManager
 			{
 				_embeddedFamilies = new List<RevitDocument>();
 				_familyChecks = new Dictionary<int, List<CheckResult>>();
+				_familyNames = new Dictionary<int, string>();
 			}
 			_embeddedFamilies.Add(famDoc);
+			_familyNames[famDoc.Id] = famDoc.Name;
 		}
 
         /// <summary>
@@ -309,8 +313,10 @@ namespace BIMStandardsManager
 			SessionManager man = SessionManager.GetInstance();
 			XmlElement elem = parent.OwnerDocument.CreateElement("CheckFile");
 			parent.AppendChild(elem);
-			addValue(elem, "Name", man.CurrentCheckFile);
-			addValue(elem, "Version", man.CheckFileVersion.ToString());
+			if (_checkFile == null)
+				_checkFile = new[] { man.CurrentCheckFile, man.CheckFileVersion.ToString() };
+			addValue(elem, "Name", _checkFile[0]);
+			addValue(elem, "Version", _checkFile[1]);
 		}
 
 		public void AddModelInfoToXml(XmlNode parent)
@@ -349,25 +355,25 @@ namespace BIMStandardsManager
 		{
 			XmlElement elem = parent.OwnerDocument.CreateElement("EmbeddedFamilies");
 			parent.AppendChild(elem);
-			if (_embeddedFamilies != null)
+			if (_familyNames != null)
 			{
-				foreach (RevitDocument doc in _embeddedFamilies)
+				foreach (KeyValuePair<int, string> fam in _familyNames)
 				{
 					XmlElement fElem = parent.OwnerDocument.CreateElement("EmbeddedFamily");
 					elem.AppendChild(fElem);
 
 					XmlAttribute attr = parent.OwnerDocument.CreateAttribute("Name");
-					attr.InnerText = doc.Name;
+					attr.InnerText = fam.Value;
 					fElem.Attributes.Append(attr);
 
 					attr = parent.OwnerDocument.CreateAttribute("Id");
-					attr.InnerText = doc.Id.ToString();
+					attr.InnerText = fam.Key.ToString();
 					fElem.Attributes.Append(attr);
 
 					// A family with no recorded results gets no CheckResults child element at all.
-					if (_familyChecks.ContainsKey(doc.Id))
+					if (_familyChecks.ContainsKey(fam.Key))
 					{
-						List<CheckResult> curList = _familyChecks[doc.Id];
+						List<CheckResult> curList = _familyChecks[fam.Key];
 						XmlElement checkElem = parent.OwnerDocument.CreateElement("CheckResults");
 						fElem.AppendChild(checkElem);
 						if (curList != null)
@@ -392,11 +398,17 @@ namespace BIMStandardsManager
 			_modelName = valueOf(root, "./ModelInfo/Name");
 			_modelPath = valueOf(root, "./ModelInfo/Path");
 			_revitInfo = new[] { valueOf(root, "./RevitInfo/Application"), valueOf(root, "./RevitInfo/Version"), valueOf(root, "./RevitInfo/Build") };
+			_checkFile = new[] { valueOf(root, "./CheckFile/Name"), valueOf(root, "./CheckFile/Version") };
 			foreach (XmlNode fam in root.SelectNodes("./EmbeddedFamilies/EmbeddedFamily"))
 			{
 				if (_familyChecks == null)
+				{
 					_familyChecks = new Dictionary<int, List<CheckResult>>();
-				_familyChecks[int.Parse(fam.Attributes["Id"].InnerText)] = readResults(fam.SelectSingleNode("./CheckResults"));
+					_familyNames = new Dictionary<int, string>();
+				}
+				int id = int.Parse(fam.Attributes["Id"].InnerText);
+				_familyChecks[id] = readResults(fam.SelectSingleNode("./CheckResults"));
+				_familyNames[id] = fam.Attributes["Name"].InnerText;
 			}
 			computeSummary();
 		}

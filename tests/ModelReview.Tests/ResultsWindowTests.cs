@@ -76,6 +76,26 @@ namespace ModelReview.Tests
         }
 
         [Fact]
+        public void AReopenedResultsFileGivesTheReportOfTheRunThatWroteIt()
+        {
+            SessionManager run = TestHost.Session(TestHost.OpenExample());
+            string other = Path.Combine(TestHost.TempFolder(), "Other.bcf");
+            File.Copy(run.GetCheckFiles()[0].FullPath, other);
+            run.ReadChecks(other);
+            run.RunAll(null);
+            run.WriteResults();
+            ResultsWindow window = ResultsWindow.Instance;
+            window.Silent = true;
+            window.SetSession(run.Sessions[0]);
+            string report = window.BuildWholeReport();
+
+            window.SetSessionManager(new SessionManager());
+            Assert.True(window.OpenResults(Path.Combine(run.OutputPath, "Example.bcr")));
+            Assert.Equal(report, window.BuildWholeReport());
+            window.Close();
+        }
+
+        [Fact]
         public void TheResultsBrowserShowsASavedSessionAndCorrectsNothingOffline()
         {
             SessionManager run;
