@@ -31,7 +31,7 @@ namespace ModelReview.Tests
         }
 
         /// <summary>The Add menu's entry for a check type, under its category.</summary>
-        private static ToolStripMenuItem addMenuEntry(ConfiguratorWindow window, Type checkType)
+        private static ToolStripMenuItem addMenuEntry(Form window, Type checkType)
         {
             return field<ToolStripMenuItem>(window, "addToolStripMenuItem").DropDownItems.OfType<ToolStripMenuItem>()
                 .SelectMany(category => category.DropDownItems.OfType<CheckClassMenuItem>()).First(item => item.CheckType == checkType);
@@ -89,6 +89,65 @@ namespace ModelReview.Tests
             Assert.Equal(new object[] { "Model is named", true, "by the editor", "<B>%CheckName%</B> is wrong" },
                 new object[] { edited.Name, edited.ReportOnly, edited.Notes, edited.OutputMessageFailed });
             Assert.Equal(CheckAttributeHelper.GetResourceCategoryName("Cleanup"), read.AllChecks[0].Category);
+        }
+
+        [Fact]
+        public void AnIdentityEditReachesOnlyTheShownCheck()
+        {
+            SessionManager sm = TestHost.Session(TestHost.OpenExample());
+            ConfiguratorWindow window = new ConfiguratorWindow();
+            window.SetSessionManager(sm);
+            window.Show(TestHost.HostWindow);
+            try
+            {
+                addMenuEntry(window, typeof(UnPlacedRooms)).PerformClick();
+                addMenuEntry(window, typeof(ModelName)).PerformClick();
+                DataGridView grid = field<DataGridView>(window, "dataGridView1");
+                grid.CurrentCell = grid[0, 0];
+                TextBox name = field<TextBox>(window, "tbName");
+                window.ActiveControl = name;
+                name.Text = "Rooms placed";
+                CheckBox enabled = field<CheckBox>(window, "cbEnabled");
+                window.ActiveControl = enabled;
+                enabled.Checked = !enabled.Checked;
+                window.ActiveControl = grid;
+                Assert.Equal(new object[] { "Rooms placed", !sm.AllChecks[1].Enabled }, new object[] { sm.AllChecks[0].Name, sm.AllChecks[0].Enabled });
+                Assert.Equal(CheckAttributeHelper.GetResourceCheckName("Model Name"), sm.AllChecks[1].Name);
+            }
+            finally
+            {
+                window.IsDirty = false;
+                window.Close();
+            }
+        }
+
+        [Fact]
+        public void ANameEditReachesOnlyTheShownCondition()
+        {
+            SessionManager sm = TestHost.Session(TestHost.OpenExample());
+            sm.AllChecks = new List<Check>();
+            ConfiguratorWindow window = new ConfiguratorWindow();
+            window.SetSessionManager(sm);
+            window.Show(TestHost.HostWindow);
+            try
+            {
+                field<ToolStripMenuItem>(window, "editToolStripMenuItem1").PerformClick();
+                ConditionsWindow conditions = window.ConditionForm;
+                addMenuEntry(conditions, typeof(ModelName)).PerformClick();
+                addMenuEntry(conditions, typeof(ModelType)).PerformClick();
+                DataGridView grid = field<DataGridView>(conditions, "dataGridView1");
+                grid.CurrentCell = grid[0, 0];
+                TextBox name = field<TextBox>(conditions, "tbName");
+                conditions.ActiveControl = name;
+                name.Text = "Is example";
+                conditions.ActiveControl = grid;
+                Assert.Equal(new[] { "Is example", CheckAttributeHelper.GetResourceCheckName("Model Type") }, sm.AllConditions.Select(c => c.Name));
+            }
+            finally
+            {
+                window.IsDirty = false;
+                window.Close();
+            }
         }
 
         [Fact]

@@ -21,6 +21,12 @@ namespace BIMStandardsManager.Windows
         /// </summary>
         private Windows.FilterControls.IFilterDetails _filter;
 
+        /// <summary>
+        /// Name and notes bind to the selected condition through this one source; under Mono a
+        /// cleared binding keeps writing to the object it was bound to.
+        /// </summary>
+        private BindingSource _conditionSource = new BindingSource();
+
         public ConditionsWindow()
         {
             InitializeComponent();
@@ -139,11 +145,12 @@ namespace BIMStandardsManager.Windows
                 // A control may hold only one binding per property, so the old binding is cleared
                 // before binding to the newly selected check.
                 this.tbName.DataBindings.Clear();
+                _conditionSource.DataSource = this.SelectedRow.DataBoundItem;
                 // Binding to the row's item writes text edits straight back to that Check.
-                this.tbName.DataBindings.Add("Text", this.SelectedRow.DataBoundItem, BIMStandardsManager.Resources.CommonResources.String_Name);
+                this.tbName.DataBindings.Add("Text", _conditionSource, BIMStandardsManager.Resources.CommonResources.String_Name);
 
                 this.tbNotes.DataBindings.Clear();
-                this.tbNotes.DataBindings.Add("Text", this.SelectedRow.DataBoundItem, BIMStandardsManager.Resources.CommonResources.String_Notes);
+                this.tbNotes.DataBindings.Add("Text", _conditionSource, BIMStandardsManager.Resources.CommonResources.String_Notes);
             }
             else
             {

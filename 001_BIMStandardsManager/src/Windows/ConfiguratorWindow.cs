@@ -24,6 +24,10 @@ namespace BIMStandardsManager.Windows
         private string _checkFile = string.Empty;
         private bool _errorFlag = false;
         private SessionManager _mgr = null; 
+        // The Identity controls bind to the shown check through this one source. Under Mono a
+        // cleared binding keeps writing to the object it was bound to, so they never bind to a
+        // check directly.
+        private BindingSource _checkSource = new BindingSource();
         private BIMStandardsManager.Windows.CheckDetailControls.ICheckDetails _detail = null;
         private BIMStandardsManager.Windows.FilterControls.IFilterDetails _filter = null;
 
@@ -237,7 +241,8 @@ namespace BIMStandardsManager.Windows
             cbAllowCorrection.DataBindings.Clear();
             tbNotes.DataBindings.Clear();
 
-            tbName.DataBindings.Add("Text", chk, "Name");
+            _checkSource.DataSource = chk;
+            tbName.DataBindings.Add("Text", _checkSource, "Name");
 
             Dictionary<string, string> dict = CheckAttributeHelper.BuildupCheckCategoryNameDisplayDict();
             // The source is cleared before DisplayMember and ValueMember change. The dictionary is
@@ -250,16 +255,16 @@ namespace BIMStandardsManager.Windows
             cbCategory.DataSource = new BindingSource(dict, string.Empty);
             // Category binds to the box's Text, so it receives the displayed Value, not the Key.
             // ccmi_Click likewise stores a display name.
-            cbCategory.DataBindings.Add("Text", chk, "Category");
+            cbCategory.DataBindings.Add("Text", _checkSource, "Category");
 
 
-            cbEnabled.DataBindings.Add("Checked", chk, "Enabled");
-            cbReportOnly.DataBindings.Add("Checked", chk, "ReportOnly");
+            cbEnabled.DataBindings.Add("Checked", _checkSource, "Enabled");
+            cbReportOnly.DataBindings.Add("Checked", _checkSource, "ReportOnly");
             // Report only can be edited only on checks that are not correctable.
             cbReportOnly.Enabled = !chk.Correctable;
-            cbAllowCorrection.DataBindings.Add("Enabled", chk, "Correctable");
-            cbAllowCorrection.DataBindings.Add("Checked", chk, "AllowCorrection");
-            tbNotes.DataBindings.Add("Text", chk, "Notes");
+            cbAllowCorrection.DataBindings.Add("Enabled", _checkSource, "Correctable");
+            cbAllowCorrection.DataBindings.Add("Checked", _checkSource, "AllowCorrection");
+            tbNotes.DataBindings.Add("Text", _checkSource, "Notes");
 
             // Removing before adding keeps one subscription per check, however often it is shown
             // again. The -= with a new delegate works because delegates compare by target and
