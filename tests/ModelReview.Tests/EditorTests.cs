@@ -37,6 +37,26 @@ namespace ModelReview.Tests
                 .SelectMany(category => category.DropDownItems.OfType<CheckClassMenuItem>()).First(item => item.CheckType == checkType);
         }
 
+        /// <summary>Runs the action, closing the message boxes it shows; returns their texts.</summary>
+        private static List<string> messages(Action action)
+        {
+            List<string> shown = new List<string>();
+            using (Timer dismiss = new Timer { Interval = 20 })
+            {
+                dismiss.Tick += delegate
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                    {
+                        shown.Add(field<string>(box, "msgbox_text"));
+                        box.Close();
+                    }
+                };
+                dismiss.Start();
+                action();
+            }
+            return shown;
+        }
+
         [Fact]
         public void ACheckFileMadeInTheEditorIsSavedAndReadBack()
         {
@@ -142,6 +162,64 @@ namespace ModelReview.Tests
                 name.Text = "Is example";
                 conditions.ActiveControl = grid;
                 Assert.Equal(new[] { "Is example", CheckAttributeHelper.GetResourceCheckName("Model Type") }, sm.AllConditions.Select(c => c.Name));
+            }
+            finally
+            {
+                window.IsDirty = false;
+                window.Close();
+            }
+        }
+
+        [Fact]
+        public void FileSaveValidatesTheDetailsAsLeavingTheirTabDoes()
+        {
+            SessionManager sm = TestHost.Session(TestHost.OpenExample());
+            string file = Path.Combine(TestHost.TempFolder(), "new.bcf");
+            new SessionManager(true).WriteChecks(file);
+            string written = File.ReadAllText(file);
+            ConfiguratorWindow window = new ConfiguratorWindow();
+            window.SetSessionManager(sm);
+            window.Show(TestHost.HostWindow);
+            try
+            {
+                call(window, "openFile", file);
+                addMenuEntry(window, typeof(NumberOfRooms)).PerformClick();
+                field<TabControl>(window, "tabControl1").SelectedTab = field<TabPage>(window, "tabDetails");
+                TextBox target = (TextBox)window.Controls.Find("tbTarget", true)[0];
+                window.ActiveControl = target;
+                target.Text = "abc";
+                Assert.Equal(new[] { ExceptionResources.String_PleaseEnterDecimalValue, ExceptionResources.String_ErrorWithCheckDetails },
+                    messages(() => call(field<MenuStrip>(window, "menuStrip1"), "OnMenuActivate", EventArgs.Empty)));
+                field<ToolStripMenuItem>(window, "saveToolStripMenuItem").PerformClick();
+                Assert.Equal(written, File.ReadAllText(file));
+            }
+            finally
+            {
+                window.IsDirty = false;
+                window.Close();
+            }
+        }
+
+        [Fact]
+        public void AConditionMenuPublishesTheDetailsBeingEdited()
+        {
+            SessionManager sm = TestHost.Session(TestHost.OpenExample());
+            sm.AllChecks = new List<Check>();
+            ConfiguratorWindow window = new ConfiguratorWindow();
+            window.SetSessionManager(sm);
+            window.Show(TestHost.HostWindow);
+            try
+            {
+                field<ToolStripMenuItem>(window, "editToolStripMenuItem1").PerformClick();
+                ConditionsWindow conditions = window.ConditionForm;
+                addMenuEntry(conditions, typeof(NumberOfRooms)).PerformClick();
+                field<TabControl>(conditions, "tabConditions").SelectedTab = field<TabPage>(conditions, "tabDetails");
+                TextBox target = (TextBox)conditions.Controls.Find("tbTarget", true)[0];
+                conditions.ActiveControl = target;
+                target.Text = "5";
+                call(field<MenuStrip>(conditions, "menuStrip1"), "OnMenuActivate", EventArgs.Empty);
+                addMenuEntry(conditions, typeof(ModelName)).PerformClick();
+                Assert.Equal(5, ((NumberOfRooms)sm.AllConditions[0]).NumTarget);
             }
             finally
             {

@@ -578,13 +578,14 @@ namespace BIMStandardsManager.Windows
         }
 
         /// <summary>
-        /// Opening the menu validates the active control first, which raises
-        /// tabConditions_Validating, so pending detail edits are published before add, remove or
-        /// copy acts on the list.
+        /// Opening the menu while the focus is in the tabs runs tabConditions_Validating, as
+        /// leaving them does (Mono does not implement Validate(false)), so pending detail edits
+        /// are published before add, remove or copy acts on the list.
         /// </summary>
         private void menuStrip1_MenuActivate(object sender, EventArgs e)
         {
-            Validate(false);
+            if (tabConditions.ContainsFocus)
+                tabConditions_Validating(tabConditions, new System.ComponentModel.CancelEventArgs());
         }
 
         private void onThisConditionToolStripMenuItem_Click(object sender, EventArgs e)

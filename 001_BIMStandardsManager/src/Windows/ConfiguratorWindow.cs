@@ -459,7 +459,9 @@ namespace BIMStandardsManager.Windows
         private void saveToolStripMenuItem_Click(object sender, System.EventArgs e)
         {
             // Conditions are validated and the shown check is published before writing, so the
-            // file holds what the panels show. An invalid check stops the save.
+            // file holds what the panels show. An invalid check stops the save, and so does a
+            // page that failed its validation when the menu opened.
+            if (_errorFlag) return;
             if (!CheckValidationOfConditions()) return;
 
             if (_selectedCheck != null)
@@ -500,6 +502,7 @@ namespace BIMStandardsManager.Windows
 
         private void saveAsToolStripMenuItem_Click(object sender, System.EventArgs e)
         {
+            if (_errorFlag) return;
             if (!CheckValidationOfConditions()) return;
 
             if (_selectedCheck != null)
@@ -1547,9 +1550,15 @@ namespace BIMStandardsManager.Windows
 
         private void menuStrip1_MenuActivate(object sender, EventArgs e)
         {
-            // Passing false validates unconditionally, whatever AutoValidate is. The active page's
-            // Validating handler therefore runs before any menu command reads the panels.
-            this.Validate(false);
+            // Mono does not implement Validate(false). The page holding the focus is validated as
+            // leaving it validates it, and the panels are published as a change of page publishes
+            // them, before any menu command reads them.
+            CancelEventArgs ce = new CancelEventArgs();
+            if (tabDetails.ContainsFocus)
+                tabDetails_Validating(tabDetails, ce);
+            if (tabConditions.ContainsFocus)
+                tabConditions_Validating(tabConditions, ce);
+            onTabSelectedChange(tabControl1, e);
         }
 
         // Add validation for condition controls in conditions tab
