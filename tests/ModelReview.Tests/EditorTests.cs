@@ -229,6 +229,34 @@ namespace ModelReview.Tests
         }
 
         [Fact]
+        public void ClosingTheEditorWithUnsavedChangesAsksFirst()
+        {
+            ConfiguratorWindow window = new ConfiguratorWindow();
+            window.SetSessionManager(TestHost.Session(TestHost.OpenExample()));
+            window.Show(TestHost.HostWindow);
+            addMenuEntry(window, typeof(ModelName)).PerformClick();
+            // The box is closed without Yes, so the editor stays open.
+            Assert.Equal(new[] { ExceptionResources.String_ThisFileHasBeenModified }, messages(() => field<ToolStripMenuItem>(window, "exitToolStripMenuItem").PerformClick()));
+            Assert.True(window.Visible);
+            window.IsDirty = false;
+            window.Close();
+        }
+
+        [Fact]
+        public void TheConditionsWindowHidesWithTheEditor()
+        {
+            SessionManager sm = TestHost.Session(TestHost.OpenExample());
+            sm.AllChecks = new List<Check>();
+            ConfiguratorWindow window = new ConfiguratorWindow();
+            window.SetSessionManager(sm);
+            window.Show(TestHost.HostWindow);
+            field<ToolStripMenuItem>(window, "editToolStripMenuItem1").PerformClick();
+            window.Hide();
+            Assert.False(window.ConditionForm.Visible);
+            window.Close();
+        }
+
+        [Fact]
         public void TheProfileIsSavedAndReadBackByConfigFile()
         {
             // ConfigFile reads and writes ModelReview.config beside the add-in: it is put back byte for byte.

@@ -764,7 +764,9 @@ namespace BIMStandardsManager.Windows
             this.KeyPreview = true;
             this.MainMenuStrip = this.menuStrip1;
             this.Name = "ConfiguratorWindow";
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.ConfiguratorWindow_FormClosing);
             this.Load += new System.EventHandler(this.onFormLoad);
+            this.VisibleChanged += new System.EventHandler(this.ConfiguratorWindow_VisibleChanged);
             this.HelpRequested += new System.Windows.Forms.HelpEventHandler(this.ConfiguratorWindow_HelpRequested);
             this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.onKeyDown);
             this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.onKeyPress);
