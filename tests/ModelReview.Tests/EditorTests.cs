@@ -253,6 +253,8 @@ namespace ModelReview.Tests
             field<ToolStripMenuItem>(window, "editToolStripMenuItem1").PerformClick();
             window.Hide();
             Assert.False(window.ConditionForm.Visible);
+            window.Show();
+            Assert.True(window.ConditionForm.Visible);
             window.Close();
         }
 

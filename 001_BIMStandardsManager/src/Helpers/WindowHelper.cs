@@ -15,6 +15,9 @@ namespace BIMStandardsManager.Helpers
         /// </summary>
         public static void ActivateRevitWindow(SessionManager mgr)
         {
+            // SetForegroundWindow exists only on Windows; elsewhere the host window stays as it is.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                return;
             IntPtr revitWindow = mgr.Application.MainWindowHandle;
             SetForegroundWindow(revitWindow);
         }
