@@ -37,18 +37,29 @@ namespace ModelReview.Tests
                 .SelectMany(category => category.DropDownItems.OfType<CheckClassMenuItem>()).First(item => item.CheckType == checkType);
         }
 
-        /// <summary>Runs the action, closing the message boxes it shows; returns their texts.</summary>
-        private static List<string> messages(Action action)
+        /// <summary>
+        /// Runs the action. A file dialog it shows is handed to answer, which gives the file name to
+        /// enter or null to cancel; other dialogs and message boxes are closed. Returns the messages.
+        /// </summary>
+        private static List<string> messages(Action action, Func<FileDialog, string> answer = null)
         {
             List<string> shown = new List<string>();
             using (Timer dismiss = new Timer { Interval = 20 })
             {
                 dismiss.Tick += delegate
                 {
-                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                     {
-                        shown.Add(field<string>(box, "msgbox_text"));
-                        box.Close();
+                        if (box.GetType().Name == "MessageBoxForm")
+                            shown.Add(field<string>(box, "msgbox_text"));
+                        string name = box.GetType().Name == "DialogForm" ? answer(field<FileDialog>(box, "owner")) : null;
+                        if (name == null)
+                            box.Close();
+                        else
+                        {
+                            ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(field<FileDialog>(box, "owner"))).Text = name;
+                            box.AcceptButton.PerformClick();
+                        }
                     }
                 };
                 dismiss.Start();
@@ -255,6 +266,23 @@ namespace ModelReview.Tests
             Assert.False(window.ConditionForm.Visible);
             window.Show();
             Assert.True(window.ConditionForm.Visible);
+            window.Close();
+        }
+
+        [Fact]
+        public void SaveAsOffersTheOpenFileAndImportRefusesIt()
+        {
+            string file = Path.Combine(TestHost.TempFolder(), "open.bcf");
+            new SessionManager(true).WriteChecks(file);
+            ConfiguratorWindow window = new ConfiguratorWindow();
+            window.SetSessionManager(TestHost.Session(TestHost.OpenExample()));
+            window.Show(TestHost.HostWindow);
+            call(window, "openFile", file);
+            string offered = null;
+            messages(() => field<ToolStripMenuItem>(window, "saveAsToolStripMenuItem").PerformClick(), dialog => { offered = dialog.FileName; return null; });
+            Assert.Equal(file, offered);
+            Assert.Equal(new[] { ExceptionResources.String_PleaseSelectDifferentCheckFile },
+                messages(() => field<ToolStripMenuItem>(window, "importToolStripMenuItem").PerformClick(), dialog => file));
             window.Close();
         }
 

@@ -21,7 +21,6 @@ namespace BIMStandardsManager.Windows
         private Check _selectedCheck = null;
         private DataGridViewRow _selectedRow = null;
 
-        private string _checkFile = string.Empty;
         private bool _errorFlag = false;
         private SessionManager _mgr = null; 
         // The Identity controls bind to the shown check through this one source. Under Mono a
@@ -521,8 +520,8 @@ namespace BIMStandardsManager.Windows
             sfd.AddExtension = true;
             sfd.DefaultExt = ".bcf";
             sfd.Filter = CommonResources.String_ModelReveiwCheckFiles + CommonResources.Filter_ModelReviewCheckFiles;
-            if (_checkFile != string.Empty)
-                sfd.FileName = _checkFile;
+            if (_mgr.CurrentCheckFile != string.Empty)
+                sfd.FileName = _mgr.CurrentCheckFile;
             DialogResult dr = sfd.ShowDialog(this);
 
             if (dr == System.Windows.Forms.DialogResult.OK)
@@ -1257,8 +1256,8 @@ namespace BIMStandardsManager.Windows
             if (dr != System.Windows.Forms.DialogResult.OK)
                 return;
 
-            // Importing the file held in _checkFile is refused.
-            if (ofd.FileName == _checkFile)
+            // Importing the file that is open is refused.
+            if (ofd.FileName == _mgr.CurrentCheckFile)
             {
                 MessageBox.Show(ExceptionResources.String_PleaseSelectDifferentCheckFile);
                 return;
