@@ -287,6 +287,36 @@ namespace ModelReview.Tests
         }
 
         [Fact]
+        public void HelpHandsTheTopicInTheAddInsHelpFolderToTheSystem()
+        {
+            // A stand-in for the desktop's opener writes down what it is handed.
+            string bin = TestHost.TempFolder(), handed = Path.Combine(bin, "handed"), path = Environment.GetEnvironmentVariable("PATH");
+            File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" >> '" + handed + "'\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
+            Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
+            ConfiguratorWindow window = new ConfiguratorWindow();
+            window.SetSessionManager(TestHost.Session(TestHost.OpenExample()));
+            window.Show(TestHost.HostWindow);
+            try
+            {
+                addMenuEntry(window, typeof(ModelName)).PerformClick();
+                messages(() => field<ToolStripMenuItem>(window, "helpOnThisCheckToolStripMenuItem").PerformClick());
+                messages(() => field<ToolStripMenuItem>(window, "contentsToolStripMenuItem").PerformClick());
+                for (int i = 0; i < 100 && (!File.Exists(handed) || File.ReadAllLines(handed).Length < 2); i++)
+                    System.Threading.Thread.Sleep(50);
+                string page = Path.Combine(TestHost.Folder, "help", "index.html");
+                Assert.Equal(new[] { new Uri(page).AbsoluteUri, new Uri(page).AbsoluteUri + "#ModelName" }, File.ReadAllLines(handed).OrderBy(l => l));
+                Assert.Contains("<h2 id=\"ModelName\">" + CheckAttributeHelper.GetResourceCheckName("Model Name") + "</h2>", File.ReadAllText(page));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("PATH", path);
+                window.IsDirty = false;
+                window.Close();
+            }
+        }
+
+        [Fact]
         public void TheProfileIsSavedAndReadBackByConfigFile()
         {
             // ConfigFile reads and writes ModelReview.config beside the add-in: it is put back byte for byte.

@@ -52,7 +52,15 @@ namespace BIMStandardsManager.Helpers
                 {
                     throw new ApplicationException(contextId);
                 }
-                Process.Start(url);
+                // The topic is relative to the add-in's folder, beside ModelReview.dll. The folder is
+                // taken as a file URI, so that the topic's #anchor stays an anchor.
+                url = new Uri(new Uri(new Uri(typeof(UtilityHelper).Assembly.Location).AbsoluteUri), url).AbsoluteUri;
+                // Mono's shell start opens no documents, so elsewhere than on Windows the desktop's
+                // opener is handed the topic.
+                if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                    Process.Start("xdg-open", url);
+                else
+                    Process.Start(url);
             }
             catch (Exception ex)
             {
