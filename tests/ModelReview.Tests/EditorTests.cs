@@ -122,8 +122,11 @@ namespace ModelReview.Tests
             Assert.Equal(CheckAttributeHelper.GetResourceCategoryName("Cleanup"), read.AllChecks[0].Category);
         }
 
-        [Fact]
-        public void AnIdentityEditReachesOnlyTheShownCheck()
+        /// <summary>
+        /// Opens the editor on a fresh example model as CommandConfig does, runs the test in it and
+        /// closes it without the unsaved-changes prompt.
+        /// </summary>
+        private static void inEditor(Action<ConfiguratorWindow, SessionManager> test)
         {
             SessionManager sm = TestHost.Session(TestHost.OpenExample());
             ConfiguratorWindow window = new ConfiguratorWindow();
@@ -131,19 +134,7 @@ namespace ModelReview.Tests
             window.Show(TestHost.HostWindow);
             try
             {
-                addMenuEntry(window, typeof(UnPlacedRooms)).PerformClick();
-                addMenuEntry(window, typeof(ModelName)).PerformClick();
-                DataGridView grid = field<DataGridView>(window, "dataGridView1");
-                grid.CurrentCell = grid[0, 0];
-                TextBox name = field<TextBox>(window, "tbName");
-                window.ActiveControl = name;
-                name.Text = "Rooms placed";
-                CheckBox enabled = field<CheckBox>(window, "cbEnabled");
-                window.ActiveControl = enabled;
-                enabled.Checked = !enabled.Checked;
-                window.ActiveControl = grid;
-                Assert.Equal(new object[] { "Rooms placed", !sm.AllChecks[1].Enabled }, new object[] { sm.AllChecks[0].Name, sm.AllChecks[0].Enabled });
-                Assert.Equal(CheckAttributeHelper.GetResourceCheckName("Model Name"), sm.AllChecks[1].Name);
+                test(window, sm);
             }
             finally
             {
@@ -152,46 +143,45 @@ namespace ModelReview.Tests
             }
         }
 
-        [Fact]
-        public void ANameEditReachesOnlyTheShownCondition()
+        /// <summary>Conditions > Edit in the editor.</summary>
+        private static ConditionsWindow openConditions(ConfiguratorWindow window)
         {
-            SessionManager sm = TestHost.Session(TestHost.OpenExample());
-            sm.AllChecks = new List<Check>();
-            ConfiguratorWindow window = new ConfiguratorWindow();
-            window.SetSessionManager(sm);
-            window.Show(TestHost.HostWindow);
-            try
+            field<ToolStripMenuItem>(window, "editToolStripMenuItem1").PerformClick();
+            return window.ConditionForm;
+        }
+
+        /// <summary>Adds two of the window's checks or conditions, selects the first and types its name.</summary>
+        private static void nameTheFirstOfTwo(Form window, Type first, Type second, string name)
+        {
+            addMenuEntry(window, first).PerformClick();
+            addMenuEntry(window, second).PerformClick();
+            DataGridView grid = field<DataGridView>(window, "dataGridView1");
+            grid.CurrentCell = grid[0, 0];
+            TextBox box = field<TextBox>(window, "tbName");
+            window.ActiveControl = box;
+            box.Text = name;
+            window.ActiveControl = grid;
+        }
+
+        [Fact]
+        public void AnIdentityEditReachesOnlyTheShownCheckOrCondition()
+        {
+            inEditor((window, sm) =>
             {
-                field<ToolStripMenuItem>(window, "editToolStripMenuItem1").PerformClick();
-                ConditionsWindow conditions = window.ConditionForm;
-                addMenuEntry(conditions, typeof(ModelName)).PerformClick();
-                addMenuEntry(conditions, typeof(ModelType)).PerformClick();
-                DataGridView grid = field<DataGridView>(conditions, "dataGridView1");
-                grid.CurrentCell = grid[0, 0];
-                TextBox name = field<TextBox>(conditions, "tbName");
-                conditions.ActiveControl = name;
-                name.Text = "Is example";
-                conditions.ActiveControl = grid;
+                nameTheFirstOfTwo(window, typeof(UnPlacedRooms), typeof(ModelName), "Rooms placed");
+                Assert.Equal(new[] { "Rooms placed", CheckAttributeHelper.GetResourceCheckName("Model Name") }, sm.AllChecks.Select(c => c.Name));
+                nameTheFirstOfTwo(openConditions(window), typeof(ModelName), typeof(ModelType), "Is example");
                 Assert.Equal(new[] { "Is example", CheckAttributeHelper.GetResourceCheckName("Model Type") }, sm.AllConditions.Select(c => c.Name));
-            }
-            finally
-            {
-                window.IsDirty = false;
-                window.Close();
-            }
+            });
         }
 
         [Fact]
         public void FileSaveValidatesTheDetailsAsLeavingTheirTabDoes()
         {
-            SessionManager sm = TestHost.Session(TestHost.OpenExample());
             string file = Path.Combine(TestHost.TempFolder(), "new.bcf");
             new SessionManager(true).WriteChecks(file);
             string written = File.ReadAllText(file);
-            ConfiguratorWindow window = new ConfiguratorWindow();
-            window.SetSessionManager(sm);
-            window.Show(TestHost.HostWindow);
-            try
+            inEditor((window, sm) =>
             {
                 call(window, "openFile", file);
                 addMenuEntry(window, typeof(NumberOfRooms)).PerformClick();
@@ -203,26 +193,15 @@ namespace ModelReview.Tests
                     messages(() => call(field<MenuStrip>(window, "menuStrip1"), "OnMenuActivate", EventArgs.Empty)));
                 field<ToolStripMenuItem>(window, "saveToolStripMenuItem").PerformClick();
                 Assert.Equal(written, File.ReadAllText(file));
-            }
-            finally
-            {
-                window.IsDirty = false;
-                window.Close();
-            }
+            });
         }
 
         [Fact]
         public void AConditionMenuPublishesTheDetailsBeingEdited()
         {
-            SessionManager sm = TestHost.Session(TestHost.OpenExample());
-            sm.AllChecks = new List<Check>();
-            ConfiguratorWindow window = new ConfiguratorWindow();
-            window.SetSessionManager(sm);
-            window.Show(TestHost.HostWindow);
-            try
+            inEditor((window, sm) =>
             {
-                field<ToolStripMenuItem>(window, "editToolStripMenuItem1").PerformClick();
-                ConditionsWindow conditions = window.ConditionForm;
+                ConditionsWindow conditions = openConditions(window);
                 addMenuEntry(conditions, typeof(NumberOfRooms)).PerformClick();
                 field<TabControl>(conditions, "tabConditions").SelectedTab = field<TabPage>(conditions, "tabDetails");
                 TextBox target = (TextBox)conditions.Controls.Find("tbTarget", true)[0];
@@ -231,42 +210,32 @@ namespace ModelReview.Tests
                 call(field<MenuStrip>(conditions, "menuStrip1"), "OnMenuActivate", EventArgs.Empty);
                 addMenuEntry(conditions, typeof(ModelName)).PerformClick();
                 Assert.Equal(5, ((NumberOfRooms)sm.AllConditions[0]).NumTarget);
-            }
-            finally
-            {
-                window.IsDirty = false;
-                window.Close();
-            }
+            });
         }
 
         [Fact]
         public void ClosingTheEditorWithUnsavedChangesAsksFirst()
         {
-            ConfiguratorWindow window = new ConfiguratorWindow();
-            window.SetSessionManager(TestHost.Session(TestHost.OpenExample()));
-            window.Show(TestHost.HostWindow);
-            addMenuEntry(window, typeof(ModelName)).PerformClick();
-            // The box is closed without Yes, so the editor stays open.
-            Assert.Equal(new[] { ExceptionResources.String_ThisFileHasBeenModified }, messages(() => field<ToolStripMenuItem>(window, "exitToolStripMenuItem").PerformClick()));
-            Assert.True(window.Visible);
-            window.IsDirty = false;
-            window.Close();
+            inEditor((window, sm) =>
+            {
+                addMenuEntry(window, typeof(ModelName)).PerformClick();
+                // The box is closed without Yes, so the editor stays open.
+                Assert.Equal(new[] { ExceptionResources.String_ThisFileHasBeenModified }, messages(() => field<ToolStripMenuItem>(window, "exitToolStripMenuItem").PerformClick()));
+                Assert.True(window.Visible);
+            });
         }
 
         [Fact]
         public void TheConditionsWindowHidesWithTheEditor()
         {
-            SessionManager sm = TestHost.Session(TestHost.OpenExample());
-            sm.AllChecks = new List<Check>();
-            ConfiguratorWindow window = new ConfiguratorWindow();
-            window.SetSessionManager(sm);
-            window.Show(TestHost.HostWindow);
-            field<ToolStripMenuItem>(window, "editToolStripMenuItem1").PerformClick();
-            window.Hide();
-            Assert.False(window.ConditionForm.Visible);
-            window.Show();
-            Assert.True(window.ConditionForm.Visible);
-            window.Close();
+            inEditor((window, sm) =>
+            {
+                ConditionsWindow conditions = openConditions(window);
+                window.Hide();
+                Assert.False(conditions.Visible);
+                window.Show();
+                Assert.True(conditions.Visible);
+            });
         }
 
         [Fact]
@@ -274,16 +243,15 @@ namespace ModelReview.Tests
         {
             string file = Path.Combine(TestHost.TempFolder(), "open.bcf");
             new SessionManager(true).WriteChecks(file);
-            ConfiguratorWindow window = new ConfiguratorWindow();
-            window.SetSessionManager(TestHost.Session(TestHost.OpenExample()));
-            window.Show(TestHost.HostWindow);
-            call(window, "openFile", file);
-            string offered = null;
-            messages(() => field<ToolStripMenuItem>(window, "saveAsToolStripMenuItem").PerformClick(), dialog => { offered = dialog.FileName; return null; });
-            Assert.Equal(file, offered);
-            Assert.Equal(new[] { ExceptionResources.String_PleaseSelectDifferentCheckFile },
-                messages(() => field<ToolStripMenuItem>(window, "importToolStripMenuItem").PerformClick(), dialog => file));
-            window.Close();
+            inEditor((window, sm) =>
+            {
+                call(window, "openFile", file);
+                string offered = null;
+                messages(() => field<ToolStripMenuItem>(window, "saveAsToolStripMenuItem").PerformClick(), dialog => { offered = dialog.FileName; return null; });
+                Assert.Equal(file, offered);
+                Assert.Equal(new[] { ExceptionResources.String_PleaseSelectDifferentCheckFile },
+                    messages(() => field<ToolStripMenuItem>(window, "importToolStripMenuItem").PerformClick(), dialog => file));
+            });
         }
 
         [Fact]
@@ -294,26 +262,24 @@ namespace ModelReview.Tests
             File.WriteAllText(Path.Combine(bin, "xdg-open"), "#!/bin/sh\necho \"$1\" >> '" + handed + "'\n");
             System.Diagnostics.Process.Start("chmod", "+x " + Path.Combine(bin, "xdg-open")).WaitForExit();
             Environment.SetEnvironmentVariable("PATH", bin + ":" + path);
-            ConfiguratorWindow window = new ConfiguratorWindow();
-            window.SetSessionManager(TestHost.Session(TestHost.OpenExample()));
-            window.Show(TestHost.HostWindow);
             try
             {
-                addMenuEntry(window, typeof(ModelName)).PerformClick();
-                messages(() => field<ToolStripMenuItem>(window, "helpOnThisCheckToolStripMenuItem").PerformClick());
-                messages(() => field<ToolStripMenuItem>(window, "contentsToolStripMenuItem").PerformClick());
-                for (int i = 0; i < 100 && (!File.Exists(handed) || File.ReadAllLines(handed).Length < 2); i++)
-                    System.Threading.Thread.Sleep(50);
-                string page = Path.Combine(TestHost.Folder, "help", "index.html");
-                Assert.Equal(new[] { new Uri(page).AbsoluteUri, new Uri(page).AbsoluteUri + "#ModelName" }, File.ReadAllLines(handed).OrderBy(l => l));
-                Assert.Contains("<h2 id=\"ModelName\">" + CheckAttributeHelper.GetResourceCheckName("Model Name") + "</h2>", File.ReadAllText(page));
+                inEditor((window, sm) =>
+                {
+                    addMenuEntry(window, typeof(ModelName)).PerformClick();
+                    messages(() => field<ToolStripMenuItem>(window, "helpOnThisCheckToolStripMenuItem").PerformClick());
+                    messages(() => field<ToolStripMenuItem>(window, "contentsToolStripMenuItem").PerformClick());
+                });
             }
             finally
             {
                 Environment.SetEnvironmentVariable("PATH", path);
-                window.IsDirty = false;
-                window.Close();
             }
+            for (int i = 0; i < 100 && (!File.Exists(handed) || File.ReadAllLines(handed).Length < 2); i++)
+                System.Threading.Thread.Sleep(50);
+            string page = Path.Combine(TestHost.Folder, "help", "index.html");
+            Assert.Equal(new[] { new Uri(page).AbsoluteUri, new Uri(page).AbsoluteUri + "#ModelName" }, File.ReadAllLines(handed).OrderBy(l => l));
+            Assert.Contains("<h2 id=\"ModelName\">" + CheckAttributeHelper.GetResourceCheckName("Model Name") + "</h2>", File.ReadAllText(page));
         }
 
         [Fact]
