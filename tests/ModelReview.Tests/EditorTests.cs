@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using System.Xml.Linq;
 using BIMStandardsManager;
 using BIMStandardsManager.Checks;
 using BIMStandardsManager.Helpers;
@@ -189,10 +190,63 @@ namespace ModelReview.Tests
                 TextBox target = (TextBox)window.Controls.Find("tbTarget", true)[0];
                 window.ActiveControl = target;
                 target.Text = "abc";
-                Assert.Equal(new[] { ExceptionResources.String_PleaseEnterDecimalValue, ExceptionResources.String_ErrorWithCheckDetails },
-                    messages(() => call(field<MenuStrip>(window, "menuStrip1"), "OnMenuActivate", EventArgs.Empty)));
-                field<ToolStripMenuItem>(window, "saveToolStripMenuItem").PerformClick();
+                string[] refused = { ExceptionResources.String_PleaseEnterDecimalValue, ExceptionResources.String_ErrorWithCheckDetails };
+                Assert.Equal(refused, messages(() => call(field<MenuStrip>(window, "menuStrip1"), "OnMenuActivate", EventArgs.Empty)));
+                Assert.Equal(refused, messages(() => field<ToolStripMenuItem>(window, "saveToolStripMenuItem").PerformClick()));
                 Assert.Equal(written, File.ReadAllText(file));
+
+                // Ctrl+S opens no menu: the save itself validates again, refusing the same value and saving a corrected one.
+                Action ctrlS = () => Assert.True((bool)typeof(Form).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(window, new object[] { Message.Create(target.Handle, 0x100, IntPtr.Zero, IntPtr.Zero), Keys.Control | Keys.S }));
+                Assert.Equal(refused, messages(ctrlS));
+                Assert.Equal(written, File.ReadAllText(file));
+                target.Text = "5";
+                Assert.Empty(messages(ctrlS));
+                Assert.Equal("5", XDocument.Load(file).Descendants("Target").Single().Value);
+            });
+        }
+
+        [Fact]
+        public void AMenuCommandWritesTheIdentityControlHoldingTheFocus()
+        {
+            string file = Path.Combine(TestHost.TempFolder(), "Example.bcf");
+            File.Copy(Path.Combine(TestHost.Folder, "Standards", "Example.bcf"), file);
+            string cleanup = CheckAttributeHelper.GetResourceCategoryName("Cleanup");
+            // Each control is edited while it holds the focus, then File > Save is chosen with the mouse.
+            // Row 0 is a model name check, row 7 a correctable duplicate elements check.
+            var edits = new (int row, string control, Action<Control> edit, string element, string saved)[]
+            {
+                (0, "tbName", c => c.Text = "Model named", "Name", "Model named"),
+                (0, "cbCategory", c => c.Text = cleanup, "Category", cleanup),
+                (0, "tbNotes", c => c.Text = "hello notes", "Notes", "hello notes"),
+                (0, "cbEnabled", c => ((CheckBox)c).Checked = false, "Enabled", "False"),
+                (0, "cbReportOnly", c => ((CheckBox)c).Checked = true, "ReportOnly", "True"),
+                (7, "cbAllowCorrection", c => ((CheckBox)c).Checked = false, "AllowCorrection", "False"),
+            };
+            inEditor((window, sm) =>
+            {
+                call(window, "openFile", file);
+                DataGridView grid = field<DataGridView>(window, "dataGridView1");
+                foreach (var edit in edits)
+                {
+                    grid.CurrentCell = grid[0, edit.row];
+                    Control control = field<Control>(window, edit.control);
+                    Assert.True(control.Focus());
+                    edit.edit(control);
+                    call(field<MenuStrip>(window, "menuStrip1"), "OnMenuActivate", EventArgs.Empty);
+                    field<ToolStripMenuItem>(window, "saveToolStripMenuItem").PerformClick();
+                    Assert.Equal(edit.saved, XDocument.Load(file).Descendants("Check").ElementAt(edit.row).Element(edit.element).Value);
+                }
+
+                // In the conditions window, the name typed last stays with its condition when Condition > Add follows.
+                ConditionsWindow conditions = openConditions(window);
+                addMenuEntry(conditions, typeof(ModelName)).PerformClick();
+                TextBox name = field<TextBox>(conditions, "tbName");
+                Assert.True(name.Focus());
+                name.Text = "Is example";
+                call(field<MenuStrip>(conditions, "menuStrip1"), "OnMenuActivate", EventArgs.Empty);
+                addMenuEntry(conditions, typeof(ModelType)).PerformClick();
+                Assert.Equal("Is example", sm.AllConditions[0].Name);
             });
         }
 
@@ -222,6 +276,17 @@ namespace ModelReview.Tests
                 // The box is closed without Yes, so the editor stays open.
                 Assert.Equal(new[] { ExceptionResources.String_ThisFileHasBeenModified }, messages(() => field<ToolStripMenuItem>(window, "exitToolStripMenuItem").PerformClick()));
                 Assert.True(window.Visible);
+            });
+        }
+
+        [Fact]
+        public void ConditionsEditAgainKeepsTheOpenWindow()
+        {
+            inEditor((window, sm) =>
+            {
+                ConditionsWindow conditions = openConditions(window);
+                Assert.Same(conditions, openConditions(window));
+                Assert.True(conditions.Visible && window.Visible);
             });
         }
 

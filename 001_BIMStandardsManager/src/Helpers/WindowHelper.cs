@@ -21,5 +21,18 @@ namespace BIMStandardsManager.Helpers
             IntPtr revitWindow = mgr.Application.MainWindowHandle;
             SetForegroundWindow(revitWindow);
         }
+
+        /// <summary>
+        /// Writes the value of the control holding the focus in the form to what it is bound to,
+        /// as leaving the control would. Under Mono opening a menu leaves the focus where it is.
+        /// </summary>
+        public static void WriteFocusedBindings(ContainerControl form)
+        {
+            Control focused = form.ActiveControl;
+            while (focused is ContainerControl)
+                focused = ((ContainerControl)focused).ActiveControl;
+            if (focused != null)
+                foreach (Binding binding in focused.DataBindings) binding.WriteValue();
+        }
     }
 }

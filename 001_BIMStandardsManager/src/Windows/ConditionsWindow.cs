@@ -580,10 +580,12 @@ namespace BIMStandardsManager.Windows
         /// <summary>
         /// Opening the menu while the focus is in the tabs runs tabConditions_Validating, as
         /// leaving them does (Mono does not implement Validate(false)), so pending detail edits
-        /// are published before add, remove or copy acts on the list.
+        /// are published before add, remove or copy acts on the list. The focused name or notes box
+        /// writes its text to the condition first, as leaving it would.
         /// </summary>
         private void menuStrip1_MenuActivate(object sender, EventArgs e)
         {
+            WindowHelper.WriteFocusedBindings(this);
             if (tabConditions.ContainsFocus)
                 tabConditions_Validating(tabConditions, new System.ComponentModel.CancelEventArgs());
         }

@@ -459,7 +459,9 @@ namespace BIMStandardsManager.Windows
         {
             // Conditions are validated and the shown check is published before writing, so the
             // file holds what the panels show. An invalid check stops the save, and so does a
-            // page that failed its validation when the menu opened.
+            // page that fails its validation. A shortcut opens no menu, so the validation that
+            // opening it runs is run here.
+            menuStrip1_MenuActivate(menuStrip1, e);
             if (_errorFlag) return;
             if (!CheckValidationOfConditions()) return;
 
@@ -501,6 +503,7 @@ namespace BIMStandardsManager.Windows
 
         private void saveAsToolStripMenuItem_Click(object sender, System.EventArgs e)
         {
+            menuStrip1_MenuActivate(menuStrip1, e);
             if (_errorFlag) return;
             if (!CheckValidationOfConditions()) return;
 
@@ -1467,8 +1470,9 @@ namespace BIMStandardsManager.Windows
                 mConditionForm = new ConditionsWindow();
                 mConditionForm.Show(this);
             }
-            else
+            else if (Environment.OSVersion.Platform == PlatformID.Win32NT)
             {
+                // SetForegroundWindow exists only on Windows, as in WindowHelper.ActivateRevitWindow.
                 BIMStandardsManager.Helpers.WindowHelper.SetForegroundWindow(mConditionForm.Handle);
             }
         }
@@ -1551,11 +1555,14 @@ namespace BIMStandardsManager.Windows
         {
             // Mono does not implement Validate(false). The page holding the focus is validated as
             // leaving it validates it, and the panels are published as a change of page publishes
-            // them, before any menu command reads them.
+            // them, before any menu command reads them. The focused Identity control writes its
+            // value to the check first, as leaving it would. Under Mono a message box takes the
+            // focus for good, so a page that failed and is still shown is validated again too.
+            WindowHelper.WriteFocusedBindings(this);
             CancelEventArgs ce = new CancelEventArgs();
-            if (tabDetails.ContainsFocus)
+            if (tabDetails.ContainsFocus || _errorFlag && tabControl1.SelectedTab == tabDetails)
                 tabDetails_Validating(tabDetails, ce);
-            if (tabConditions.ContainsFocus)
+            if (tabConditions.ContainsFocus || _errorFlag && tabControl1.SelectedTab == tabConditions)
                 tabConditions_Validating(tabConditions, ce);
             onTabSelectedChange(tabControl1, e);
         }
