@@ -15,11 +15,17 @@ namespace BIMStandardsManager.Helpers
         /// </summary>
         public static void ActivateRevitWindow(SessionManager mgr)
         {
-            // SetForegroundWindow exists only on Windows; elsewhere the host window stays as it is.
-            if (Environment.OSVersion.Platform != PlatformID.Win32NT)
-                return;
             IntPtr revitWindow = mgr.Application.MainWindowHandle;
-            SetForegroundWindow(revitWindow);
+            BringToForeground(revitWindow);
+        }
+
+        /// <summary>
+        /// SetForegroundWindow exists only on Windows; elsewhere the window stays as it is.
+        /// </summary>
+        public static void BringToForeground(IntPtr window)
+        {
+            if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                SetForegroundWindow(window);
         }
 
         /// <summary>

@@ -1470,10 +1470,9 @@ namespace BIMStandardsManager.Windows
                 mConditionForm = new ConditionsWindow();
                 mConditionForm.Show(this);
             }
-            else if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+            else
             {
-                // SetForegroundWindow exists only on Windows, as in WindowHelper.ActivateRevitWindow.
-                BIMStandardsManager.Helpers.WindowHelper.SetForegroundWindow(mConditionForm.Handle);
+                BIMStandardsManager.Helpers.WindowHelper.BringToForeground(mConditionForm.Handle);
             }
         }
 
