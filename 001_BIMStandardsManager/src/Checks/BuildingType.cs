@@ -159,7 +159,7 @@ namespace BIMStandardsManager.Checks
             }
 
             // Not a family, so continue on.
-            mCurrentBuildingType = EnergyDataSettings.GetFromDocument(SessionManager.GetInstance().CurrentModel.GetRevitDoc()).BuildingType;
+            mCurrentBuildingType = EnergyDataSettings.GetFromDocument(currentResult.Document.GetRevitDoc()).BuildingType;
 
             // compare the building type of the currently open project with the chosen ones
             foreach (string item in mSettingsObj.ChosenItems)
