@@ -342,7 +342,7 @@ namespace BIMStandardsManager.Checks
 
                         if (fiBased.Symbol.Family.GetTypeId() != ElementId.InvalidElementId)
                         {
-                            var type = app.ActiveUIDocument.Document.GetElement(fiBased.Symbol.Family.GetTypeId()) as ElementType;
+                            var type = fiBased.Document.GetElement(fiBased.Symbol.Family.GetTypeId()) as ElementType;
                             if (type != null)
                             {
                                 basedFamilyName = type.Name;
@@ -423,6 +423,7 @@ namespace BIMStandardsManager.Checks
                 catch
                 {
                     trans.RollBack();
+                    throw;
                 }
             }
         }
@@ -968,7 +969,7 @@ namespace BIMStandardsManager.Checks
 
                                 if (fi.Symbol.Family.GetTypeId() != ElementId.InvalidElementId)
                                 {
-                                    var type = app.ActiveUIDocument.Document.GetElement(fi.Symbol.Family.GetTypeId()) as ElementType;
+                                    var type = fi.Document.GetElement(fi.Symbol.Family.GetTypeId()) as ElementType;
                                     if (type != null)
                                     {
                                         resd.familyTypeName = type.Name;
@@ -1038,15 +1039,13 @@ namespace BIMStandardsManager.Checks
                 return double.NegativeInfinity;
             }
 
-            Autodesk.Revit.UI.UIApplication app = SessionManager.GetInstance().Application;
-
             // Get the base level of the column
             Level baseLevel = null;
             ElementId idLevel = e.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.FAMILY_BASE_LEVEL_PARAM).AsElementId();
             // An id of -1 means the level parameter holds no element.
             if (-1 != idLevel.IntegerValue)
             {
-                baseLevel = app.ActiveUIDocument.Document.GetElement(idLevel) as Level;
+                baseLevel = e.Document.GetElement(idLevel) as Level;
             }
             if (null == baseLevel)
             {
@@ -1062,7 +1061,7 @@ namespace BIMStandardsManager.Checks
             ElementId topLevelId = e.get_Parameter(Autodesk.Revit.DB.BuiltInParameter.FAMILY_TOP_LEVEL_PARAM).AsElementId();
             if (-1 != topLevelId.IntegerValue)
             {
-                topLevel = app.ActiveUIDocument.Document.GetElement(topLevelId) as Level;
+                topLevel = e.Document.GetElement(topLevelId) as Level;
             }
             if (null == topLevel)
             {
