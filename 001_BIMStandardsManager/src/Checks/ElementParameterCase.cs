@@ -288,7 +288,7 @@ namespace BIMStandardsManager.Checks
                         Parameter epcparam = getParameter(epcelement);
                         // Only text parameters are written. ValueNice is the cased text worked out
                         // in CheckString.
-                        if (epcparam.StorageType == StorageType.String)
+                        if (epcparam != null && epcparam.StorageType == StorageType.String)
                         {
                             epcparam.Set(epcresult.ValueNice.ToString());
                         }
