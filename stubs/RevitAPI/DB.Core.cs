@@ -853,6 +853,7 @@ namespace Autodesk.Revit.DB
         public SubTransaction(Document document) { inner = new Transaction(document, "sub"); }
         public bool HasStarted() { return inner.HasStarted(); }
         public TransactionStatus Start() { return inner.Start(); }
+        public TransactionStatus Commit() { return inner.Commit(); }
         public TransactionStatus RollBack() { return inner.RollBack(); }
         public void Dispose() { inner.Dispose(); }
     }

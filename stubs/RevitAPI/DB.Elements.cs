@@ -234,6 +234,8 @@ namespace Autodesk.Revit.DB
         internal Parameter Inner { get { return m_Parameter; } }
         public Definition Definition { get { return m_Parameter.Definition; } }
         public bool IsInstance { get { return isInstance; } }
+        public bool IsShared { get { return m_Parameter.IsShared; } }
+        public Guid GUID { get { return m_Parameter.GUID; } }
         public StorageType StorageType { get { return m_Parameter.StorageType; } }
         public override bool IsReadOnly { get { return m_Parameter.readOnly; } }
 
@@ -275,6 +277,7 @@ namespace Autodesk.Revit.DB
         }
 
         public double? AsDouble(FamilyParameter familyParameter) { return Get(familyParameter, StorageType.Double) as double?; }
+        public int? AsInteger(FamilyParameter familyParameter) { return Get(familyParameter, StorageType.Integer) as int?; }
         public string AsString(FamilyParameter familyParameter) { return Get(familyParameter, StorageType.String) as string; }
         public ElementId AsElementId(FamilyParameter familyParameter) { return Get(familyParameter, StorageType.ElementId) as ElementId; }
 

@@ -610,11 +610,14 @@ namespace BIMStandardsManager.Checks
 
             // The BindingList constructor wraps _paramDataList instead of copying it, and the
             // requirement objects are shared either way. The culture conversion below therefore
-            // rewrites the ValueList of the live requirements, not of a copy.
+            // rewrites the ValueList of the live requirements, not of a copy. The original lists
+            // are put back after serializing.
             BindingList<FamilyParamRequirementData> tempBinding = new BindingList<FamilyParamRequirementData>(_paramDataList);
+            List<List<string>> savedValueLists = new List<List<string>>();
 
             foreach (FamilyParamRequirementData t in tempBinding)
             {
+                savedValueLists.Add(t.ValueRequirementData.ValueList);
                 if (BIMStandardsManager.Windows.ValueReqWindow.ExamplesAvailableForNumbers(t.ParamData.ParamType))
                 {
                     if (t.ValueRequirementData.ValueList != null && t.ValueRequirementData.ValueList.Count > 0 && t.ValueRequirementData.ValueList[0].Trim() != string.Empty)
@@ -628,6 +631,11 @@ namespace BIMStandardsManager.Checks
             }
 
             uX.Serialize(sWriter, tempBinding);
+
+            for (int i = 0; i < tempBinding.Count; i++)
+            {
+                tempBinding[i].ValueRequirementData.ValueList = savedValueLists[i];
+            }
 
             // Write back out to the document
             dets.InnerXml = strBuilder.ToString();
@@ -1117,10 +1125,9 @@ namespace BIMStandardsManager.Checks
             {
                 try
                 {
-                    // AsDouble returns null for integer-stored parameters, so .Value throws. The
-                    // exception is swallowed, and paramValueNum stays 0 for those parameters
-                    // during range matching.
-                    paramValueNum = famType.AsDouble(fp).Value;
+                    // AsDouble returns null for integer-stored parameters, so those are read
+                    // with AsInteger instead.
+                    paramValueNum = (fp.StorageType == StorageType.Integer) ? famType.AsInteger(fp).Value : famType.AsDouble(fp).Value;
                     if (data.ValueRequirementData.UnitInfo != null)
                     {
                         // The value is compared in the display units of the rule. For example, an
@@ -1380,7 +1387,8 @@ namespace BIMStandardsManager.Checks
                                 // ExamplesAvailableForNumbers holds for the parameter type.
                                 // CorrectValueAsString must parse with the current culture here,
                                 // because FromXml rewrote ValueList into current-culture text.
-                                fm.Set(famParam, data.ValueRequirementData.UnitInfo.ConvertToRevitInternalUnit(System.Convert.ToDouble(resultData.CorrectValueAsString)));
+                                double correctNumber = System.Convert.ToDouble(resultData.CorrectValueAsString);
+                                fm.Set(famParam, (data.ValueRequirementData.UnitInfo != null) ? data.ValueRequirementData.UnitInfo.ConvertToRevitInternalUnit(correctNumber) : correctNumber);
                             }
                         }
                         else
@@ -1416,7 +1424,11 @@ namespace BIMStandardsManager.Checks
                                 // here. The catch in Correct then rolls back the whole
                                 // transaction, including corrections already made for other
                                 // parameters.
-                                fm.Set(famParam, data.ValueRequirementData.UnitInfo.ConvertToRevitInternalUnit(System.Convert.ToInt32(resultData.CorrectValueAsString)));
+                                int correctInt = System.Convert.ToInt32(resultData.CorrectValueAsString);
+                                if (data.ValueRequirementData.UnitInfo == null)
+                                    fm.Set(famParam, correctInt);
+                                else
+                                    fm.Set(famParam, data.ValueRequirementData.UnitInfo.ConvertToRevitInternalUnit(correctInt));
                             }
                         }
                         else
@@ -1468,15 +1480,24 @@ namespace BIMStandardsManager.Checks
             string name = fp.Definition.Name;
             BuiltInParameterGroup group = fp.Definition.ParameterGroup;
             bool instance = fp.IsInstance;
+            SubTransaction subTransaction = new SubTransaction(doc);
 
             try
             {                   // To handle cases such as when unable to change type for some reason.
-                // If AddParameter throws after RemoveParameter has succeeded, the parameter stays
-                // removed in this transaction and the exception is swallowed.
+                // If AddParameter throws after RemoveParameter has succeeded, the sub-transaction
+                // is rolled back so the parameter is kept, and the exception is swallowed.
+                subTransaction.Start();
                 fm.RemoveParameter(fp);
                 fm.AddParameter(name, group, pt, instance);
+                subTransaction.Commit();
             }
-            catch { }
+            catch
+            {
+                if (subTransaction.HasStarted())
+                {
+                    subTransaction.RollBack();
+                }
+            }
         }
         /// <summary>
         /// Add a new custom family parameter to the given document. Please see the Remarks section.
@@ -1764,9 +1785,9 @@ namespace BIMStandardsManager.Checks
             
             FamilyParameterSet paramSet = currentFamilyManager.Parameters;
             List<FamilyParameter> paramList = ConvertToList(paramSet);
-            // The shared definitions come from the host document's application. Contains compares
-            // Definition objects, so a family parameter only counts as shared when it is the same
-            // instance as an entry in the shared-parameter file.
+            // The shared definitions come from the host document's application. A family
+            // parameter counts as shared when its GUID matches an entry in the shared-parameter
+            // file.
             List<Definition> sharedParameterDefinitions = GetSharedParameterDefinitions(doc);
             foreach (FamilyParameter fp in paramList)
             {
@@ -1780,7 +1801,7 @@ namespace BIMStandardsManager.Checks
                     {     // Internal
                         if (pDefInternal.BuiltInParameter == BuiltInParameter.INVALID)
                         {     // Custom or shared
-                            if (sharedParameterDefinitions.Count > 0 && sharedParameterDefinitions.Contains(pDef))
+                            if (sharedParameterDefinitions.Count > 0 && fp.IsShared && sharedParameterDefinitions.Exists(d => d is ExternalDefinition && ((ExternalDefinition)d).GUID == fp.GUID))
                             {
                                 // For Shared Parameter
                                 data.ParamData.ParamDefType = ParamDefinitionEnum.Shared;
@@ -1811,7 +1832,7 @@ namespace BIMStandardsManager.Checks
                                 data.ValueRequirementData.ValueList.Add(currentFamilyManager.CurrentType.AsValueString(fp));
                                 // NumberString holds the internal value in invariant culture,
                                 // while ValueList holds the display string of the current type.
-                                data.ValueRequirementData.NumberString = currentFamilyManager.CurrentType.AsDouble(fp).Value.ToString(CultureInfo.InvariantCulture);
+                                data.ValueRequirementData.NumberString = (fp.StorageType == StorageType.Integer) ? currentFamilyManager.CurrentType.AsInteger(fp).Value.ToString(CultureInfo.InvariantCulture) : currentFamilyManager.CurrentType.AsDouble(fp).Value.ToString(CultureInfo.InvariantCulture);
                             }
                         }
                         else if (fp.StorageType == StorageType.ElementId)
