@@ -65,8 +65,8 @@ namespace BIMStandardsManager.Checks
 
             if(!isError)
             {
-                // Keyed by definition name across all groups, so the same name in two groups makes
-                // Add throw.
+                // Keyed by definition name across all groups; when the same name appears in two
+                // groups, only the first definition is kept.
                 Dictionary<string, ExternalDefinition> stDic = new Dictionary<string, ExternalDefinition>();
 
                 FamilyManager fMgr = result.Document.GetRevitDoc().FamilyManager;
@@ -85,7 +85,10 @@ namespace BIMStandardsManager.Checks
                         ExternalDefinition ed = d as ExternalDefinition;
                         if (null != ed)
                         {
-                            stDic.Add(ed.Name, ed);
+                            if (!stDic.ContainsKey(ed.Name))
+                            {
+                                stDic.Add(ed.Name, ed);
+                            }
                         }
                     }
                 }
