@@ -222,7 +222,7 @@ namespace BIMStandardsManager.Checks
             int count = 0;
 
             // is there data to bind to the table?
-            foreach (Element r in badElements)
+            foreach (Element r in badElements ?? new List<Element>())
             {
                 // only print up to the maximum element number specified in the configuration file
                 count++;
