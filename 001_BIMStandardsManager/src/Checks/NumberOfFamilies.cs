@@ -142,7 +142,7 @@ namespace BIMStandardsManager.Checks
 
             if (report.Contains("%FamilyTable%"))
             {
-                report = report.Replace("%FamilyTable%", buildElementTable(badElements));
+                report = report.Replace("%FamilyTable%", buildElementTable(badElements ?? new List<Element>()));
             }
             // Only the first %ElemTable[...]% token is replaced on each call.
             if (report.Contains("%ElemTable["))
