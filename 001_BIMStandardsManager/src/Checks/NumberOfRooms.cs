@@ -123,7 +123,7 @@ namespace BIMStandardsManager.Checks
             }
             if (report.Contains("%RoomTable%"))
             {
-                report = report.Replace("%RoomTable%", buildElementTable(badElements));
+                report = report.Replace("%RoomTable%", buildElementTable(badElements ?? new List<Autodesk.Revit.DB.Element>()));
             }
 
             // Only the first %ElemTable[...]% in the template is expanded, and only after the
