@@ -157,7 +157,7 @@ namespace BIMStandardsManager.Checks
             {
                 // The table is built from the same list Run stored, cut off at
                 // _maxReportedElements.
-                report = report.Replace("%SpaceTable%", buildElementTable(courtSpaces));
+                report = report.Replace("%SpaceTable%", buildElementTable(courtSpaces ?? new List<Element>()));
             }
             //Check for Element tables
             if (report.Contains("%ElemTable["))
