@@ -234,19 +234,21 @@ namespace BIMStandardsManager.Checks
                     {
                         TreeNode newNode = new TreeNode();
                         string unitsText = string.Empty;
+                        double unitFactor = 1.0;
                         if (SessionManager.GetInstance().CurrentModel.IsMetricUnits())
                         {
                             unitsText = CommonResources.String_UnitsCentimetersAbbrev;
+                            unitFactor = UnitHelper.Converter.ConvertToCMFromFeet(1.0);
                         }
                         else
                         {
                             unitsText = CommonResources.String_UnitsFeetAbbrev;
                         }
-                        // Units text depends on the current model's unit setting, while the
-                        // numbers are shown exactly as stored in the result.
+                        // Units text depends on the current model's unit setting, and the stored
+                        // heights (in feet) are converted to centimetres for metric models.
                         newNode.Text = String.Format("{0} : {1}: {2} {3} / {4}: {5} {6} ({7})", room.ToString(), CommonResources.String_TargetHeight,
-                            room.TargetHeight.ToString(), unitsText,
-                            CommonResources.String_ActualHeight, room.ActualHeight, unitsText, room.HeightSource.ToString());
+                            (room.TargetHeight * unitFactor).ToString(), unitsText,
+                            CommonResources.String_ActualHeight, room.ActualHeight * unitFactor, unitsText, room.HeightSource.ToString());
                         newNode.Tag = room.Id;
                         node.Nodes.Add(newNode);
                     }
