@@ -403,7 +403,7 @@ namespace BIMStandardsManager.Checks
             // judge if names mismatch
             resultData.Result = SpaceMatchesRoomResult.ResultEnum.Match;
             // Name and number compare without case, e.g. "office" matches "OFFICE".
-            if (_matchName && resultData.SpaceName.ToUpper() != resultData.RoomName.ToUpper())
+            if (_matchName && (resultData.SpaceName ?? string.Empty).ToUpper() != (resultData.RoomName ?? string.Empty).ToUpper())
             {
                 resultData.Result = SpaceMatchesRoomResult.ResultEnum.NameNotMatch;
                 match = false;
@@ -501,9 +501,8 @@ namespace BIMStandardsManager.Checks
             else
             {
                 #region collect suffixes being used
-                // Spaces are checked in list order. A failed space takes the first suffix not yet
-                // used by earlier spaces, so a valid suffix found later can repeat one already
-                // proposed.
+                // All spaces are checked first so every valid suffix is known; each failed space
+                // then takes the first suffix not yet used.
                 for (int i = 0; i < list.Count; i++)
                 {
                     SpaceMatchesRoomResult.CheckResultData resultData = list[i];
@@ -511,6 +510,11 @@ namespace BIMStandardsManager.Checks
                     if (!match)
                     {
                         failedSpaces.Add(resultData);
+                    }
+                }
+                foreach (SpaceMatchesRoomResult.CheckResultData resultData in failedSpaces)
+                {
+                    {
                         resultData.SupposedSpaceNumber = resultData.RoomNumber;// supposed number first equals to room's number
                         if (_allowSuffixes)//if suffix is allowed, add suffix to supposed number. Or supposed number equals to room's number 
                         {
