@@ -569,7 +569,7 @@ namespace BIMStandardsManager
                                 // document is skipped.
                                 if (d != doc && elemName == d.Title.ToUpper()) // To take care of case conflicts
                                 {
-                                    docs.Add(d);
+                                    if (!docs.Contains(d)) docs.Add(d);
                                     break;
                                 }
                             }
