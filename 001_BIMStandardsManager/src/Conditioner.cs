@@ -143,7 +143,7 @@ namespace BIMStandardsManager
             mCSharpExpression = mCSharpExpression.Replace(" XOR ", " ^ ");
             mCSharpExpression = mCSharpExpression.Replace(" AND ", " && ");
             mCSharpExpression = mCSharpExpression.Replace(" OR ", " || ");
-            mCSharpExpression = mCSharpExpression.Replace(" NOT", " !");
+            mCSharpExpression = (" " + mCSharpExpression).Replace(" NOT", " !").Trim();
         }
 
         /// <summary>
@@ -324,7 +324,10 @@ namespace BIMStandardsManager
                     if (removeIDList[0] == mConditionIDs[1])
                     {
                         mConditionIDs.RemoveAt(1);
+                        mExpression = System.Text.RegularExpressions.Regex.Replace(mExpression,
+                            "NOT\\s*" + System.Text.RegularExpressions.Regex.Escape(Enclose(ConditionPlaceHolder(1))), string.Empty);
                         mExpression = mExpression.Replace(Enclose(ConditionPlaceHolder(1)), string.Empty);
+                        mExpression = mExpression.Replace("XOR", string.Empty);
                         mExpression = mExpression.Replace("AND", string.Empty);
                         mExpression = mExpression.Replace("OR", string.Empty);
                     }
@@ -349,8 +352,8 @@ namespace BIMStandardsManager
         }
 
         /// <summary>
-        /// These dialogs all use the fixed "Model Review" caption and the DefaultDesktopOnly
-        /// option.
+        /// These dialogs all use the fixed "Model Review" caption and, when shown without an
+        /// owner, the DefaultDesktopOnly option.
         /// </summary>
         public static void ShowInformation(string msg)
         {
@@ -363,14 +366,14 @@ namespace BIMStandardsManager
         {
             MessageBox.Show(owner, msg, "Model Review",
               MessageBoxButtons.OK, MessageBoxIcon.Error,
-              MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+              MessageBoxDefaultButton.Button1, owner == null ? MessageBoxOptions.DefaultDesktopOnly : (MessageBoxOptions)0);
         }
 
         public static void ShowInformation(IWin32Window owner, string msg)
         {
             MessageBox.Show(owner, msg, "Model Review",
               MessageBoxButtons.OK, MessageBoxIcon.Information,
-              MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+              MessageBoxDefaultButton.Button1, owner == null ? MessageBoxOptions.DefaultDesktopOnly : (MessageBoxOptions)0);
         }
 
         public static void ShowError(string msg)
