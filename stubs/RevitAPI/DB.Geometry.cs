@@ -16,7 +16,7 @@ namespace Autodesk.Revit.DB
         public double Y { get; private set; }
         public double Z { get; private set; }
         internal static XYZ Zero { get { return new XYZ(); } }
-        internal static XYZ BasisX { get { return new XYZ(1, 0, 0); } }
+        public static XYZ BasisX { get { return new XYZ(1, 0, 0); } }
         internal static XYZ BasisY { get { return new XYZ(0, 1, 0); } }
         internal static XYZ BasisZ { get { return new XYZ(0, 0, 1); } }
 
@@ -30,6 +30,7 @@ namespace Autodesk.Revit.DB
         public bool IsAlmostEqualTo(XYZ o) { return DistanceTo(o) < 1e-9; }
         internal double DotProduct(XYZ o) { return X * o.X + Y * o.Y + Z * o.Z; }
         internal double GetLength() { return Math.Sqrt(DotProduct(this)); }
+        public bool IsZeroLength() { return GetLength() < 1e-9; }
         public override string ToString()
         {
             return string.Format(System.Globalization.CultureInfo.InvariantCulture, "({0:0.000000000}, {1:0.000000000}, {2:0.000000000})", X, Y, Z);
@@ -370,7 +371,8 @@ namespace Autodesk.Revit.DB
     public class ModelCurveArray : APIObject, IEnumerable
     {
         internal List<ModelCurve> list = new List<ModelCurve>();
-        internal ModelCurveArray() { }
+        public ModelCurveArray() { }
+        public void Append(ModelCurve modelCurve) { list.Add(modelCurve); }
         public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
     }
 

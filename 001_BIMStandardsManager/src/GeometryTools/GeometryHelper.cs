@@ -177,10 +177,11 @@ namespace GeometryTools
             curves.Append(Line.CreateBound(p7, p6) as Curve);
             curves.Append(Line.CreateBound(p6, p2) as Curve);
 
-            Plane plane = Plane.CreateByNormalAndOrigin(Z_Vector, p1);
-            SketchPlane sketchPlane = SketchPlane.Create(doc, plane);
-
-            ModelCurveArray modelCurveArry = doc.Create.NewModelCurveArray(curves, sketchPlane);
+            ModelCurveArray modelCurveArry = new ModelCurveArray();
+            foreach (Curve c in curves)
+            {
+                modelCurveArry.Append(doc.Create.NewModelCurve(c, lineSketchPlane(doc, c.GetEndPoint(0), c.GetEndPoint(1))));
+            }
 
             return modelCurveArry;
         }
@@ -197,8 +198,7 @@ namespace GeometryTools
             Document doc, ref XYZ p1, ref XYZ p2)
         {
             Line l = Autodesk.Revit.DB.Line.CreateBound(p1, p2);
-            Plane plane = Plane.CreateByNormalAndOrigin(Z_Vector, p1);
-            SketchPlane sketchPlane = SketchPlane.Create(doc, plane);
+            SketchPlane sketchPlane = lineSketchPlane(doc, p1, p2);
 
             ModelCurve mc = doc.Create.NewModelCurve(l, sketchPlane);
             return mc;
@@ -207,6 +207,17 @@ namespace GeometryTools
         #endregion
 
         #region Private Methods
+
+        /// <summary>
+        /// Create a sketch plane that contains the line from a to b.
+        /// </summary>
+        private static SketchPlane lineSketchPlane(Document doc, XYZ a, XYZ b)
+        {
+            XYZ normal = a.Z == b.Z ? Z_Vector : b.Subtract(a).CrossProduct(Z_Vector);
+            if (normal.IsZeroLength())
+                normal = XYZ.BasisX;
+            return SketchPlane.Create(doc, Plane.CreateByNormalAndOrigin(normal.Normalize(), a));
+        }
 
         /// <summary>
         /// Test a line against all the faces in geometry element e.
@@ -249,10 +260,10 @@ namespace GeometryTools
                 if (geomObject is GeometryInstance)
                 {
                     GeometryInstance geomInstance = geomObject as GeometryInstance;
-                    Line tLine = line.CreateTransformed(geomInstance.Transform) as Line;
+                    Line tLine = line;
                     if (tLine != null)
                     {
-                        testIntersectFaces(tLine, e, geomInstance.SymbolGeometry, opts, intersections);
+                        testIntersectFaces(tLine, e, geomInstance.GetInstanceGeometry(), opts, intersections);
                     }
                 }
             }
@@ -444,12 +455,12 @@ namespace GeometryTools
             IList<IList<BoundarySegment>> loops = room.GetBoundarySegments(BIMStandardsManager.Helpers.OptionHelper.GetRoomSapceBoundaryOptions());
 
             IList<BoundarySegment> outerLoop = loops[0];
-            double minX = 0;
-            double minY = 0;
-            double minZ = 0;
-            double maxX = -1;
-            double maxY = -1;
-            double maxZ = -1;
+            double minX = double.MaxValue;
+            double minY = double.MaxValue;
+            double minZ = double.MaxValue;
+            double maxX = double.MinValue;
+            double maxY = double.MinValue;
+            double maxZ = double.MinValue;
 
             foreach (BoundarySegment seg in outerLoop)
             {
