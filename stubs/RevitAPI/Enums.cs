@@ -132,7 +132,7 @@ namespace Autodesk.Revit.DB
 
     public enum FamilyElementVisibilityType { Model = 0, ViewSpecific = 1 }
 
-    public enum CurveElementType { Invalid = 0, ModelCurve = 1, DetailCurve = 2, SymbolicCurve = 3, SpaceSeparation = 4 }
+    public enum CurveElementType { Invalid = 0, ModelCurve = 1, DetailCurve = 2, SymbolicCurve = 3, SpaceSeparation = 4, CurveByPoints = 5 }
 
     public enum TransactionStatus { Uninitialized = 0, Started = 1, Committed = 2, RolledBack = 3 }
 }

@@ -572,6 +572,7 @@ namespace Autodesk.Revit.DB
 
         private static CurveElementType DefaultCurveType(CurveElement c)
         {
+            if (c is CurveByPoints) return CurveElementType.CurveByPoints;
             if (c is ModelCurve) return CurveElementType.ModelCurve;
             if (c is DetailCurve) return CurveElementType.DetailCurve;
             if (c is SymbolicCurve) return CurveElementType.SymbolicCurve;

@@ -81,9 +81,9 @@ namespace BIMStandardsManager.Helpers
                 return col_AllKindCurves;
             }else if( t == typeof(CurveByPoints))
             {
-                // CurveByPoints elements are picked out through the SpaceSeparation curve type,
+                // CurveByPoints elements are picked out through the CurveByPoints curve type,
                 // not by their own class.
-                CurveElementFilter f = new CurveElementFilter(CurveElementType.SpaceSeparation);
+                CurveElementFilter f = new CurveElementFilter(CurveElementType.CurveByPoints);
                 return col_AllKindCurves.WherePasses(f);
             }
             else if (t == typeof(DetailCurve))
