@@ -317,7 +317,7 @@ namespace BIMStandardsManager.Helpers
 
     /// <summary>
     /// Describes one selectable unit and converts values between that unit and the internal units
-    /// the code assumes: feet, square feet, cubic feet, radians and Celsius.
+    /// the code assumes: feet, square feet, cubic feet, radians and Kelvin.
     /// </summary>
     public class UnitInfo
     {
@@ -516,9 +516,9 @@ namespace BIMStandardsManager.Helpers
                     switch (this.Unit)
                     {
                         case DisplayUnitType.DUT_FAHRENHEIT:
-                            return UnitHelper.Converter.ConvertToCelsiusFromFahrenheit(value);
+                            return UnitHelper.Converter.ConvertToCelsiusFromFahrenheit(value) + 273.15;
                     }
-                    break;
+                    return value + 273.15;
             }
             return value;
         }
@@ -534,9 +534,9 @@ namespace BIMStandardsManager.Helpers
                 switch (this.Unit)
                 {
                     case DisplayUnitType.DUT_FAHRENHEIT:
-                        return UnitHelper.Converter.ConvertToFahrenheitFromCelsius(value);
+                        return UnitHelper.Converter.ConvertToFahrenheitFromCelsius(value - 273.15);
                 }
-                return value;
+                return value - 273.15;
             }
             else
             {
