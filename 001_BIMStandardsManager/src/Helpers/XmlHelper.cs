@@ -105,7 +105,7 @@ namespace BIMStandardsManager.Helpers
                     valueType = typeParameters[0];
                 }
                 string typeAliasName = GetTypeAliasName(valueType);
-                nodeName = "ArrayOf" + ParseTypeBaseName(typeAliasName, true);
+                nodeName = new XmlReflectionImporter().ImportTypeMapping(t).ElementName;
             }
             else
             {
