@@ -94,8 +94,8 @@ namespace BIMStandardsManager
         public const string ID_Phase = "Phase";
 
         /// <summary>
-        /// Rebuilds _circuits from scratch on every call; the early return for a project with fewer
-        /// than two external references leaves _circuits empty and _filled unchanged.
+        /// Rebuilds _circuits from scratch on every call; for a project with fewer than two external
+        /// references the transaction is skipped but circuits are still collected.
         /// </summary>
         public override void Fill(CADModel model)
         {
@@ -104,6 +104,7 @@ namespace BIMStandardsManager
             Document doc = rfm.GetRevitDoc();
 
             _circuits = new List<PlanCircuitObject>();
+            bool skipTransaction = false;
 
             // As of Revit 2017, opening a project file fills the cache with PlanCircuits.  That means, if we open a Revit project, fill
             // the cache (e.g. run the filter), then open a linked model, it is likely that the cache will be empty because the file that
@@ -134,11 +135,11 @@ namespace BIMStandardsManager
                     // Getting references in the transmission data associated with the root model, if this is less than 2 it's a project
                     ICollection<ElementId> refIds = td.GetAllExternalFileReferenceIds();
 
-                    // With fewer than two external file references the method returns before the
-                    // transaction, keeping the list empty.
+                    // With fewer than two external file references this is a project, so the
+                    // transaction is skipped.
                     if (refIds.Count < 2)
                     {
-                        return;
+                        skipTransaction = true;
                     }
                     // Else, this is a linked file
                 }
@@ -154,8 +155,11 @@ namespace BIMStandardsManager
 
             // The transaction only has to be open while the plan topologies are read; it is rolled
             // back below, so nothing in the model is changed.
-            t = new Transaction(doc, "workaround");
-            t.Start();
+            if (!skipTransaction)
+            {
+                t = new Transaction(doc, "workaround");
+                t.Start();
+            }
 
             // Circuits are gathered per phase, so one physical area can appear once for each phase
             // it exists in.
