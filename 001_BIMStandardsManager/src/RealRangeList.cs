@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Threading;
 using System.Xml;
 
 using Autodesk.Revit.DB;
@@ -213,9 +214,13 @@ namespace BIMStandardsManager
             {
                 return _realRangeListToSave.Replace(_internalDelimiter.ToString(), delimiters);
             }
-            else
+            else if (CultureInfo.CurrentCulture.Equals(ci))
             {
                 return _realRangeListOrig.Replace(_internalDelimiter.ToString(), delimiters);
+            }
+            else
+            {
+                return formatEntryText(ci).Replace(_internalDelimiter.ToString(), delimiters);
             }
         }
 
@@ -291,6 +296,20 @@ namespace BIMStandardsManager
                 // pretty much preempted, but no one gets in
                 throw new ArgumentNullException(CommonResources.String_RealRangeList, ExceptionResources.String_RequiredValuesMustNotBeEmpty);
             }
+        }
+
+        private string formatEntryText(CultureInfo ci)
+        {
+            List<string> parts = new List<string>();
+            foreach (double vs in _validValues)
+            {
+                parts.Add((vs / _convertRatio).ToString(ci));
+            }
+            for (int i = 0; i < _validLows.Count; i++)
+            {
+                parts.Add((_validLows[i] / _convertRatio).ToString(ci) + "-" + (_validHighs[i] / _convertRatio).ToString(ci));
+            }
+            return string.Join(_internalDelimiter.ToString(), parts.ToArray());
         }
 
         private bool isEqualWithinTolerance(double a, double b, double tol)
@@ -454,9 +473,20 @@ namespace BIMStandardsManager
         /// </summary>
         public static string ConvertBetweenCultures(string rangeString, string delimiters, CultureInfo fromCulture, CultureInfo toCulture)
         {
-            RealRangeList rrl
+            CultureInfo savedCulture = Thread.CurrentThread.CurrentCulture;
+            RealRangeList rrl;
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = fromCulture;
+                rrl
                 = new RealRangeList(rangeString.Split(new string[] { delimiters }, StringSplitOptions.RemoveEmptyEntries),
                                             fromCulture == CultureInfo.InvariantCulture);   
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = savedCulture;
+            }
+            rrl._realRangeListOrig = rrl.formatEntryText(savedCulture);
             return rrl.ToSingleString(delimiters, toCulture);
         }
 
