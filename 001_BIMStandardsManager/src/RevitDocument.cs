@@ -52,7 +52,7 @@ namespace BIMStandardsManager
 		{
 			// The name is taken from the document title rather than the file name on disk, so this
 			// path can differ from Location.
-			get { return Path.Combine(Path.GetDirectoryName(_location), _name); }
+			get { return string.IsNullOrEmpty(_location) ? _name : Path.Combine(Path.GetDirectoryName(_location), _name); }
 		}
 
 		/// <summary>
@@ -632,9 +632,10 @@ namespace BIMStandardsManager
 					return _document.ActiveView;
 			}
 			List<Element> viewports = FindViewElements();
-			foreach (View viewPort in viewports)
+			foreach (Element viewElem in viewports)
 			{
-				if (viewPort.Id.IntegerValue != activeViewId && viewContainsId(viewPort, eId))
+				View viewPort = viewElem as View;
+				if (viewPort != null && viewPort.Id.IntegerValue != activeViewId && viewContainsId(viewPort, eId))
 					return viewPort;
 			}
 			return null;
