@@ -57,7 +57,8 @@ namespace BIMStandardsManager
 				// Refreshes _category when the active document changed, detected by a different
 				// title.
 				getCachedCategory();
-				return evaluateCategory(e.Category);
+				if (_category != null)
+					return evaluateCategory(e.Category);
 			}
 
 			if (e.Category != null)
@@ -117,6 +118,7 @@ namespace BIMStandardsManager
 			switch (_op)
 			{
 				case FilterExpression.Operator.EqualTo:
+				case FilterExpression.Operator.RegexMatch:
 					operation = "=";
 					break;
 				case FilterExpression.Operator.GreaterThan:
@@ -132,7 +134,7 @@ namespace BIMStandardsManager
 					throw new Exception(Resources.ExceptionResources.String_OperatorNotFound);
 			}
 
-			// RegexMatch has no symbol here and throws, though evaluation treats it as equality.
+			// RegexMatch is shown as "=", since evaluation treats it as equality.
 			return String.Format(Resources.CheckResources.String_Category + " {0} {1}", operation, DisplayCategoryName);
 		}
 
