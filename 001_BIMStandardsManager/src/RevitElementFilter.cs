@@ -150,7 +150,7 @@ namespace BIMStandardsManager
 			Document doc = revitModel.GetRevitDoc();
 			_elements = new List<Element>();
 
-			if (_subTypes == null)
+			if (_subTypes == null && _subTypeNames != null)
 			{
 				buildSubTypeList();
 			}
@@ -459,7 +459,7 @@ namespace BIMStandardsManager
 			FilteredElementCollector collector = null;
 
 			// Duplicates are removed so the same class is not unioned twice.
-			_subTypes = _subTypes.Distinct().ToList();
+			_subTypes = _subTypes?.Distinct().ToList();
 
 			if ((_allSubTypes == false) && (_subTypes != null))
 			{
