@@ -78,7 +78,8 @@ namespace BIMStandardsManager
                 // Parameter not associated with instance, check the type
                 if (p == null && e.GetTypeId() != ElementId.InvalidElementId)
                 {
-                    p = getParameterByName(app.ActiveUIDocument.Document.GetElement(e.GetTypeId()));
+                    Element typeElem = app.ActiveUIDocument.Document.GetElement(e.GetTypeId());
+                    p = typeElem != null ? getParameterByName(typeElem) : null;
                 }
                 if (p == null)
                 {
