@@ -61,9 +61,9 @@ namespace BIMStandardsManager
                 case "IsUnPlaced":
                     try
                     {
-                        // A null Location yields "FALSE" and a present one "TRUE", and the stored
+                        // A null Location yields "TRUE" and a present one "FALSE", and the stored
                         // value is compared to that text without regard to case.
-                        note = (room.Location == null) ? "FALSE" : "TRUE";
+                        note = (room.Location == null) ? "TRUE" : "FALSE";
                     }
                     catch
                     {
@@ -75,9 +75,9 @@ namespace BIMStandardsManager
                     note = String.Empty;
                     try
                     {
-                        // Only a placed room with zero boundary segments gives "FALSE"; an
-                        // unplaced room or any room with segments gives "TRUE".
-                        note = (room.Location != null && room.GetBoundarySegments(OptionHelper.GetRoomSapceBoundaryOptions()).Count == 0) ? "FALSE" : "TRUE";
+                        // Only a placed room with zero boundary segments gives "TRUE"; an
+                        // unplaced room or any room with segments gives "FALSE".
+                        note = (room.Location != null && room.GetBoundarySegments(OptionHelper.GetRoomSapceBoundaryOptions()).Count == 0) ? "TRUE" : "FALSE";
                     }
                     catch
                     {
