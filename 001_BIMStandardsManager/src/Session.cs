@@ -479,12 +479,14 @@ namespace BIMStandardsManager
 			CheckResult chk1 = x as CheckResult;
 			CheckResult chk2 = y as CheckResult;
 			// Failed checks sort first. Checks with equal status are ordered by name, and any
-			// other status pair returns 1 in either order.
+			// other status pair is ordered by status value.
 			if (chk1.Status == chk2.Status)
 				return String.Compare(chk1.Name, chk2.Name, true);
 			else if (chk1.Status == CheckResult.StatusEnum.Failed)
 				return -1;
-			return 1;
+			else if (chk2.Status == CheckResult.StatusEnum.Failed)
+				return 1;
+			return chk1.Status.CompareTo(chk2.Status);
 		}
 	}
 }
