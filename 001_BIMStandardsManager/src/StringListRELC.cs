@@ -180,7 +180,7 @@ namespace BIMStandardsManager
             {
                 // we always want to do a full string match, but some around with matching specific strings 
                 // (e.g. Line will match Line, Lines) so we add anchors around every string regardless.
-                string matchString = "^" + req + "$";
+                string matchString = "^(?:" + req + ")$";
                 _regexes.Add(new Regex(matchString, _caseSensitive ? RegexOptions.None : RegexOptions.IgnoreCase));
             }
         }
@@ -259,7 +259,7 @@ namespace BIMStandardsManager
                 foreach (Regex rg in tempList)
                 {
                     // Removing the anchors also strips any '^' or '$' inside the value itself.
-                    _badValues.Add(rg.ToString().Replace("^", "").Replace("$", ""));
+                    _badValues.Add(_requiredValues[_regexes.IndexOf(rg)].Replace("^", "").Replace("$", ""));
                 }
                 return false;
             }
@@ -289,7 +289,7 @@ namespace BIMStandardsManager
                 }
                 if (found == false)
                 {
-                    _badValues.Add(r.ToString().Replace("^", "").Replace("$", ""));
+                    _badValues.Add(_requiredValues[_regexes.IndexOf(r)].Replace("^", "").Replace("$", ""));
                 }
             }
             if (_badValues.Count > 0)
