@@ -45,8 +45,8 @@ namespace BIMStandardsManager
             }
             else
             {
-                // Throws if subtypes were never set and ALL is not selected.
-                foreach (string sub in _subTypeNames)
+                // Writes no subtype entries if subtypes were never set and ALL is not selected.
+                foreach (string sub in _subTypeNames ?? new List<string>())
                 {
                     XmlElement subtype = doc.CreateElement("SubType");
                     subtype.InnerText = sub;
@@ -132,8 +132,8 @@ namespace BIMStandardsManager
         }
 
         /// <summary>
-        /// _subTypes is built only once; changing subtypes later does not rebuild it, so the first
-        /// selection stays in force.
+        /// _subTypes is built when missing; changing subtypes clears it, so the next Fill rebuilds it
+        /// from the current selection.
         /// </summary>
         public override void Fill(CADModel model)
         {
@@ -275,6 +275,7 @@ namespace BIMStandardsManager
         {
             _subTypeNames = new List<string>();
             _allSubTypes = false;
+            _subTypes = null;
             foreach (string subType in subTypes)
             {
                 if (subType == FilterResources.ALL)
@@ -338,7 +339,7 @@ namespace BIMStandardsManager
         private void buildSubTypeList()
         {
             _subTypes = new List<ViewType>();
-            foreach (string vt in _subTypeNames)
+            foreach (string vt in _subTypeNames ?? new List<string>())
             {
                 // Enum.Parse is case-sensitive and throws on a name that is not a ViewType member.
                 ViewType viewType = (ViewType)(Enum.Parse(typeof(ViewType), vt));
