@@ -242,6 +242,7 @@ namespace BIMStandardsManager.Windows.CheckDetailControls {
         private void rbOther_CheckedChanged(object sender, EventArgs e) {
             RadioButton rb = sender as RadioButton;
             this.tbOtherParamName.Enabled = rb.Checked;
+            this.cbBuiltInParams.Enabled = !rb.Checked;
         }
 
         private void cbBuiltInParams_DropDown(object sender, EventArgs e) {
