@@ -29,12 +29,21 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
         private ElementParameterRequirements _check;
 
         /// <summary>
+        /// Unit index last chosen by the user in cbUnit, or -1 when none was chosen.
+        /// </summary>
+        private int _userUnitIndex = -1;
+
+        /// <summary>
         /// Edits one ElementParameterRequirements check. cbDataType index 0 is text, 1 integer, 2
         /// number and 3 element, and that mapping is shared by every method below.
         /// </summary>
         public ElementParamReqDetails()
         {
             InitializeComponent();
+
+            // Only a change made while the box has the focus is the user's; Mono raises
+            // SelectionChangeCommitted for a mouse choice alone, not for the arrow keys.
+            cbUnit.SelectedIndexChanged += (s, e) => { if (cbUnit.Focused) _userUnitIndex = cbUnit.SelectedIndex; };
 
             // This raises onUIChange while _check is still null.
             cbDataType.SelectedIndex = 0;
@@ -92,15 +101,16 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
 
                         if (_check != null)
                         {
+                            bool isMetric = _userUnitIndex >= 0 ? _userUnitIndex == 0 : _check.IsMetric;
                             if (_check.ParamType == ParameterType.Length)
                             {
                                 cbUnit.Visible = true;
-                                UnitAndComboBoxConnector.InitializeUnitComboBox(cbUnit, UnitType.UT_Length, _check.IsMetric);
+                                UnitAndComboBoxConnector.InitializeUnitComboBox(cbUnit, UnitType.UT_Length, isMetric);
                             }
                             else if (_check.ParamType == ParameterType.Area)
                             {
                                 cbUnit.Visible = true;
-                                UnitAndComboBoxConnector.InitializeUnitComboBox(cbUnit, UnitType.UT_Area, _check.IsMetric);
+                                UnitAndComboBoxConnector.InitializeUnitComboBox(cbUnit, UnitType.UT_Area, isMetric);
                             }
                         }
 
@@ -149,6 +159,7 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
             {
                 throw new Exception(ExceptionResources.String_WrongCheckType);
             }
+            _userUnitIndex = -1;
 
             // The filter is expected to be a RevitElementFilter.
             RevitElementFilter elemfilter = _check.Filter as RevitElementFilter;
@@ -706,7 +717,7 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
                 case ParameterType.Length:
                     cbUnit.Visible = true;
                     // Initialized without the IsMetric flag. updateControls sets the box up again
-                    // using _check.IsMetric.
+                    // using the user's unit choice, or _check.IsMetric when none was made.
                     UnitAndComboBoxConnector.InitializeUnitComboBox(cbUnit, UnitType.UT_Length);
                     break;
                 case ParameterType.Area:
