@@ -26,6 +26,7 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
       EnumDisplayHelper.Instance.BindEnumToControl(typeof(UnitType), cbUnitType);
 
       // get the selected value of the current setting for units
+      this.cbUnitType.DataBindings.Clear();
       this.cbUnitType.DataBindings.Add("SelectedValue", this._units, "UnitsToCheck");
 
       // Bind the display unit type to the listbox
