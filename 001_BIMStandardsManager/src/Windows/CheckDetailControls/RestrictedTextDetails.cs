@@ -100,16 +100,19 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
 
     private void populateConfigFromUI(RestrictedTextConfig conf)
     {
+      // The pattern is compiled even for plain text, which is escaped first; an invalid regex
+      // such as "a(" throws here before the config is touched. Case is
+      // ignored unless case sensitive is checked.
+      var regex = new System.Text.RegularExpressions.Regex(
+        cbRegex.Checked ? tbSearch.Text : System.Text.RegularExpressions.Regex.Escape(tbSearch.Text),
+        cbCase.Checked ? System.Text.RegularExpressions.RegexOptions.None : System.Text.RegularExpressions.RegexOptions.IgnoreCase);
       conf.CaseSensitive = cbCase.Checked;
       if (cbRegex.Checked)
         conf.ConfigType = RestrictedTextConfig.ConfigTypeEnum.Regex;
       else
         conf.ConfigType = RestrictedTextConfig.ConfigTypeEnum.Plain;
       conf.PlainText = tbSearch.Text;
-      // The pattern is compiled even for plain text, so text such as "a(" throws here. Case is
-      // ignored unless case sensitive is checked.
-      conf.RegexText = new System.Text.RegularExpressions.Regex(tbSearch.Text,
-        cbCase.Checked ? System.Text.RegularExpressions.RegexOptions.None : System.Text.RegularExpressions.RegexOptions.IgnoreCase);
+      conf.RegexText = regex;
       conf.Replace = cbReplace.Checked;
       conf.Replacement = tbReplacement.Text;
     }
