@@ -341,6 +341,7 @@ namespace BIMStandardsManager.Windows
                 foreach (Control c in this.tabDetails.Controls)
                 {
                     this.tabDetails.Controls.Remove(c);
+                    c.Dispose();
                 }
             }
             this.tabDetails.Controls.Add(ctrl);
@@ -358,6 +359,7 @@ namespace BIMStandardsManager.Windows
                 foreach (Control c in this.tabFilter.Controls)
                 {
                     this.tabFilter.Controls.Remove(c);
+                    c.Dispose();
                 }
             }
 
