@@ -270,8 +270,17 @@ namespace BIMStandardsManager.Windows.CustomControl
                 }
                 else
                 {
-                    // Text is read from comboItems at the cached index, not from comboBox1's own
-                    // items.
+                    // Enum-driven items are read from comboBox1's data source; manual items are read
+                    // from comboItems at the cached index.
+                    if (comboItemsFromEnum)
+                    {
+                        var bindingList = comboBox1.DataSource as BindingList<EnumData>;
+                        if (bindingList != null && comboSelectedIndex >= 0 && comboSelectedIndex < bindingList.Count)
+                        {
+                            return bindingList[comboSelectedIndex].Name;
+                        }
+                        return comboBox1.Text;
+                    }
                     if (comboItems != null && comboSelectedIndex >= 0 && comboSelectedIndex < comboItems.Count)
                     {
                         return comboItems[comboSelectedIndex];
