@@ -88,6 +88,10 @@ namespace BIMStandardsManager.Windows.FilterControls
     private void onFilterExpTypeChanged(object sender, EventArgs e)
     {
       //update filter value options        
+      if (this.cbFilterName.SelectedValue == null)
+      {
+        return;
+      }
       string expressionName = this.cbFilterName.SelectedValue.ToString();
       Dictionary<string, string> expressionValues = _filter.GetExpressionValues(expressionName);
 
