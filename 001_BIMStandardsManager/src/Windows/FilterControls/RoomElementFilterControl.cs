@@ -86,6 +86,11 @@ namespace BIMStandardsManager.Windows.FilterControls
     #region Event handlers  
     private void onFilterExpTypeChanged(object sender, EventArgs e)
     {
+      if (cbFilterName.SelectedValue == null)
+      {
+        return;
+      }
+
       //update filter value options
       FilterHelper.BindFilterValueComboBoxControl(cbFilterName.SelectedValue.ToString(), _filter, this.cbFilterValue);
     }
