@@ -172,6 +172,17 @@ namespace BIMStandardsManager.Windows
         /// </summary>
         private void bnOk_Click(object sender, EventArgs e)
         {
+            // Earlier settings, put back if the list is rejected.
+            var oldMatchValue = _data.ValueRequirementData.MatchValue;
+            var oldValueMatchType = _data.ValueRequirementData.ValueMatchType;
+            var oldCaseSensitive = _data.ValueRequirementData.CaseSensitive;
+            var oldCheckElementName = _data.ValueRequirementData.CheckElementName;
+            var oldUnitInfo = _data.ValueRequirementData.UnitInfo;
+            var oldValueList = _data.ValueRequirementData.ValueList.ToArray();
+            var oldUseRegularExpression = _data.ValueRequirementData.UseRegularExpression;
+            var oldRegularExpressionList = _data.ValueRequirementData.RegularExpressionList;
+            var oldRangeList = _data.ValueRequirementData.RangeList;
+
             // Gather the value that were specified during input.
             _data.ValueRequirementData.MatchValue = true;
 
@@ -197,8 +208,8 @@ namespace BIMStandardsManager.Windows
             {
                 _data.ValueRequirementData.UnitInfo = null;
             }
-            // The list is saved before validation. A rejected list therefore still replaces
-            // ValueList in _data even though the dialog stays open.
+            // The list is saved before validation. A rejected list is undone below, so _data
+            // keeps its earlier settings while the dialog stays open.
             _data.ValueRequirementData.ValueList.Clear();
             _data.ValueRequirementData.ValueList.AddRange(tbValueList.Lines);
             // Must be stored before the validation call, which branches on this flag rather than
@@ -209,6 +220,16 @@ namespace BIMStandardsManager.Windows
             int lineProblem = this.LineIndexOfErrorDataInList(tbValueList.Lines);
             if (lineProblem != -1)
             {
+                _data.ValueRequirementData.MatchValue = oldMatchValue;
+                _data.ValueRequirementData.ValueMatchType = oldValueMatchType;
+                _data.ValueRequirementData.CaseSensitive = oldCaseSensitive;
+                _data.ValueRequirementData.CheckElementName = oldCheckElementName;
+                _data.ValueRequirementData.UnitInfo = oldUnitInfo;
+                _data.ValueRequirementData.ValueList.Clear();
+                _data.ValueRequirementData.ValueList.AddRange(oldValueList);
+                _data.ValueRequirementData.UseRegularExpression = oldUseRegularExpression;
+                _data.ValueRequirementData.RegularExpressionList = oldRegularExpressionList;
+                _data.ValueRequirementData.RangeList = oldRangeList;
                 MessageBox.Show(ExceptionResources.String_InputProblemInTheValueList, string.Empty, MessageBoxButtons.OK, MessageBoxIcon.Hand, MessageBoxDefaultButton.Button1);
                 SelectLine(tbValueList, lineProblem);
                 // Resetting to None keeps the modal dialog open so the user can correct the
