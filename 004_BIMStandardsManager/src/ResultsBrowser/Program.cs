@@ -52,9 +52,8 @@ namespace ResultsBrowser
 
 		public static void Application_ThreadException(object sender, ThreadExceptionEventArgs e)
 		{
-			// Only exceptions whose Source is this assembly open the detail dialog. All other
-			// exceptions reaching this handler are not shown.
-			if (e.Exception.Source.Equals("ResultsBrowser", StringComparison.InvariantCultureIgnoreCase))
+			// Every exception reaching this handler opens the detail dialog, whatever its Source.
+			if (e.Exception != null)
 			{
 				NiceException.ApplicationName = "Results Browser";
 				NiceException.UniqueLogFileName = true;
