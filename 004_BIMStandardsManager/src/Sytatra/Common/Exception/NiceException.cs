@@ -206,6 +206,8 @@ namespace Sytatra.Common.Exception
         {
             // The log is written first so its path can be attached.
             String logFile = this.WriteToLogFile();
+            if (logFile == null)
+                return;
 
             String mailtoCommand = getMailtoCommand();
             
@@ -319,7 +321,7 @@ namespace Sytatra.Common.Exception
             {
                 var sex = (SoapException)ex;
                 msg += Environment.NewLine + $"SoapException Details:" + Environment.NewLine;
-                msg += sex.Detail.ToString();
+                msg += sex.Detail?.InnerXml;
             }
             if (ex is COMException)
             {
