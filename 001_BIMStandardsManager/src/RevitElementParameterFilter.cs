@@ -47,8 +47,6 @@ namespace BIMStandardsManager
         /// </summary>
         public override bool Evaluate(Element e)
         {
-            UIApplication app = SessionManager.GetInstance().Application;
-
             Parameter p = null;
 
             if (_isBuiltIn)
@@ -59,7 +57,7 @@ namespace BIMStandardsManager
                 {
                     // The type is looked up in the active UI document, not in e.Document, so
                     // elements from another document can resolve the wrong type.
-                    var typeElem = app.ActiveUIDocument.Document.GetElement(e.GetTypeId()) as ElementType;
+                    var typeElem = e.Document.GetElement(e.GetTypeId()) as ElementType;
 
                     if (typeElem != null)
                     {
@@ -78,7 +76,7 @@ namespace BIMStandardsManager
                 // Parameter not associated with instance, check the type
                 if (p == null && e.GetTypeId() != ElementId.InvalidElementId)
                 {
-                    Element typeElem = app.ActiveUIDocument.Document.GetElement(e.GetTypeId());
+                    Element typeElem = e.Document.GetElement(e.GetTypeId());
                     p = typeElem != null ? getParameterByName(typeElem) : null;
                 }
                 if (p == null)

@@ -247,15 +247,13 @@ namespace BIMStandardsManager.Checks
             if (e == null)
                 return null;
 
-            UIApplication uiApp = SessionManager.GetInstance().Application;
-
             try
             {
                 string toFind = name.ToUpper();
                 int threshold = 0;
                 Element gotcha = null;
 
-                ElementType et = uiApp.ActiveUIDocument.Document.GetElement(e.GetTypeId()) as ElementType;
+                ElementType et = e.Document.GetElement(e.GetTypeId()) as ElementType;
                 if (et == null)
                     return null;
 
@@ -263,7 +261,7 @@ namespace BIMStandardsManager.Checks
 
                 foreach (ElementId id in similarTypes)
                 {
-                    Element el = uiApp.ActiveUIDocument.Document.GetElement(id);
+                    Element el = e.Document.GetElement(id);
                     if (el.Name.ToUpper() == toFind)
                     {
                         ++threshold;

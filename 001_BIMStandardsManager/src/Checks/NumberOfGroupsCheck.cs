@@ -477,7 +477,6 @@ namespace BIMStandardsManager.Checks
         /// </summary>
         public void SetList(List<Element> elements)
         {
-            UIApplication uiApp = SessionManager.GetInstance().Application;
             foreach (Element el in elements)
             {
                 try
@@ -510,7 +509,7 @@ namespace BIMStandardsManager.Checks
                         gstEl.Members = new List<MemberElement>();
                         foreach (ElementId id in gp.GetMemberIds())
                         {
-                            Element member = uiApp.ActiveUIDocument.Document.GetElement(id);
+                            Element member = gp.Document.GetElement(id);
                             MemberElement memberEl = null;
                             try
                             {
@@ -532,9 +531,8 @@ namespace BIMStandardsManager.Checks
                                 memberEl = new MemberElement();
                                 memberEl.Name = member.Name;
                                 memberEl.Type = member.GetType().Name;
-                                // Members are looked up in the active UI document, not the
-                                // result's document.
-                                ElementType memberType = uiApp.ActiveUIDocument.Document.GetElement(member.GetTypeId()) as ElementType;
+                                // Members are looked up in the group's own document.
+                                ElementType memberType = gp.Document.GetElement(member.GetTypeId()) as ElementType;
                                 // Category holds the type's name, or "???" when the member has no
                                 // type.
                                 memberEl.Category = memberType != null ? memberType.Name : "???";

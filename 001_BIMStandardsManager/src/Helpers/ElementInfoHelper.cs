@@ -103,8 +103,6 @@ namespace BIMStandardsManager.Helpers
         /// </summary>
         public static List<ParameterValue> getValuesFromElement(Element e, bool isType)
         {
-            Autodesk.Revit.UI.UIApplication app = SessionManager.GetInstance().Application;
-
             ParameterValue.ParamLocationEnum location = ParameterValue.ParamLocationEnum.Instance;
             if (isType)
             {
@@ -155,7 +153,7 @@ namespace BIMStandardsManager.Helpers
             /// If current element is not type, iterate over values provided by type
             if (false == isType && Autodesk.Revit.DB.ElementId.InvalidElementId != e.GetTypeId())
             {
-                List<ParameterValue> typeValues = getValuesFromElement(app.ActiveUIDocument.Document.GetElement(e.GetTypeId()), true);
+                List<ParameterValue> typeValues = getValuesFromElement(e.Document.GetElement(e.GetTypeId()), true);
                 if (null != typeValues)
                 {
                     values.AddRange(typeValues);
