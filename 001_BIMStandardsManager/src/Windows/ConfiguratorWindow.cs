@@ -342,6 +342,7 @@ namespace BIMStandardsManager.Windows
                 foreach (Control thisControl in this.tabDetails.Controls)
                 {
                     this.tabDetails.Controls.Remove(thisControl);
+                    thisControl.Dispose();
                 }
             }
             this.tabDetails.Controls.Add(ucDetail);
@@ -358,6 +359,7 @@ namespace BIMStandardsManager.Windows
                 foreach (Control thisControl in this.tabFilter.Controls)
                 {
                     this.tabFilter.Controls.Remove(thisControl);
+                    thisControl.Dispose();
                 }
             }
 

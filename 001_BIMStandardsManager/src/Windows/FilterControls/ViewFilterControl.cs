@@ -97,6 +97,11 @@ namespace BIMStandardsManager.Windows.FilterControls
         #region event handlers
         private void onFilterExpTypeChanged(object sender, EventArgs e)
         {
+            if (this.cbFilterName.SelectedValue == null)
+            {
+                return;
+            }
+
             BIMStandardsManager.Helpers.FilterHelper.BindFilterValueComboBoxControl(this.cbFilterName.SelectedValue.ToString(), this._filter, this.cbFilterValue);
         }
 
