@@ -166,7 +166,7 @@ namespace BIMStandardsManager
         {
             // Anchors make the whole name match: "A.*" matches "Area 1" but not "Big Area". The
             // text is used as a raw pattern, so an invalid one throws here.
-            string val = "^" + _originalValue + "$";
+            string val = "^(?:" + _originalValue + ")$";
             _regexValue = new Regex(val, RegexOptions.IgnoreCase);
         }
 

@@ -135,10 +135,10 @@ namespace BIMStandardsManager
             foreach (string val in _requiredValues)
             {
                 string aRegex;
-                // The value is inserted without escaping, so invalid pattern text throws here, and
-                // a value with "|" anchors only its outer ends.
-                aRegex = "^" + val;
-                aRegex += "$";
+                // The value is inserted without escaping, so invalid pattern text throws here. It is
+                // grouped, so a value with "|" must match the whole text too.
+                aRegex = "^(?:" + val;
+                aRegex += ")$";
                 _regexes.Add(new Regex(aRegex, _caseSensitive ? RegexOptions.None : RegexOptions.IgnoreCase));
             }
         }

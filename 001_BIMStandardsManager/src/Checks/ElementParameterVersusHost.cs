@@ -834,7 +834,7 @@ namespace BIMStandardsManager.Checks
                 {
                     // Keys are anchored, so "A.*" becomes ^A.*$ and must match the whole host
                     // value, ignoring case.
-                    Regex keyRegex = new Regex("^" + pair.Key + "$", RegexOptions.IgnoreCase);
+                    Regex keyRegex = new Regex("^(?:" + pair.Key + ")$", RegexOptions.IgnoreCase);
                     List<Regex> valueRegexList = new List<Regex>();
                     if (pair.Value != null)
                     {
@@ -842,7 +842,7 @@ namespace BIMStandardsManager.Checks
                         foreach( String s in valuesArray)
                         {
                             // Values are anchored but keep case. " X1 " becomes ^X1$.
-                            Regex r = new Regex("^" + s.Trim() + "$");
+                            Regex r = new Regex("^(?:" + s.Trim() + ")$");
                             valueRegexList.Add(r);
                         }
                     }
