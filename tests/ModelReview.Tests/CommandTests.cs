@@ -97,6 +97,16 @@ namespace ModelReview.Tests
             Assert.Equal("Example.rvt", sm.CurrentModel.Name);
             Assert.Equal(new[] { 220 }, RoomCheckTests.Tags(sm.Sessions[0].Checks[0]));
             Assert.Equal(new[] { "Structure.rvt" }, ((DocumentLocatonResult)sm.Sessions[0].Checks[1]).AllModelsChecked.Select(m => m.DocumentName));
+            // a link placed twice is checked once
+            UIApplication app = host();
+            string folder = TestHost.TempFolder();
+            File.WriteAllText(Path.Combine(folder, "Example.rvt"), File.ReadAllText(Path.Combine(TestHost.Folder, "Models", "Example.rvt"))
+                .Replace("<RevitLinkInstance id=\"401\"", "<RevitLinkInstance id=\"402\" name=\"Structure.rvt\" type=\"400\"/><RevitLinkInstance id=\"401\""));
+            File.Copy(Path.Combine(TestHost.Folder, "Models", "Structure.rvt"), Path.Combine(folder, "Structure.rvt"));
+            app.Application.OpenDocumentFile(Path.Combine(folder, "Example.rvt"));
+            app.Application.OpenDocumentFile(Path.Combine(folder, "Structure.rvt"));
+            sm = execute(app, StandardsForm.RunOption.CURRENTPLUSLINKS, null, checkFile);
+            Assert.Equal(new[] { "Example.rvt", "Structure.rvt" }, sm.Sessions.Select(s => s.Name));
         }
 
         [Fact]

@@ -79,14 +79,15 @@ namespace ModelReview.Tests
         [Theory]
         [InlineData("^EXAMPLE$", CheckResult.StatusEnum.Failed)]
         [InlineData("^OTHER$", CheckResult.StatusEnum.Skipped)]
-        public void ConditionsDecideWhetherACheckRuns(string convention, CheckResult.StatusEnum expected)
+        [InlineData("^OTHER$", CheckResult.StatusEnum.Failed, "NOT [Is example]")]
+        public void ConditionsDecideWhetherACheckRuns(string convention, CheckResult.StatusEnum expected, string expression = "[Is example]")
         {
             SessionManager sm = TestHost.Session(TestHost.OpenExample());
             Check condition = TestHost.NewCheck("ModelName", "Is example", true);
             ((ModelName)condition).Convention = new StringRELC(new List<string> { convention }, true);
             sm.AllConditions = new List<Check> { condition };
             Check check = TestHost.NewCheck("UnPlacedRooms");
-            check.Conditioner = new Conditioner("[Is example]");
+            check.Conditioner = new Conditioner(expression);
             check.Conditioner.CheckValidation();
             CheckResult result = TestHost.Run(sm, check);
             Assert.True(expected == result.Status, result.OutputMessage);

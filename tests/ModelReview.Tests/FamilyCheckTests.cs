@@ -383,6 +383,22 @@ namespace ModelReview.Tests
             Assert.Equal(failingTypes == "", r.Status == CheckResult.StatusEnum.Passed);
         }
 
+        [Fact]
+        public void IntegerAndUnitlessNumberRequirementsAreMatchedAndCorrected()
+        {
+            SessionManager sm = OpenDoor(Door.Replace("<FamilyType name='915'", "<FamilyParameter name='Leaves' type='Integer'/><FamilyType name='915'")
+                .Replace("<Value param='Width' value='3'/>", "<Value param='Width' value='3'/><Value param='Leaves' value='2'/>")
+                .Replace("<Value param='Width' value='2.5'/>", "<Value param='Width' value='2.5'/><Value param='Leaves' value='5'/>"));
+            FamilyParameterRequirements check = (FamilyParameterRequirements)TestHost.NewCheck("FamilyParameterRequirements");
+            check.ParamReqDataList.Add(Requirement("Leaves", Req.RequirementEnum.MustExist, ParameterType.Integer, Req.ApplyToEnum.Type, Req.ValueRequirementEnum.MustMatch, null, true, false, "2"));
+            check.ParamReqDataList.Add(Requirement("Width", Req.RequirementEnum.MustExist, ParameterType.Length, Req.ApplyToEnum.Type, Req.ValueRequirementEnum.MustMatch, null, true, false, "3"));
+            CheckResult r = Run(sm, check);
+            Assert.Equal(new[] { "813", "813" }, check.ParamReqDataList.Select(d => string.Join(" ", d.ListResultAndCorrectData.Where(kv => kv.Value.IsFailed).Select(kv => kv.Key.Name))));
+            Correct(r);
+            Assert.Equal(2, Type(r, "813").AsInteger(Manager(r).get_Parameter("Leaves")));
+            Assert.Equal(3.0, Type(r, "813").AsDouble(Manager(r).get_Parameter("Width")));
+        }
+
         private static List<Check> configuredFamilyChecks()
         {
             FamilyCategory category = (FamilyCategory)TestHost.NewCheck("FamilyCategory");

@@ -137,6 +137,13 @@ namespace ModelReview.Tests
             Assert.Equal(CheckResult.StatusEnum.Failed, r.Status);
             Assert.Equal(new[] { 100, 101, 102, 103, 104 }, Tags(r));
             Assert.Contains(" 5 ", r.OutputMessage);
+            // the unplaced and the unenclosed room are the ones such a filter keeps
+            check = New<NumberOfRooms>();
+            check.Filter.AddExpression(check.Filter.CreateFromGUI(RoomElementFilter.ID_IsUnPlaced, FilterExpression.Operator.EqualTo, BIMStandardsManager.Helpers.FilterHelper.ID_TRUE));
+            Assert.Equal(new[] { 101 }, Tags(Run(sm, check)));
+            check = New<NumberOfRooms>();
+            check.Filter.AddExpression(check.Filter.CreateFromGUI(RoomElementFilter.ID_IsUnEnclosed, FilterExpression.Operator.EqualTo, BIMStandardsManager.Helpers.FilterHelper.ID_TRUE));
+            Assert.Equal(new[] { 102 }, Tags(Run(sm, check)));
         }
 
         [Fact]
@@ -206,6 +213,8 @@ namespace ModelReview.Tests
             Assert.Equal(CheckResult.StatusEnum.Failed, r.Status);
             Assert.Equal(new[] { 103 }, Tags(r));
             Assert.Contains("<TD>103</TD><TD>104</TD><TD>Closet</TD><TD>Level 1</TD><TD>8.00</TD><TD>12.00(Level)</TD>", r.OutputMessage);
+            // the metric model's tree shows the heights in centimetres
+            Assert.Contains(": 365.76 cm / ", All(r.ItemsNode).Single(n => Equals(n.Tag, 103)).Text);
             Correct(r);
             Element closet = El(r, 103);
             Assert.Equal(2, closet.get_Parameter(BuiltInParameter.ROOM_UPPER_LEVEL).AsElementId().IntegerValue);
@@ -236,6 +245,16 @@ namespace ModelReview.Tests
             Correct(r);
             Assert.Equal("Office", El(r, 111).Name);
             Assert.Equal("101B", ((SpatialElement)El(r, 111)).Number);
+            // a space renumbered with a suffix takes none that a later space already carries
+            sm = Open("<Level id='1' name='L1' elevation='0'/><Phase id='10' name='P'/>" +
+                "<Room id='100' name='Office' number='101' level='1' phase='10' location='5,5'><Loop points='0,0;10,0;10,10;0,10'/></Room>" +
+                "<Space id='110' name='Office' number='999' level='1' phase='10' location='3,3'><Loop points='0,0;5,0;5,10;0,10'/></Space>" +
+                "<Space id='111' name='Office' number='101A' level='1' phase='10' location='7,7'><Loop points='5,0;10,0;10,10;5,10'/></Space>");
+            SpaceMatchesRoom check = New<SpaceMatchesRoom>();
+            check.AllowSuffixes = true;
+            r = Run(sm, check);
+            Correct(r);
+            Assert.Equal("101B", ((SpatialElement)El(r, 110)).Number);
         }
 
         [Fact]
@@ -330,6 +349,17 @@ namespace ModelReview.Tests
             Correct(r);
             Assert.Null(El(r, 211));
             Assert.All(new[] { 210, 212, 213 }, id => Assert.NotNull(El(r, id)));
+            // a duplicate that can no longer be deleted fails the correction instead of passing unseen
+            Assert.Throws<ApplicationException>(() => Correct(r));
+            // stacked columns in a model other than the active one stand on their own levels
+            TestHost.OpenXml("", "Other.rvt");
+            string column = "<FamilyInstance id='{0}' symbol='201' level='{1}' location='0,0'><Param builtIn='FAMILY_BASE_LEVEL_PARAM' value='{1}'/>" +
+                "<Param builtIn='FAMILY_TOP_LEVEL_PARAM' value='{2}'/><Param builtIn='FAMILY_BASE_LEVEL_OFFSET_PARAM' value='0'/><Param builtIn='FAMILY_TOP_LEVEL_OFFSET_PARAM' value='0'/></FamilyInstance>";
+            sm = Open("<Level id='901' name='L1' elevation='0'/><Level id='902' name='L2' elevation='12'/><Level id='903' name='L3' elevation='24'/>" +
+                "<Family id='200' name='Column' category='OST_StructuralColumns'/><FamilySymbol id='201' name='C' family='200'/>" +
+                string.Format(column, 210, 901, 902) + string.Format(column, 211, 902, 903), "Columns.rvt");
+            check = New<DuplicateElements>();
+            Assert.Empty(Tags(Run(sm, check)));
         }
 
         // ---- the rules the checks rest on ----

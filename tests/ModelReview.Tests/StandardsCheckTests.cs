@@ -290,6 +290,7 @@ namespace ModelReview.Tests
         [InlineData("Tower_A", true, false)]           // case-sensitive against the upper-cased name
         [InlineData("TOWER_A", true, true)]
         [InlineData("X;TOWER_.", false, true)]         // any one of several values
+        [InlineData("TOWER|X", false, false)]          // an alternative must match the whole name too
         public void ModelNameFollowsTheStringConventions(string values, bool caseSensitive, bool passes)
         {
             CheckResult r = run(TestHost.OpenXml("", "Tower_A.rvt"), make<ModelName>(c => c.Convention = relc(caseSensitive, values.Split(';'))));
@@ -306,6 +307,8 @@ namespace ModelReview.Tests
             Assert.Contains(" 3 ", r.OutputMessage);
             ((NumberOfViews)r.CheckDefinition).NumTarget = 4;
             Assert.Equal(Status.Failed, rerun(r).Status);
+            ((ViewFilter)r.CheckDefinition.Filter).SetSubTypes(new[] { "Section" });   // the next run counts the new choice
+            Assert.Equal(new[] { 23 }, ids(rerun(r)));
         }
 
         [Fact]
@@ -394,12 +397,14 @@ namespace ModelReview.Tests
         [Fact]
         public void ElementParameterCaseFlagsTypesNotInUpperCaseAndRewritesThem()
         {
-            CheckResult r = run(building(), Configured["ElementParameterCase"](null));
+            // the instance without a type is listed but has no type parameter to rewrite
+            Document doc = TestHost.OpenXml(Building + "<FamilyInstance id=\"213\" name=\"Loose\" level=\"1\"/>");
+            CheckResult r = run(doc, Configured["ElementParameterCase"](null));
             Assert.Equal(Status.Failed, r.Status);
-            Assert.Equal(new[] { 202 }, ids(r));
+            Assert.Equal(new[] { 202, 213 }, ids(r));
             correct(r);
-            Assert.Equal("FIRE DOOR", r.Document.GetRevitDoc().GetElement(new ElementId(202)).get_Parameter(BuiltInParameter.ALL_MODEL_TYPE_COMMENTS).AsString());
-            Assert.Equal(Status.Passed, rerun(r).Status);
+            Assert.Equal("FIRE DOOR", doc.GetElement(new ElementId(202)).get_Parameter(BuiltInParameter.ALL_MODEL_TYPE_COMMENTS).AsString());
+            Assert.Equal(new[] { 213 }, ids(rerun(r)));
         }
 
         [Fact]
@@ -411,6 +416,26 @@ namespace ModelReview.Tests
             correct(r);
             Assert.Equal("60 min", text(r.Document.GetRevitDoc(), 211, "Fire Rating"));
             Assert.Equal(new[] { 212 }, ids(rerun(r)));   // a missing parameter cannot be written
+        }
+
+        [Fact]
+        public void ElementParameterRequirementsKeepsTheUnitChosenInTheEditor()
+        {
+            building();
+            ElementParameterRequirements check = (ElementParameterRequirements)Configured["ElementParameterRequirements metric"](null);
+            var editor = new BIMStandardsManager.Windows.CheckDetailControls.ElementParamReqDetails();
+            using (var form = new System.Windows.Forms.Form())
+            {
+                form.Controls.Add(editor);
+                form.Show();
+                ((BIMStandardsManager.Windows.CheckDetailControls.ICheckDetails)editor).InitializeUI(check);
+                ComboBox unit = (ComboBox)editor.Controls.Find("cbUnit", true)[0];
+                unit.Focus();
+                unit.SelectedIndex = 1;   // feet, chosen with the arrow keys
+                ((RadioButton)editor.Controls.Find("rbMustExist", true)[0]).Checked = true;
+                ((BIMStandardsManager.Windows.CheckDetailControls.ICheckDetails)editor).PublishDetails();
+            }
+            Assert.False(check.IsMetric);
         }
 
         [Fact]
