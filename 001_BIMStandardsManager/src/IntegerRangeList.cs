@@ -220,14 +220,14 @@ namespace BIMStandardsManager
             {
                 // Standalone values are printed through double. Large longs may then show in
                 // exponent form or lose digits, while range ends keep long formatting.
-                double barf = vs;
+                double asDouble = vs;
                 if (_intRangeListOrig == string.Empty)
                 {
-                    _intRangeListOrig += barf.ToString(CultureInfo.CurrentCulture);
+                    _intRangeListOrig += asDouble.ToString(CultureInfo.CurrentCulture);
                 }
                 else
                 {
-                    _intRangeListOrig += ";" + barf.ToString(CultureInfo.CurrentCulture);
+                    _intRangeListOrig += ";" + asDouble.ToString(CultureInfo.CurrentCulture);
                 }
             }
             for (int i = 0; i < _validLows.Count; i++)
@@ -244,14 +244,14 @@ namespace BIMStandardsManager
             _intRangeListToSave = string.Empty;
             foreach (var vs in _validValues)
             {
-                double barf = vs;
+                double asDouble = vs;
                 if (_intRangeListToSave == string.Empty)
                 {
-                    _intRangeListToSave += barf.ToString(CultureInfo.InvariantCulture);
+                    _intRangeListToSave += asDouble.ToString(CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    _intRangeListToSave += ";" + barf.ToString(CultureInfo.InvariantCulture);
+                    _intRangeListToSave += ";" + asDouble.ToString(CultureInfo.InvariantCulture);
                 }
             }
             for (int i = 0; i < _validLows.Count; i++)

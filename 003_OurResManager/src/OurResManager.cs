@@ -28,9 +28,8 @@ namespace OurResManager
         public static string ReadContextIdURL(string contextId)
         {
             string reSourcePath = string.Format("OurResManager.Resources.{0}", Res_ContextId);
-            ResourceManager resZhCn = new ResourceManager(reSourcePath, System.Reflection.Assembly.GetExecutingAssembly());
-            string str = resZhCn.GetString(contextId);
-            return str;
+            ResourceManager resources = new ResourceManager(reSourcePath, System.Reflection.Assembly.GetExecutingAssembly());
+            return resources.GetString(contextId);
         }
        
 
@@ -44,9 +43,8 @@ namespace OurResManager
             string reSourcePath = string.Format("OurResManager.Resources.{0}", typeof(T).Name);
             string key = string.Format("{0}.{1}", enumType, enumName);
 
-            ResourceManager resZhCn = new ResourceManager(reSourcePath, System.Reflection.Assembly.GetExecutingAssembly());
-            string str = resZhCn.GetString(key);
-            return str;
+            ResourceManager resources = new ResourceManager(reSourcePath, System.Reflection.Assembly.GetExecutingAssembly());
+            return resources.GetString(key);
         }
 
         /// <summary>
@@ -59,9 +57,8 @@ namespace OurResManager
             string reSourcePath = string.Format("OurResManager.Resources.{0}", resFileName);
             string key = string.Format("{0}.{1}", enumType, enumName);
 
-            ResourceManager resZhCn = new ResourceManager(reSourcePath, System.Reflection.Assembly.GetExecutingAssembly());
-            string str = resZhCn.GetString(key);
-            return str;
+            ResourceManager resources = new ResourceManager(reSourcePath, System.Reflection.Assembly.GetExecutingAssembly());
+            return resources.GetString(key);
         }
 
         /// <summary>
@@ -72,7 +69,7 @@ namespace OurResManager
         {
             //获得资源文件路径
             string reSourcePath = string.Format("OurResManager.Resources.{0}", enumType.Name);
-            ResourceManager resZhCn = new ResourceManager(reSourcePath, System.Reflection.Assembly.GetExecutingAssembly());
+            ResourceManager resources = new ResourceManager(reSourcePath, System.Reflection.Assembly.GetExecutingAssembly());
 
             List<EnumData> items = new List<EnumData>();
             foreach (string name in Enum.GetNames(enumType))
@@ -80,7 +77,7 @@ namespace OurResManager
                 EnumData item = new EnumData(enumType, name);
                 // Assigned after the constructor, so a missing resource overwrites the name
                 // fallback with null.
-                item.Display = resZhCn.GetString(item.Key);
+                item.Display = resources.GetString(item.Key);
                 items.Add(item);
             }
             // Sorted by Display, so list order follows the translated text, not declaration order;
@@ -97,13 +94,13 @@ namespace OurResManager
         {
             //获得资源文件路径
             string reSourcePath = string.Format("OurResManager.Resources.{0}", resFileName);
-            ResourceManager resZhCn = new ResourceManager(reSourcePath, System.Reflection.Assembly.GetExecutingAssembly());
+            ResourceManager resources = new ResourceManager(reSourcePath, System.Reflection.Assembly.GetExecutingAssembly());
 
             List<EnumData> items = new List<EnumData>();
             foreach (string name in Enum.GetNames(enumType))
             {
                 EnumData item = new EnumData(enumType, name);
-                item.Display = resZhCn.GetString(item.Key);
+                item.Display = resources.GetString(item.Key);
                 items.Add(item);
             }
             return items;

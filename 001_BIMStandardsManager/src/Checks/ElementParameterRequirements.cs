@@ -964,8 +964,8 @@ namespace BIMStandardsManager.Checks
             XmlNode dataType = details.SelectSingleNode("./DataType");
             _typeOption = (ElementTypeOption)Enum.Parse(typeof(ElementTypeOption), dataType.InnerText);
 
-            XmlNode paramType2 = details.SelectSingleNode("./ParameterType");
-            _elemParamType = (ElementParamType)Enum.Parse(typeof(ElementParamType), paramType2.InnerText);
+            XmlNode elemParamType = details.SelectSingleNode("./ParameterType");
+            _elemParamType = (ElementParamType)Enum.Parse(typeof(ElementParamType), elemParamType.InnerText);
 
             XmlNode exOption = details.SelectSingleNode("./ExistenceOption");
             _existenceOption = (ParamExistenceOption)Enum.Parse(typeof(ParamExistenceOption), exOption.InnerText);

@@ -101,12 +101,12 @@ namespace BIMStandardsManager.Checks
 
             // A null element list counts as zero spaces, so the operator still compares 0 with the
             // target instead of failing outright.
-            int courtElems = 0;
+            int spaceCount = 0;
             if (elements != null)
             {
-                courtElems = elements.Count;
+                spaceCount = elements.Count;
             }
-            Boolean passed = this.test(courtElems);
+            Boolean passed = this.test(spaceCount);
             if (passed)
             {
                 result.Status = CheckResult.StatusEnum.Passed;
@@ -143,11 +143,11 @@ namespace BIMStandardsManager.Checks
         public override void ParseReport(CheckResult result, ref string report)
         {
             GenericElementResults ger = result as GenericElementResults;
-            List<Element> courtSpaces = ger.BadElements;
+            List<Element> spaces = ger.BadElements;
             if (report.Contains("%NumSpaces%"))
             {
                 // A null list is shown as "0", which matches the count used by Run.
-                report = report.Replace("%NumSpaces%", courtSpaces != null ? courtSpaces.Count.ToString() : "0");
+                report = report.Replace("%NumSpaces%", spaces != null ? spaces.Count.ToString() : "0");
             }
             if (report.Contains("%NumTarget%"))
             {
@@ -157,12 +157,12 @@ namespace BIMStandardsManager.Checks
             {
                 // The table is built from the same list Run stored, cut off at
                 // _maxReportedElements.
-                report = report.Replace("%SpaceTable%", buildElementTable(courtSpaces ?? new List<Element>()));
+                report = report.Replace("%SpaceTable%", buildElementTable(spaces ?? new List<Element>()));
             }
             //Check for Element tables
             if (report.Contains("%ElemTable["))
             {
-                buildElementTable2(courtSpaces, ref report);
+                buildElementTable2(spaces, ref report);
             }
         }
 

@@ -189,14 +189,14 @@ namespace BIMStandardsManager.Checks
                         TextNote note = el as TextNote;
                         if (note != null)
                         {
-                            String res1 = note.Text;
+                            String oldText = note.Text;
 
                             // The replacement always uses the config's regex, even for Plain
                             // configs, so the saved "regex" attribute decides what gets replaced.
                             // Every match in the note is replaced.
-                            String res2 = temp.config.RegexText.Replace(res1, temp.config.Replacement);
+                            String newText = temp.config.RegexText.Replace(oldText, temp.config.Replacement);
 
-                            note.Text = res2;
+                            note.Text = newText;
 
                         }
                     }

@@ -347,23 +347,23 @@ namespace GeometryTools
             double fet = 1;
 
             // Test x, y, z.
-            bool xbp12 = testBox(B1.X, B2.X, L1.X, L2.X, ref fst, ref fet);
+            bool overlaps = testBox(B1.X, B2.X, L1.X, L2.X, ref fst, ref fet);
 
-            if (!xbp12)
+            if (!overlaps)
             {
                 return false;
             }
 
-            xbp12 = testBox(B1.Y, B2.Y, L1.Y, L2.Y, ref fst, ref fet);
+            overlaps = testBox(B1.Y, B2.Y, L1.Y, L2.Y, ref fst, ref fet);
 
-            if (!xbp12)
+            if (!overlaps)
             {
                 return false;
             }
 
-            xbp12 = testBox(B1.Z, B2.Z, L1.Z, L2.Z, ref fst, ref fet);
+            overlaps = testBox(B1.Z, B2.Z, L1.Z, L2.Z, ref fst, ref fet);
 
-            if (!xbp12)
+            if (!overlaps)
             {
                 return false;
             }

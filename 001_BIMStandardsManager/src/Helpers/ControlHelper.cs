@@ -22,7 +22,7 @@ namespace BIMStandardsManager.Helpers
             var temp = 0;
             // The Graphics from CreateGraphics is never disposed here. Measuring uses the
             // control's own font, so widths match what the list draws.
-            var graphWics = sender.CreateGraphics();
+            var graphics = sender.CreateGraphics();
             var font = sender.Font;
             //Check whether the item number is greater than the maximum number of display items, if it is need to reserve the width of the scroll bar.
             var vertScrollBarWidth = (sender.Items.Count > sender.MaxDropDownItems) ? SystemInformation.VerticalScrollBarWidth : 0;
@@ -34,7 +34,7 @@ namespace BIMStandardsManager.Helpers
                 var tempString = sender.GetItemText(item);
                 // Casting to int truncates the float width, which can leave a text up to one pixel
                 // short.
-                temp = (int)graphWics.MeasureString(tempString, font).Width + vertScrollBarWidth;
+                temp = (int)graphics.MeasureString(tempString, font).Width + vertScrollBarWidth;
                 if (maxWidth < temp)
                 {
                     maxWidth = temp;

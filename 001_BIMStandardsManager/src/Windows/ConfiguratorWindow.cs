@@ -840,13 +840,13 @@ namespace BIMStandardsManager.Windows
             int index = outStr.ToUpper().IndexOf(value1.ToUpper());
             if (index >= 0)
             {
-                string sub1 = outStr.Substring(0, index);
+                string replaced = outStr.Substring(0, index);
 
-                sub1 += value2;
+                replaced += value2;
 
-                sub1 += outStr.Substring(index + value1.Length);
+                replaced += outStr.Substring(index + value1.Length);
 
-                outStr = sub1;
+                outStr = replaced;
             }
 
             return outStr;

@@ -117,14 +117,14 @@ namespace BIMStandardsManager.Windows.CheckDetailControls
         {
             RevitElementFilter filter = _check.Filter as RevitElementFilter;
 
-            // hide receives the selected entries, the same set InitializeUI reselects from
+            // selectedSubTypes receives the selected entries, the same set InitializeUI reselects from
             // GetSelectedSubTypes.
-            List<string> hide = new List<string>();
+            List<string> selectedSubTypes = new List<string>();
             for (int i = 0; i < lbElements.Items.Count; i++)
             {
-                if (lbElements.GetSelected(i)) { hide.Add(lbElements.Items[i].ToString()); }
+                if (lbElements.GetSelected(i)) { selectedSubTypes.Add(lbElements.Items[i].ToString()); }
             }
-            filter.SetSubTypes(hide.ToArray());
+            filter.SetSubTypes(selectedSubTypes.ToArray());
 
             // Units is stored first because the conversions below read it.
             _check.Units = cbUnits.SelectedItem.ToString();
