@@ -911,7 +911,7 @@ namespace BIMStandardsManager.Checks
                                 // Revit rotations are in radians, so the degree tolerance is
                                 // scaled. For example, 0.1 degrees is about 0.001745 rad. The raw
                                 // difference is compared directly.
-                                if (_includeRotation && (Math.Abs(baseLP.Rotation - lp.Rotation) >= (_angularTolerance * UnitHelper.Converter.ConvertToRadiumFromDegree(1.0))))
+                                if (_includeRotation && (Math.Abs(baseLP.Rotation - lp.Rotation) >= (_angularTolerance * UnitHelper.Converter.ConvertToRadianFromDegree(1.0))))
                                 {
                                     continue;
                                 }

@@ -88,7 +88,7 @@ namespace BIMStandardsManager.Helpers
             /// <summary>
             /// Converts from degrees to radians.
             /// </summary>
-            public static double ConvertToRadiumFromDegree(double degree)
+            public static double ConvertToRadianFromDegree(double degree)
             {
                 return degree * Math.PI / 180;
             }
@@ -96,9 +96,9 @@ namespace BIMStandardsManager.Helpers
             /// <summary>
             /// Converts from radians to degrees.
             /// </summary>
-            public static double ConvertToDegreeFromRadium(double radium)
+            public static double ConvertToDegreeFromRadian(double radians)
             {
-                return radium * 180 / Math.PI;
+                return radians * 180 / Math.PI;
             }
 
             /// <summary>
@@ -126,7 +126,7 @@ namespace BIMStandardsManager.Helpers
             }
 
             /// <summary>
-            /// Gives the same result as ConvertToRadiumFromDegree; for example 90 degrees becomes
+            /// Gives the same result as ConvertToRadianFromDegree; for example 90 degrees becomes
             /// PI/2.
             /// </summary>
             public static double ConvertToRadianFromDegrees(double degrees)
@@ -202,7 +202,7 @@ namespace BIMStandardsManager.Helpers
             /// </summary>
             public static string ParseAngle(double angle, int fractionalDigits)
             {
-                double d = UnitHelper.Converter.ConvertToDegreeFromRadium(angle);
+                double d = UnitHelper.Converter.ConvertToDegreeFromRadian(angle);
                 d = Math.Round(d, fractionalDigits);
                 return d + " " + EnumDisplayHelper.Instance.FindDisplayName(DisplayUnitType.DUT_DECIMAL_DEGREES);
             }
