@@ -69,7 +69,7 @@ namespace BIMStandardsManager
                     {
                         _expressions = new List<FilterExpression>();
                     }
-                    _expressions.Add((FilterExpression)expr);
+                    _expressions.Add(expr);
                 }
             }
         }
@@ -77,9 +77,7 @@ namespace BIMStandardsManager
         public static RevitElementFilterExpression GetExpressionByTypeName(string typeName)
         {
             Type expType = getExpressionByType(typeName);
-            object expObj = Activator.CreateInstance(expType);
-            RevitElementFilterExpression expression = (RevitElementFilterExpression)expObj;
-            return expression;
+            return (RevitElementFilterExpression)Activator.CreateInstance(expType);
         }
 
         /// <summary>

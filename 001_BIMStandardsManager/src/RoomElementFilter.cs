@@ -90,7 +90,7 @@ namespace BIMStandardsManager
                     {
                         _expressions = new List<FilterExpression>();
                     }
-                    _expressions.Add((FilterExpression)expr);
+                    _expressions.Add(expr);
                 }
 
                 // Runs after all expressions are added, so one unknown room option rejects the
@@ -121,9 +121,7 @@ namespace BIMStandardsManager
         {
             Type expType = getExpressionByType(typeName);
             // Needs a public parameterless constructor on the expression type.
-            object expObj = Activator.CreateInstance(expType);
-            RevitElementFilterExpression expression = (RevitElementFilterExpression)expObj;
-            return expression;
+            return (RevitElementFilterExpression)Activator.CreateInstance(expType);
         }
 
         /// <summary>

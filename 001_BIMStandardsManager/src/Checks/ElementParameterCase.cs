@@ -647,7 +647,6 @@ namespace BIMStandardsManager.Checks
 
             foreach (EPCresult result in results)
             {
-                string shouldHaveBeen = result.ValueNice;
                 output.AppendFormat("<TR><TD>{0}</TD><TD>{1}</TD><TD>{2}</TD><TD>{3}</TD><TD>{4}</TD></TR>",
                     result.Category, result.Id, result.Name, result.Value, result.ValueNice);
             }

@@ -786,7 +786,7 @@ namespace BIMStandardsManager.Checks
                             if (toFix.StorageType == StorageType.String && val is string)
                             {
                                 //this is the good case
-                                toFix.Set((val as string).ToString());
+                                toFix.Set((string)val);
                             }
 
                             // The single value may arrive as int or long. Convert.ToInt32 throws

@@ -111,10 +111,10 @@ namespace BIMStandardsManager.Checks
                         {
                             // A shared family parameter whose name is not in the file is reported
                             // as not shared, and one whose name is found is compared by GUID.
-                            if (stDic.ContainsKey(fkpv.Key.ToString()))
+                            if (stDic.ContainsKey(fkpv.Key))
                             {
                                 ExternalDefinition extDef = null;
-                                stDic.TryGetValue(fkpv.Key.ToString(), out extDef);
+                                stDic.TryGetValue(fkpv.Key, out extDef);
                                 test(fspResults.BadElements, extDef, fkpv.Value);
 							}
 							else

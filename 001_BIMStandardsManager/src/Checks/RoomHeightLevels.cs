@@ -192,8 +192,7 @@ namespace BIMStandardsManager.Checks
             // level; when it is the last level, null is returned.
             if (index < sortedLevels.Count - 1)
             {
-                Level nextLevel = sortedLevels[index + 1] as Level;
-                return nextLevel;
+                return sortedLevels[index + 1];
             }
             return null;
         }

@@ -160,22 +160,22 @@ namespace GeometryTools
             XYZ p8 = new XYZ(box.Min.X, box.Max.Y, box.Max.Z);
 
             CurveArray curves = app.Create.NewCurveArray();
-            curves.Append(Line.CreateBound(p1, p2) as Curve);
-            curves.Append(Line.CreateBound(p2, p3) as Curve);
-            curves.Append(Line.CreateBound(p3, p4) as Curve);
-            curves.Append(Line.CreateBound(p4, p1) as Curve);
+            curves.Append(Line.CreateBound(p1, p2));
+            curves.Append(Line.CreateBound(p2, p3));
+            curves.Append(Line.CreateBound(p3, p4));
+            curves.Append(Line.CreateBound(p4, p1));
 
-            curves.Append(Line.CreateBound(p1, p5) as Curve);
-            curves.Append(Line.CreateBound(p5, p6) as Curve);
-            curves.Append(Line.CreateBound(p6, p7) as Curve);
-            curves.Append(Line.CreateBound(p7, p8) as Curve);
-            curves.Append(Line.CreateBound(p8, p5) as Curve);
-            curves.Append(Line.CreateBound(p5, p8) as Curve);
-            curves.Append(Line.CreateBound(p8, p4) as Curve);
-            curves.Append(Line.CreateBound(p4, p3) as Curve);
-            curves.Append(Line.CreateBound(p3, p7) as Curve);
-            curves.Append(Line.CreateBound(p7, p6) as Curve);
-            curves.Append(Line.CreateBound(p6, p2) as Curve);
+            curves.Append(Line.CreateBound(p1, p5));
+            curves.Append(Line.CreateBound(p5, p6));
+            curves.Append(Line.CreateBound(p6, p7));
+            curves.Append(Line.CreateBound(p7, p8));
+            curves.Append(Line.CreateBound(p8, p5));
+            curves.Append(Line.CreateBound(p5, p8));
+            curves.Append(Line.CreateBound(p8, p4));
+            curves.Append(Line.CreateBound(p4, p3));
+            curves.Append(Line.CreateBound(p3, p7));
+            curves.Append(Line.CreateBound(p7, p6));
+            curves.Append(Line.CreateBound(p6, p2));
 
             ModelCurveArray modelCurveArry = new ModelCurveArray();
             foreach (Curve c in curves)
