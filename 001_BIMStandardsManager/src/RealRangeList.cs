@@ -99,7 +99,7 @@ namespace BIMStandardsManager
         {
             XmlNode optNode = rrl.SelectSingleNode("./RealRangeList/Option");
             string realList = optNode.InnerText;
-            realList = realList.Replace(',', ';');
+            realList = realList.Replace(',', _internalDelimiter);
             // XML text is already in feet, so initialize forces the ratio to 1 when parsing. The
             // ratio passed in is used only to print TextValue back in the entry unit.
             RealRangeList result = new RealRangeList(realList, true, 1);
@@ -110,7 +110,7 @@ namespace BIMStandardsManager
         {
             XmlNode optNode = rrl.SelectSingleNode("./RealRangeList/Option");
             string realList = optNode.InnerText;
-            realList = realList.Replace(',', ';');
+            realList = realList.Replace(',', _internalDelimiter);
             RealRangeList result = new RealRangeList(realList, true, ratio);
             return result;
         }
