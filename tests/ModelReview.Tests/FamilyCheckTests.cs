@@ -17,7 +17,7 @@ using Req = BIMStandardsManager.Checks.FamilyParameterRequirements;
 namespace ModelReview.Tests
 {
     /// <summary>
-    /// The family and content checks (issue 8) on family documents, and the checks on the families
+    /// The family and content checks on family documents, and the checks on the families
     /// loaded in a project: their results kept per family and written to the .bcr and the report.
     /// </summary>
     public class FamilyCheckTests

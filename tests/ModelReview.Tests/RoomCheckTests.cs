@@ -13,7 +13,7 @@ using Xunit;
 namespace ModelReview.Tests
 {
     /// <summary>
-    /// The room, space, energy, clean-up and visibility checks (issue 7), each run through RunAll on
+    /// The room, space, energy, clean-up and visibility checks, each run through RunAll on
     /// a small model and corrected as the results window does; then the rules they rest on.
     /// </summary>
     public class RoomCheckTests
