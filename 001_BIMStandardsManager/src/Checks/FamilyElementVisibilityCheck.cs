@@ -160,7 +160,7 @@ namespace BIMStandardsManager.Checks
 
 			if (report.Contains("%ElementTableFull%"))
 			{
-				report = report.Replace("%ElementTableFull%", buildElementTable2(res.BadElements));
+				report = report.Replace("%ElementTableFull%", buildFullElementTable(res.BadElements));
 			}
 		}
 
@@ -607,7 +607,7 @@ namespace BIMStandardsManager.Checks
 			return sb.ToString();
 		}
 
-		private static string buildElementTable2(List<FEVresult> results)
+		private static string buildFullElementTable(List<FEVresult> results)
 		{
 			StringBuilder sb = new StringBuilder();
 

@@ -137,7 +137,7 @@ namespace BIMStandardsManager.Checks
             // Checked last because it is a prefix pattern rather than a fixed token.
             if (report.Contains("%ElemTable["))
             {
-                buildElementTable2(badElements, ref report);
+                replaceElemTableTag(badElements, ref report);
             }
         }
 
@@ -293,7 +293,7 @@ namespace BIMStandardsManager.Checks
             return sb.ToString();
         }
 
-        private static void buildElementTable2(List<Element> badElements, ref string report)
+        private static void replaceElemTableTag(List<Element> badElements, ref string report)
         {
             // The greedy ".+" runs to the last "]%" in the report, and only the first match is
             // replaced on each call.

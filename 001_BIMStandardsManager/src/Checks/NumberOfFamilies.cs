@@ -147,7 +147,7 @@ namespace BIMStandardsManager.Checks
             // Only the first %ElemTable[...]% token is replaced on each call.
             if (report.Contains("%ElemTable["))
             {
-                buildElementTable2(badElements, ref report);
+                replaceElemTableTag(badElements, ref report);
             }
         }
 
@@ -313,7 +313,7 @@ namespace BIMStandardsManager.Checks
         /// Replaces an %ElemTable[p1,p2,...]% token with an HTML table holding those parameters for
         /// each element.
         /// </summary>
-        static void buildElementTable2(List<Element> badElements, ref string report)
+        static void replaceElemTableTag(List<Element> badElements, ref string report)
         {
             // ".+" is greedy, so if two tokens appear, the match runs from the first "[" to the
             // last "]%".

@@ -164,7 +164,7 @@ namespace BIMStandardsManager.Checks
 
             if (report.Contains("%ElemTable["))
             {
-                buildElementTable2(badElements, ref report);
+                replaceElemTableTag(badElements, ref report);
             }
         }
 
@@ -324,7 +324,7 @@ namespace BIMStandardsManager.Checks
         /// Same token replacement as the family check. The greedy ".+" and the first "]" rules
         /// apply here too.
         /// </summary>
-        static void buildElementTable2(List<Element> badElements, ref string report)
+        static void replaceElemTableTag(List<Element> badElements, ref string report)
         {
             Regex rg = new Regex(@"%ElemTable\[.+\]%");
 

@@ -130,7 +130,7 @@ namespace BIMStandardsManager.Checks
             // other placeholders have been replaced.
             if (report.Contains("%ElemTable["))
             {
-                buildElementTable2(badElements, ref report);
+                replaceElemTableTag(badElements, ref report);
             }
         }
 
@@ -251,7 +251,7 @@ namespace BIMStandardsManager.Checks
         /// %ElemTable[Name,Number]% gives "Name" and "Number". The pattern is greedy, so the match
         /// runs from the first "[" to the last "]%" in the report.
         /// </summary>
-        private static void buildElementTable2(List<Autodesk.Revit.DB.Element> badElements, ref string report)
+        private static void replaceElemTableTag(List<Autodesk.Revit.DB.Element> badElements, ref string report)
         {
             Regex r = new Regex(@"%ElemTable\[.+\]%");
             Match m = r.Match(report);

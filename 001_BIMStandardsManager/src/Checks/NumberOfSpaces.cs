@@ -162,7 +162,7 @@ namespace BIMStandardsManager.Checks
             //Check for Element tables
             if (report.Contains("%ElemTable["))
             {
-                buildElementTable2(spaces, ref report);
+                replaceElemTableTag(spaces, ref report);
             }
         }
 
@@ -274,7 +274,7 @@ namespace BIMStandardsManager.Checks
         /// </summary>
         /// <param name="badElements">Elements that failed this object</param>
         /// <param name="report">The called for report</param>
-        private static void buildElementTable2(List<Element> badElements, ref string report)
+        private static void replaceElemTableTag(List<Element> badElements, ref string report)
         {
             // The .+ is greedy, so the match runs from the first "%ElemTable[" to the last "]%" in
             // the report. Only one tag is handled per call.

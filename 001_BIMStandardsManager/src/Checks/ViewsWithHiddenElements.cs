@@ -103,7 +103,7 @@ namespace BIMStandardsManager.Checks
             }
             if (report.Contains("%ViewTableFull%"))
             {
-                report = report.Replace("%ViewTableFull%", buildViewTable2(res));
+                report = report.Replace("%ViewTableFull%", buildFullViewTable(res));
             }
 
         }
@@ -235,7 +235,7 @@ namespace BIMStandardsManager.Checks
         /// Full table: each failing view row is followed by its hidden-element rows, cut off at the
         /// report limit.
         /// </summary>
-        private static string buildViewTable2(ViewsWithHiddenElementsResult result)
+        private static string buildFullViewTable(ViewsWithHiddenElementsResult result)
         {
             StringBuilder htmlString = new StringBuilder();
             htmlString.Append(String.Format("<TABLE border=1><TR><TH>{0}</TH><TH>{1}</TH><TH>{2}</TH><TH>{3}</TH><TH>{4}</TH><TH>{5}</TH><TH>{6}</TH><TH>{7}</TH></TR>", CommonResources.String_ViewType, CommonResources.String_ID, CommonResources.String_ViewName, CheckResources.String_NumberofHidden,CommonResources.String_ElementType,CommonResources.String_ElementCat,CommonResources.String_ElementName, CommonResources.String_ElementID));
