@@ -372,11 +372,11 @@ namespace BIMStandardsManager.Checks
         private void CheckString(List<EPRresult> results, Element e, Parameter p)
         {
             string val = getStringValue(e, p);
-            bool isTrue = false;
-            // isTrue is the match result that counts as a failure. For MustBe an element fails
+            bool failingMatch = false;
+            // failingMatch is the match result that counts as a failure. For MustBe an element fails
             // when the value does not match; for MustNotBe it fails when the value does match.
             if (_requirement == Requirement.MustNotBe)
-                isTrue = true;
+                failingMatch = true;
 
             // StringRELC is tested before StringLC, so the regex operator is picked whenever it is
             // the one in use. Any other operator type with String data stops the run with an
@@ -385,7 +385,7 @@ namespace BIMStandardsManager.Checks
             {
                 //is this RELC?
                 StringRELC op = _operator as StringRELC;
-                if (op.IsMatch(val) == isTrue)
+                if (op.IsMatch(val) == failingMatch)
                 {
                     AddBadElement(results, e, val, val,
                         BIMStandardsManager.Resources.CheckResources.String_ValueNotSetCorretly);
@@ -394,7 +394,7 @@ namespace BIMStandardsManager.Checks
             else if (_operator is StringLC)
             {
                 StringLC op = _operator as StringLC;
-                if (op.IsMatch(val) == isTrue)
+                if (op.IsMatch(val) == failingMatch)
                 {
                     AddBadElement(results, e, val, val,
                         BIMStandardsManager.Resources.CheckResources.String_ValueNotSetCorretly);
@@ -455,11 +455,11 @@ namespace BIMStandardsManager.Checks
                     if (_useRegex)
                     {
                         StringRELC op = _operator as StringRELC;
-                        bool isTrue = false;
+                        bool failingMatch = false;
                         if (_requirement == Requirement.MustNotBe)
-                            isTrue = true;
+                            failingMatch = true;
 
-                        if (op.IsMatch(valName) == isTrue)
+                        if (op.IsMatch(valName) == failingMatch)
                         {
                             AddBadElement(results, e, valName, valName,
                                 BIMStandardsManager.Resources.CheckResources.String_ValueNotSetCorretly);
@@ -468,11 +468,11 @@ namespace BIMStandardsManager.Checks
                     else
                     {
                         StringLC op = _operator as StringLC;
-                        bool isTrue = false;
+                        bool failingMatch = false;
                         if (_requirement == Requirement.MustNotBe)
-                            isTrue = true;
+                            failingMatch = true;
 
-                        if (op.IsMatch(valName) == isTrue)
+                        if (op.IsMatch(valName) == failingMatch)
                         {
                             AddBadElement(results, e, valName, valName,
                                 BIMStandardsManager.Resources.CheckResources.String_ValueNotSetCorretly);
@@ -486,13 +486,13 @@ namespace BIMStandardsManager.Checks
         {
             RealRangeList op = _operator as RealRangeList;
             double val = getDoubleValue(p);
-            bool isTrue = false;
+            bool failingMatch = false;
             if (_requirement == Requirement.MustNotBe)
-                isTrue = true;
+                failingMatch = true;
 
             // Numbers are compared in Revit's internal units. The report shows both the raw value
             // and the formatted display value.
-            if (op.IsMatch(val) == isTrue)
+            if (op.IsMatch(val) == failingMatch)
             {
                 AddBadElement(results, e, val.ToString(), getNiceNumberValue(p),
                     BIMStandardsManager.Resources.CheckResources.String_ValueNotSetCorretly);
@@ -503,11 +503,11 @@ namespace BIMStandardsManager.Checks
         {
             IntegerRangeList op = _operator as IntegerRangeList;
             int val = getIntValue(p);
-            bool isTrue = false;
+            bool failingMatch = false;
             if (_requirement == Requirement.MustNotBe)
-                isTrue = true;
+                failingMatch = true;
 
-            if (op.IsMatch(val) == isTrue)
+            if (op.IsMatch(val) == failingMatch)
             {
                 AddBadElement(results, e, val.ToString(), val.ToString(),
                     BIMStandardsManager.Resources.CheckResources.String_ValueNotSetCorretly);
