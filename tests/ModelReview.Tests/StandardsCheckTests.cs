@@ -397,14 +397,18 @@ namespace ModelReview.Tests
         [Fact]
         public void ElementParameterCaseFlagsTypesNotInUpperCaseAndRewritesThem()
         {
-            // the instance without a type is listed but has no type parameter to rewrite
-            Document doc = TestHost.OpenXml(Building + "<FamilyInstance id=\"213\" name=\"Loose\" level=\"1\"/>");
-            CheckResult r = run(doc, Configured["ElementParameterCase"](null));
+            CheckResult r = run(building(), Configured["ElementParameterCase"](null));
             Assert.Equal(Status.Failed, r.Status);
+            Assert.Equal(new[] { 202 }, ids(r));
+            correct(r);
+            Assert.Equal("FIRE DOOR", r.Document.GetRevitDoc().GetElement(new ElementId(202)).get_Parameter(BuiltInParameter.ALL_MODEL_TYPE_COMMENTS).AsString());
+            Assert.Equal(Status.Passed, rerun(r).Status);
+            // an instance without a type is listed but has no type parameter to rewrite; the others still are
+            Document doc = TestHost.OpenXml(Building + "<FamilyInstance id=\"213\" name=\"Loose\" level=\"1\"/>");
+            r = run(doc, Configured["ElementParameterCase"](null));
             Assert.Equal(new[] { 202, 213 }, ids(r));
             correct(r);
             Assert.Equal("FIRE DOOR", doc.GetElement(new ElementId(202)).get_Parameter(BuiltInParameter.ALL_MODEL_TYPE_COMMENTS).AsString());
-            Assert.Equal(new[] { 213 }, ids(rerun(r)));
         }
 
         [Fact]
