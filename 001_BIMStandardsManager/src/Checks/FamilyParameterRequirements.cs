@@ -1110,6 +1110,14 @@ namespace BIMStandardsManager.Checks
             }
         }
         /// <summary>
+        /// The type's value of a numeric family parameter. AsDouble returns null for
+        /// integer-stored parameters, so those are read with AsInteger.
+        /// </summary>
+        private static double numericValue(FamilyType famType, FamilyParameter fp)
+        {
+            return (fp.StorageType == StorageType.Integer) ? famType.AsInteger(fp).Value : famType.AsDouble(fp).Value;
+        }
+        /// <summary>
         /// Check if the given Number Family Parameter value complies with the data.
         /// If it does not comply with the data, it stores error into the data.
         /// </summary>
@@ -1125,9 +1133,7 @@ namespace BIMStandardsManager.Checks
             {
                 try
                 {
-                    // AsDouble returns null for integer-stored parameters, so those are read
-                    // with AsInteger instead.
-                    paramValueNum = (fp.StorageType == StorageType.Integer) ? famType.AsInteger(fp).Value : famType.AsDouble(fp).Value;
+                    paramValueNum = numericValue(famType, fp);
                     if (data.ValueRequirementData.UnitInfo != null)
                     {
                         // The value is compared in the display units of the rule. For example, an
@@ -1832,7 +1838,7 @@ namespace BIMStandardsManager.Checks
                                 data.ValueRequirementData.ValueList.Add(currentFamilyManager.CurrentType.AsValueString(fp));
                                 // NumberString holds the internal value in invariant culture,
                                 // while ValueList holds the display string of the current type.
-                                data.ValueRequirementData.NumberString = (fp.StorageType == StorageType.Integer) ? currentFamilyManager.CurrentType.AsInteger(fp).Value.ToString(CultureInfo.InvariantCulture) : currentFamilyManager.CurrentType.AsDouble(fp).Value.ToString(CultureInfo.InvariantCulture);
+                                data.ValueRequirementData.NumberString = numericValue(currentFamilyManager.CurrentType, fp).ToString(CultureInfo.InvariantCulture);
                             }
                         }
                         else if (fp.StorageType == StorageType.ElementId)
