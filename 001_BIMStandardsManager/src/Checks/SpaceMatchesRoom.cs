@@ -514,27 +514,24 @@ namespace BIMStandardsManager.Checks
                 }
                 foreach (SpaceMatchesRoomResult.CheckResultData resultData in failedSpaces)
                 {
+                    resultData.SupposedSpaceNumber = resultData.RoomNumber;// supposed number first equals to room's number
+                    if (_allowSuffixes)//if suffix is allowed, add suffix to supposed number. Or supposed number equals to room's number 
                     {
-                        resultData.SupposedSpaceNumber = resultData.RoomNumber;// supposed number first equals to room's number
-                        if (_allowSuffixes)//if suffix is allowed, add suffix to supposed number. Or supposed number equals to room's number 
+                        for (int j = 0; j < _strLC.RequiredValues.Length; j++)
                         {
-                            for (int j = 0; j < _strLC.RequiredValues.Length; j++)
+                            string c = _strLC.RequiredValues[j];
+                            if (!usedSuffixes.Contains(c.ToUpper()))
                             {
-                                string c = _strLC.RequiredValues[j];
-                                if (!usedSuffixes.Contains(c.ToUpper()))
-                                {
-                                    resultData.SupposedSpaceNumber = resultData.SupposedSpaceNumber + c;
-                                    usedSuffixes.Add(c.ToUpper());
-                                    break;
-                                }
-                                else if (j == _strLC.RequiredValues.Length - 1)
-                                {
-                                    suffixShort++;
-                                }
+                                resultData.SupposedSpaceNumber = resultData.SupposedSpaceNumber + c;
+                                usedSuffixes.Add(c.ToUpper());
+                                break;
+                            }
+                            else if (j == _strLC.RequiredValues.Length - 1)
+                            {
+                                suffixShort++;
                             }
                         }
                     }
-
                 }
                 #endregion
             }

@@ -260,11 +260,7 @@ namespace GeometryTools
                 if (geomObject is GeometryInstance)
                 {
                     GeometryInstance geomInstance = geomObject as GeometryInstance;
-                    Line tLine = line;
-                    if (tLine != null)
-                    {
-                        testIntersectFaces(tLine, e, geomInstance.GetInstanceGeometry(), opts, intersections);
-                    }
+                    testIntersectFaces(line, e, geomInstance.GetInstanceGeometry(), opts, intersections);
                 }
             }
         }
