@@ -78,8 +78,9 @@ namespace BIMStandardsManager
 			{
 				XmlElement e3 = parent.OwnerDocument.CreateElement("LeftExpression");
 				parent.AppendChild(e3);
-				// The child writes itself inside its own wrapper element, so FromXml can find each
-				// operand by its wrapper name.
+				// The child writes itself inside its own wrapper element, which names the child's class
+				// in its Type attribute, so FromXml can find and rebuild each operand.
+				e3.SetAttribute("Type", _left.GetType().Name);
 				_left.ToXml(e3);
 			}
 			// save right expression
@@ -87,6 +88,7 @@ namespace BIMStandardsManager
 			{
 				XmlElement e4 = parent.OwnerDocument.CreateElement("RightExpression");
 				parent.AppendChild(e4);
+				e4.SetAttribute("Type", _right.GetType().Name);
 				_right.ToXml(e4);
 			}
 		}

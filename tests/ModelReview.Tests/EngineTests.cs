@@ -76,6 +76,23 @@ namespace ModelReview.Tests
             Assert.Equal("^EXAMPLE$", string.Join(",", ((ModelName)cond2).Convention.RequiredValues));
         }
 
+        [Fact]
+        public void ALogicalFilterExpressionReadsBackItsOperands()
+        {
+            Autodesk.Revit.DB.Document doc = TestHost.OpenExample();
+            var written = new RevitElementLogicalFilter(new RevitElementNameFilter(FilterExpression.Operator.RegexMatch, ".*Generic.*"),
+                RevitElementLogicalFilter.LogicalOp.AND, new RevitElementParameterFilter("Comments", FilterExpression.Operator.EqualTo, "exterior"));
+            var xml = new System.Xml.XmlDocument();
+            System.Xml.XmlElement node = xml.CreateElement("Expression");
+            xml.AppendChild(node);
+            written.ToXml(node);
+
+            var read = new RevitElementLogicalFilter(null, RevitElementLogicalFilter.LogicalOp.OR, null);
+            read.FromXml(node);
+            Assert.Equal(written.ToString(), read.ToString());
+            Assert.Equal(new[] { true, false, false }, new[] { 40, 41, 44 }.Select(id => read.Evaluate(doc.GetElement(new Autodesk.Revit.DB.ElementId(id)))).ToArray());
+        }
+
         [Theory]
         [InlineData("^EXAMPLE$", CheckResult.StatusEnum.Failed)]
         [InlineData("^OTHER$", CheckResult.StatusEnum.Skipped)]
