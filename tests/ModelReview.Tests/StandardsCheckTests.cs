@@ -45,6 +45,7 @@ namespace ModelReview.Tests
   <FamilySymbol id=""201"" name=""Fire Door"" family=""200"">
     <Param builtIn=""ALL_MODEL_TYPE_COMMENTS"" value=""FIRE DOOR""/>
     <Param name=""Width"" storage=""Double"" type=""Length"" value=""3.0019685""/>
+    <Param name=""Closer"" storage=""Integer"" type=""YesNo"" value=""1""/>
   </FamilySymbol>
   <FamilySymbol id=""202"" name=""Door"" family=""200"">
     <Param builtIn=""ALL_MODEL_TYPE_COMMENTS"" value=""Fire door""/>
@@ -129,6 +130,25 @@ namespace ModelReview.Tests
                 c.Operator = new StringLC(new List<string> { "60 min" }, true);
             }),
             ["ElementParameterRequirements metric"] = d => widths("0.915"),
+            ["ElementParameterRequirements as value"] = d => make<ElementParameterRequirements>(c =>
+            {
+                c.SetSubTypes(new[] { "FamilyInstance" });
+                c.Option = ElementParameterRequirements.ElementParameterOption.Shared;
+                c.SharedParamName = "Closer";
+                c.ElementParameterType = ElementParameterRequirements.ElementParamType.TypeParameter;
+                c.ExistenceOption = ElementParameterRequirements.ParamExistenceOption.MayExist;
+                c.AsValue = true;   // "Yes", not the stored 1
+                c.Operator = new StringLC(new List<string> { "Yes" }, true);
+            }),
+            ["ElementParameterCase as value"] = d => make<ElementParameterCase>(c =>
+            {
+                c.SetSubTypes(new[] { "FamilyInstance" });
+                c.Option = ElementParameterCase.ElementParameterOption.Shared;
+                c.SharedParamName = "Closer";
+                c.ElementParameterType = ElementParameterCase.ElementParamType.TypeParameter;
+                c.CaseOption = ElementParameterCase.ParamCaseOption.UpperCase;
+                c.AsValue = true;   // "Yes" is not upper case; the stored 1 would be
+            }),
             ["ElementParameterVersusHost"] = d => versusHost(ElementParameterVersusHost.ComparisonTypeEnum.MatchValue),
             ["ElementParameterVersusHost table"] = d => versusHost(ElementParameterVersusHost.ComparisonTypeEnum.MatchTable),
             ["MirroredComponents"] = d => TestHost.NewCheck("MirroredComponents"),
@@ -409,6 +429,11 @@ namespace ModelReview.Tests
             Assert.Equal(new[] { 202, 213 }, ids(r));
             correct(r);
             Assert.Equal("FIRE DOOR", doc.GetElement(new ElementId(202)).get_Parameter(BuiltInParameter.ALL_MODEL_TYPE_COMMENTS).AsString());
+            // a comment that cannot be written undoes the correction, and the failure reaches the results window
+            doc = TestHost.OpenXml(Building + "<FamilySymbol id=\"203\" name=\"Exit\" family=\"200\"><Param builtIn=\"ALL_MODEL_TYPE_COMMENTS\" value=\"Exit\" readOnly=\"true\"/></FamilySymbol><FamilyInstance id=\"214\" symbol=\"203\" level=\"1\"/>");
+            r = run(doc, Configured["ElementParameterCase"](null));
+            Assert.ThrowsAny<Exception>(() => correct(r));
+            Assert.Equal("Fire door", doc.GetElement(new ElementId(202)).get_Parameter(BuiltInParameter.ALL_MODEL_TYPE_COMMENTS).AsString());
         }
 
         [Fact]
@@ -420,6 +445,22 @@ namespace ModelReview.Tests
             correct(r);
             Assert.Equal("60 min", text(r.Document.GetRevitDoc(), 211, "Fire Rating"));
             Assert.Equal(new[] { 212 }, ids(rerun(r)));   // a missing parameter cannot be written
+            // a read-only value undoes the correction, and the failure reaches the results window
+            Document doc = TestHost.OpenXml(Building + "<FamilyInstance id=\"213\" symbol=\"201\" level=\"1\"><Param name=\"Fire Rating\" value=\"30 min\" readOnly=\"true\"/><Param name=\"Ref\" storage=\"ElementId\" value=\"-2000011\"/></FamilyInstance>");
+            r = run(doc, Configured["ElementParameterRequirements"](null));
+            Assert.ThrowsAny<Exception>(() => correct(r));
+            Assert.Equal("30 min", text(doc, 211, "Fire Rating"));
+            // a built-in reference (a negative id) is a value set, though it names no element
+            r = run(doc, make<ElementParameterRequirements>(c =>
+            {
+                c.SetSubTypes(new[] { "FamilyInstance" });
+                c.Option = ElementParameterRequirements.ElementParameterOption.Shared;
+                c.SharedParamName = "Ref";
+                c.ExistenceOption = ElementParameterRequirements.ParamExistenceOption.MayExist;
+                c.TypeOption = ElementParameterRequirements.ElementTypeOption.Element;
+                c.ValueRequirement = ElementParameterRequirements.Requirement.MustNotBe;
+            }));
+            Assert.Equal(new[] { 213 }, ids(r));
         }
 
         [Fact]
@@ -452,6 +493,10 @@ namespace ModelReview.Tests
             correct(r);
             Assert.Equal("60 min", text(r.Document.GetRevitDoc(), 211, "Fire Rating"));
             Assert.Equal(Status.Passed, rerun(r).Status);
+            // instances without a host have nothing to be compared with: the check passes
+            r = (ElementAndHostResults)run(TestHost.OpenXml(@"<Level id=""1"" name=""Level 1"" elevation=""0""/><Family id=""200"" name=""Door"" category=""OST_Doors""/>
+  <FamilySymbol id=""201"" name=""Door"" family=""200""/><FamilyInstance id=""210"" symbol=""201"" level=""1""/>"), Configured["ElementParameterVersusHost"](null));
+            Assert.Equal(Status.Passed, r.Status);
         }
 
         [Fact]

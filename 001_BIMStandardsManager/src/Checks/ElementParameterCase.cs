@@ -268,7 +268,7 @@ namespace BIMStandardsManager.Checks
 
         /// <summary>
         /// Only runs when the operator holds a single value. All writes share one transaction, so
-        /// any failure rolls back every change made.
+        /// any failure rolls back every change made and is passed on to the caller.
         /// </summary>
         public override void Correct(CheckResult res)
         {
@@ -298,6 +298,7 @@ namespace BIMStandardsManager.Checks
                 catch
                 {
                     tran.RollBack();
+                    throw;
                 }
             }
         }
@@ -356,6 +357,10 @@ namespace BIMStandardsManager.Checks
             detailsNode.AppendChild(checkElemNode);
             // Stored as "1" or "0"; FromXml treats anything but "1" as false.
             checkElemNode.InnerText = _checkElementName ? "1" : "0";
+
+            XmlElement asValueNode = parent.OwnerDocument.CreateElement("AsValue");
+            detailsNode.AppendChild(asValueNode);
+            asValueNode.InnerText = _asValue ? "1" : "0";
         }
 
         public override void FromXml(XmlNode checkNode)
@@ -417,6 +422,13 @@ namespace BIMStandardsManager.Checks
             if (elemNameNode != null)
             {
                 _checkElementName = elemNameNode.InnerText == "1";
+            }
+
+            XmlNode asValueNode = detailsNode.SelectSingleNode("./AsValue");
+            // AsValue may be absent too, and _asValue then keeps its current value.
+            if (asValueNode != null)
+            {
+                _asValue = asValueNode.InnerText == "1";
             }
         }
 

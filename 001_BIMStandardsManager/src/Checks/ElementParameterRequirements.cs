@@ -433,6 +433,8 @@ namespace BIMStandardsManager.Checks
             //if it has a value, check the value
             else
             {
+                // A built-in reference (a negative id) resolves to no element; it is named as
+                // getStringValue names it.
                 Element val = doc.GetElement(id);
                 // Without name checking, an element reference fails only under MustNotBe. Under
                 // MustBe, any set reference passes whatever it points to.
@@ -441,7 +443,7 @@ namespace BIMStandardsManager.Checks
                     //flag it if we found something and it shouldn't be there, that's all
                     if (_requirement == Requirement.MustNotBe)
                     {
-                        String valName = getElementName(val);
+                        String valName = val == null ? BIMStandardsManager.Resources.CheckResources.String_ParenthesisNOELEMENT : getElementName(val);
                         AddBadElement(results, e, valName, valName,
                             BIMStandardsManager.Resources.CheckResources.String_TheValueMustBeSet);
                     }
@@ -451,7 +453,7 @@ namespace BIMStandardsManager.Checks
                     // With name checking, the referenced element's plain Name is compared. The
                     // regex or list operator is chosen from UseRegex, which must agree with the
                     // operator type actually stored.
-                    string valName = val.Name;
+                    string valName = val == null ? BIMStandardsManager.Resources.CheckResources.String_ParenthesisNOELEMENT : val.Name;
                     if (_useRegex)
                     {
                         StringRELC op = _operator as StringRELC;
@@ -766,7 +768,7 @@ namespace BIMStandardsManager.Checks
                 }
 
                 // All corrections share one transaction. An exception on any element rolls back
-                // every fix made so far, and nothing is reported.
+                // every fix made so far and is passed on to the caller.
                 Transaction tx = new Transaction(doc, this.Name);
                 try
                 {
@@ -843,6 +845,7 @@ namespace BIMStandardsManager.Checks
                 catch
                 {
                     tx.RollBack();
+                    throw;
                 }
             }
         }
@@ -925,6 +928,11 @@ namespace BIMStandardsManager.Checks
             XmlElement pName = parent.OwnerDocument.CreateElement("CheckElemName");
             details.AppendChild(pName);
             pName.InnerText = _checkElementName ? "1" : "0";
+
+            //value as displayed
+            XmlElement asValue = parent.OwnerDocument.CreateElement("AsValue");
+            details.AppendChild(asValue);
+            asValue.InnerText = _asValue ? "1" : "0";
         }
 
         override public void FromXml(XmlNode checkNode)
@@ -1033,6 +1041,13 @@ namespace BIMStandardsManager.Checks
             if (pName != null)
             {
                 _checkElementName = (pName.InnerText == "1");
+            }
+
+            //value as displayed - default off, as for CheckElemName
+            XmlNode asValue = details.SelectSingleNode("./AsValue");
+            if (asValue != null)
+            {
+                _asValue = (asValue.InnerText == "1");
             }
         }
 

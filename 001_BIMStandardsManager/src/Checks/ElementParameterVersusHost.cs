@@ -128,6 +128,7 @@ namespace BIMStandardsManager.Checks
             RevitElementFilter revFilter = _filter as RevitElementFilter;
             
             List<Element> elements = revFilter.GetElements();
+            bool hostFound = false;
             if (elements != null)
             {
                 // The lookup dictionaries are rebuilt from CorrespondenceTable on every run, so
@@ -145,6 +146,7 @@ namespace BIMStandardsManager.Checks
 
                         if (fi.Host != null)
                         {
+                            hostFound = true;
                             testElementVsHost(e, fi.Host, elemHostResult);
                         }
                     }
@@ -157,6 +159,7 @@ namespace BIMStandardsManager.Checks
                         if( host != null )
                         {
 
+                            hostFound = true;
                             testElementVsHost(e, host, elemHostResult);
                         }
                     }
@@ -165,16 +168,17 @@ namespace BIMStandardsManager.Checks
                         Opening hostedOpening = e as Opening;
                         if (hostedOpening.Host != null)
                         {
+                            hostFound = true;
                             testElementVsHost(e , hostedOpening.Host, elemHostResult);
                         }
                     }
                 }
             }
 
-            // The filter found elements, but none had both parameters with the same storage type.
-            // That means the parameter names or attach options do not fit these elements, so the
-            // run stops with a configuration error instead of reporting a pass.
-            if (revFilter.Size > 0 && elemHostResult.NumElemsTested == 0)
+            // The filter found hosted elements, but none had both parameters with the same storage
+            // type. That means the parameter names or attach options do not fit these elements, so
+            // the run stops with a configuration error instead of reporting a pass.
+            if (hostFound && elemHostResult.NumElemsTested == 0)
             {
                 throw new CheckException(BIMStandardsManager.Resources.ExceptionResources.String_ConfigurationProblemNoCombinationParametersConfigured);
             }
